@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+
+/**
+ * Provides a simple wrapper around the broadcast system, in which messages take the form of 
+ * string eventNames. Useful for simple or small projects, or for projects where there are 
+ * global events that can come from multiple places.
+ */	
+public static class Broadcaster
+{	
+	/// <summary>
+	/// Shares BroadcasterInner's table, so Broadcaster and every Broadcaster&lt;T&gt; register in
+	/// one dictionary.
+	/// </summary>
+	private static Dictionary<string, Delegate> tableName = BroadcasterInner.tableName;
+	
+	
+	/**
+	 * Allows connected objects to listen for a particular event
+	 */	
+	public static void EnableListener(string eventName, Call handlingMethod)
+	{
+		BroadcasterInner.OnListenerEnable(eventName, handlingMethod);
+		// The indexer read needs eventName to be in the table when this line runs. Combine
+		// appends, so a handler added twice runs twice per event.
+		tableName[eventName] = (Call)Delegate.Combine(tableName[eventName], handlingMethod);
+	}
+	
+	
+	/**
+	 * Allows connected objects to stop listening for a particular event
+	 */	
+	public static void DisableListener(string eventName, Call handlingMethod)
+	{
+		BroadcasterInner.OnListenerDisable(eventName, handlingMethod);
+		// Delegate.Remove drops the last matching copy and gives null once none remain.
+		tableName[eventName] = (Call)Delegate.Remove(tableName[eventName], handlingMethod);
+		BroadcasterInner.OnListenerDisabled(eventName);
+	}
+	
+	
+	/**
+	 * Broadcasts the named event to all connected objects, that are able to listen for it.
+	 */	
+	public static void SendEvent(string eventName)
+	{
+		SendEvent(eventName, BroadcasterInner.receiverMode);
+	}
+	
+	
+	/**
+	 * Broadcasts the named event to all connected objects, using the given message type
+	 */	
+	public static void SendEvent(string eventName, TypeOfMessage messageType)
+	{
+		BroadcasterInner.OnBroadcastMessage(eventName, messageType);
+		
+		Delegate delegateName;
+		// An event with no table entry is dropped without error.
+		if (tableName.TryGetValue(eventName, out delegateName))
+		{
+			// A null entry, or one registered with a different signature, makes the cast null and
+			// takes the throw path.
+			Call callBack = delegateName as Call;
+			if (callBack != null)
+			{
+				callBack();
+			}
+			else
+			{
+				throw BroadcasterInner.GenerateMessageException(eventName);
+			}
+		}
+	}
+}
+
+
+/**
+ * Provides a simple wrapper around the broadcast system, in which messages take the form of 
+ * string eventNames. Useful for simple or small projects, or for projects where there are 
+ * global events that can come from multiple places.
+ * This version allows you to pass a single variable along with the event, and the receiver 
+ * must have the same variable type.
+ */
+public static class Broadcaster<T> 
+{	
+	/// <summary>
+	/// Same dictionary as the non-generic version. An event registered as Call&lt;int&gt; and sent
+	/// through Broadcaster&lt;string&gt; throws.
+	/// </summary>
+	private static Dictionary<string, Delegate> tableName = BroadcasterInner.tableName;
+	
+	
+	/**
+	 * Allows connected objects to listen for a particular event
+	 */	
+	public static void EnableListener(string eventName, Call<T> handlingMethod)
+	{
+		BroadcasterInner.OnListenerEnable(eventName, handlingMethod);
+		// Combine throws if the existing entry has another delegate type, so each event name
+		// carries one signature.
+		tableName[eventName] = (Call<T>)Delegate.Combine(tableName[eventName], handlingMethod);
+	}
+	
+	
+	/**
+	 * Allows connected objects to stop listening for a particular event
+	 */	
+	public static void DisableListener(string eventName, Call<T> handlingMethod)
+	{
+		BroadcasterInner.OnListenerDisable(eventName, handlingMethod);
+		tableName[eventName] = (Call<T>)Delegate.Remove(tableName[eventName], handlingMethod);
+		BroadcasterInner.OnListenerDisabled(eventName);
+	}
+	
+	
+	/**
+	 * Broadcasts the named event to all connected objects, that are able to listen for it.
+	 */	
+	public static void SendEvent(string eventName, T va)
+	{
+		SendEvent(eventName, va, BroadcasterInner.receiverMode);
+	}
+	
+	
+	/**
+	 * Broadcasts the named event to all connected objects, using the given message type
+	 */	
+	public static void SendEvent(string eventName, T va, TypeOfMessage messageType)
+	{
+		BroadcasterInner.OnBroadcastMessage(eventName, messageType);
+		
+		Delegate delegateName;
+		if (tableName.TryGetValue(eventName, out delegateName))
+		{
+			Call<T> callBack = delegateName as Call<T>;
+			if (callBack != null)
+			{
+				callBack(va);
+			}
+			else
+			{
+				throw BroadcasterInner.GenerateMessageException(eventName);
+			}
+		}
+	}
+}

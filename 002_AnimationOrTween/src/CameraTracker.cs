@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class CameraTracker : MonoBehaviour
+{
+	[SerializeField]
+	private bool trackTarget;
+	private GameObject cameraTarget;
+	private int trackVehichleNo;
+	
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+		
+		if (trackTarget)
+		{
+			//Track the object
+			//If we don't have the object yet, search for it by the tracked vehicle number
+			if (!cameraTarget)
+			{
+				// Target 2 looks up "Player2_Vehicle". The search repeats each frame until the
+				// object is found.
+				string findTarget = "Player" + trackVehichleNo.ToString () + "_Vehicle";
+				cameraTarget = GameObject.Find (findTarget);
+			}
+			transform.LookAt(cameraTarget.transform.position);
+		}
+	}
+	
+	private void RecieveTarget(int target)
+	{
+		trackVehichleNo = target;
+	}
+}

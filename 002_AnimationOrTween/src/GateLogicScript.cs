@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it holds no gate logic.
+/// </summary>
+public class GateLogicScript : MonoBehaviour
+{
+		
+
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Forwards Start and Update to each entry, which gets no Unity calls of its own.
+/// </summary>
+public class TextureAnimator : MonoBehaviour
+{
+    [SerializeField]
+    AnimatedObject[] animatedObjects;
+    void Start()
+    {
+        foreach (AnimatedObject i in animatedObjects)
+        {
+            i.Start();
+        }
+    }
+    void Update()
+    {
+        foreach (AnimatedObject i in animatedObjects)
+        {
+            i.Update();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEditor;
+
+/// <summary>
+/// Whether a sent message must have a receiver to handle it.
+/// </summary>
+public enum TypeOfMessage
+{
+	requireReceiver,
+	dontRequireReceiver,
+}

@@ -1,0 +1,359 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Samples the racing line into parallel lists that are indexed together, so every index valid for
+/// the points must also be valid for the other lists that are filled.
+/// </summary>
+public class ValtaToSplineData : MonoBehaviour {
+
+	public bool drawInEditor = false;
+
+	private float progressBar = 0f;
+
+	public List<Vector3> m_racingLinePoints = new List<Vector3>();
+	public List<Quaternion> m_racingLineOrientation = new List<Quaternion>();
+	public List<Vector3> m_racingLineCurvatureSpeedSmoothSpeed = new List<Vector3>();
+	public List<Vector2> m_racingLineWidth = new List<Vector2>();
+
+	public int debudDrawLength = 10;
+
+	float grip_Coeff = 1f;
+
+	private GameObject startendObj;
+
+	void Start()
+	{
+		startendObj = GameObject.Find("StartEnd");
+	}
+
+	void Awake()
+	{
+		startendObj = GameObject.Find("StartEnd");
+	}
+
+	void OnDestroy()
+	{
+		m_racingLinePoints.Clear();
+		m_racingLinePoints = null;
+		m_racingLineOrientation.Clear();
+		m_racingLineOrientation = null;
+		m_racingLineCurvatureSpeedSmoothSpeed.Clear();
+		m_racingLineCurvatureSpeedSmoothSpeed = null;
+		m_racingLineWidth.Clear();
+		m_racingLineWidth = null;
+		startendObj = null;
+	}
+
+	public int GetLength()
+	{
+		return m_racingLinePoints.Count;
+	}
+
+	public Vector3 GetPosition(int index)
+	{
+		return m_racingLinePoints[index];
+	}
+
+	public Quaternion GetOrientation(int index)
+	{
+		return m_racingLineOrientation[index];
+	}
+
+	public Vector3 GetCurvatureSpeedAndSmoothSpeed(int index)
+	{
+		return m_racingLineCurvatureSpeedSmoothSpeed[index];
+	}
+
+	/// <summary>
+	/// Compares squared distances to skip the square root. Returns -1 when the line is empty.
+	/// </summary>
+	public int GetNearestIndex(Vector3 position)
+	{
+		float minDist = float.MaxValue;
+		int minIndex = -1;
+
+		for(int i = 0; i < m_racingLinePoints.Count; i++)
+		{
+			Vector3 point = m_racingLinePoints[i];
+			Vector3 vec = position - point;
+			float distSq = vec.sqrMagnitude;
+			if(distSq < minDist){
+				minDist = distSq;
+				minIndex = i;
+			}
+		}
+
+		return minIndex;
+	}
+
+	/// <summary>
+	/// The range is circular. A negative start or an end at or past Count is wrapped once, so start
+	/// -2 and end Count+3 on 100 points scan 98..99 then 0..2. The end index is exclusive.
+	/// </summary>
+	public int GetNearestIndex(Vector3 position, int startRange, int endRange)
+	{
+		float minDist = float.MaxValue;
+		int minIndex = -1;
+
+		if( startRange < 0 ){
+			startRange += m_racingLinePoints.Count;
+		}
+
+		if( endRange >= m_racingLinePoints.Count ){
+			endRange -= m_racingLinePoints.Count;
+		}
+
+		// When start is not below end, the range crosses index 0 and is scanned in two parts.
+		// Equal values scan the whole loop.
+		if (startRange < endRange) {
+			for (int i = startRange; i < endRange; i++) {
+				Vector3 point = m_racingLinePoints [i];
+				Vector3 vec = position - point;
+				float distSq = vec.sqrMagnitude;
+				if (distSq < minDist) {
+					minDist = distSq;
+					minIndex = i;
+				}
+			}
+		} else {
+			for (int i = startRange; i < m_racingLinePoints.Count; i++) {
+				Vector3 point = m_racingLinePoints [i];
+				Vector3 vec = position - point;
+				float distSq = vec.sqrMagnitude;
+				if (distSq < minDist) {
+					minDist = distSq;
+					minIndex = i;
+				}
+			}
+
+			for (int i = 0; i < endRange; i++) {
+				Vector3 point = m_racingLinePoints [i];
+				Vector3 vec = position - point;
+				float distSq = vec.sqrMagnitude;
+				if (distSq < minDist) {
+					minDist = distSq;
+					minIndex = i;
+				}
+			}
+		}
+
+		return minIndex;
+	}
+
+	/// <summary>
+	/// nextIndex is a count of points ahead of index, wrapped once past the end. With 100 widths,
+	/// index 95 and nextIndex 10 scan 95..99 and 0..4. If no point is scanned, both results stay
+	/// float.MaxValue.
+	/// </summary>
+	public void GetMinWidth(int index, int nextIndex, ref Vector2 minWidth)
+	{
+		int min = index + nextIndex;
+		if( min >= m_racingLineWidth.Count ){
+			min -= m_racingLineWidth.Count;
+		}
+
+		float minX = float.MaxValue;
+		float minY = float.MaxValue;
+
+		if (index < min) {
+			for (int i = index; i < min; i++) {
+				minX = Mathf.Min (m_racingLineWidth [i].x, minX);
+				minY = Mathf.Min (m_racingLineWidth [i].y, minY);
+			}
+		} else {
+			for (int i = index; i < m_racingLineWidth.Count; i++) {
+				minX = Mathf.Min (m_racingLineWidth [i].x, minX);
+				minY = Mathf.Min (m_racingLineWidth [i].y, minY);
+			}
+			for (int i = 0; i < min; i++) {
+				minX = Mathf.Min (m_racingLineWidth [i].x, minX);
+				minY = Mathf.Min (m_racingLineWidth [i].y, minY);
+			}
+		}
+
+		minWidth.x = minX;
+		minWidth.y = minY;
+	}
+
+	public Vector2 GetWidth(int index)
+	{
+		return m_racingLineWidth[index];
+	}
+
+	/// <summary>
+	/// Does nothing unless all three splines and the StartEnd object exist. Points are appended, so
+	/// calling it twice duplicates the data.
+	/// </summary>
+	public void CreateSplineData(Spline sp, Spline leftSpline, Spline rightSpline)
+	{
+		startendObj = GameObject.Find("StartEnd");
+
+		if( sp && leftSpline && rightSpline && startendObj)
+		{
+			// For the spline to create the new Spline line, that will make the debug line show properly
+			sp.UpdateSpline ();
+			leftSpline.UpdateSpline ();
+			rightSpline.UpdateSpline ();
+
+			Debug.Log("Creating ValtaToSplineData function");
+
+			Vector3 startPosition = startendObj.transform.position;
+			// The parameter of the start marker on the spline is where sampling begins.
+			float startParam = sp.GetClosestPointParam (startPosition, 15, 0f, 1f, 0.01f);
+
+			// Normalized step for one unit of distance along the spline, so the points come out
+			// about one unit apart.
+			float progress = sp.ConvertDistanceToNormalizedParameter( 1f );
+			float normalizedParam = startParam;
+			float oneScale = normalizedParam;
+			// The first pass runs from the start marker to the spline's end.
+			while( normalizedParam < 1f){
+				Vector3 pos = sp.GetPositionOnSpline( normalizedParam );
+				Quaternion orien = sp.GetOrientationOnSpline( normalizedParam );
+
+				m_racingLinePoints.Add( pos );
+				m_racingLineOrientation.Add( orien );
+
+				normalizedParam += progress;
+				progressBar = normalizedParam;
+			}
+			// The second pass wraps to the beginning and stops one step short of the start
+			// parameter, so the start point is not sampled twice.
+			normalizedParam = progress;
+			oneScale -= progress;
+			while( normalizedParam < oneScale ){
+				Vector3 pos = sp.GetPositionOnSpline( normalizedParam );
+				Quaternion orien = sp.GetOrientationOnSpline( normalizedParam );
+
+				m_racingLinePoints.Add( pos );
+				m_racingLineOrientation.Add( orien );
+
+				normalizedParam += progress;
+			}
+			progressBar = 0f;
+
+			CalculateCurvatureOfSpline();
+			progressBar = 0f;
+			CalculateSmoothedSpeedOfSpline();
+
+			CalculateWidthData(leftSpline, rightSpline);
+		}
+	}
+
+	/// <summary>
+	/// Signed curvature through three points, measured in the horizontal plane against world up.
+	/// Its sign gives the turn direction, and collinear points give 0.
+	/// </summary>
+	float CalculateCurvature(Vector3 point1, Vector3 point2, Vector3 point3){//line1 = point1 -> point3;
+		Vector3 distVec = point3-point1;
+		Vector3 referenceVector = new Vector3(0f,1f,0f);
+		Vector3 normalVec = Vector3.Cross(distVec, referenceVector);
+		normalVec.Normalize();
+		float dist = distVec.sqrMagnitude/2;
+		float dist2 = Vector3.Dot(point2-point1, normalVec);
+		float curvature = (dist2/(dist*dist + dist2*dist2))*2f;
+		return curvature;
+	}
+
+	float CalculateSpeedMPS(float curvature, float co_eff = 2f, float gravity = 9.81f){
+		// The floor keeps a straight section from dividing by zero. At curvature 0.01 with the
+		// defaults, sqrt(9.81*2/0.01) is about 44.3 m/s.
+		float radius = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
+		return Mathf.Sqrt(gravity*co_eff/radius);
+	}
+
+	float CalculateSpeedMPSCamber2(float curvature, float camber, float co_eff, float gravity){
+		float radius = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
+		float R = 1.0f/radius;
+
+		float camberInDeg = camber*57.29578f;//convert to degrees
+		float maxSpeedMSSq = R*gravity*(Mathf.Sin(camberInDeg)-co_eff*Mathf.Cos(camberInDeg))/(Mathf.Cos(camberInDeg)+co_eff*Mathf.Sin(camberInDeg));
+		float maxSpeedMS = Mathf.Sqrt(maxSpeedMSSq);
+		return maxSpeedMS;
+	}
+
+	float CalculateSpeedMPSCamber(float curvature, float camber, float co_eff, float gravity){
+		float radius = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
+		float R = 1.0f/radius;
+		float speed = 0.0f;
+		// Abs keeps the square root defined when the banked terms go negative.
+		float speed1 = Mathf.Sqrt(Mathf.Abs((Mathf.Tan(camber)+co_eff/(1-(co_eff*Mathf.Tan(camber))))*R*gravity));
+		float speed2 = Mathf.Sqrt(Mathf.Abs((Mathf.Tan(camber)-co_eff/(1+(co_eff*Mathf.Tan(camber))))*R*gravity));
+		float speed3 = Mathf.Sqrt(gravity*co_eff/radius);
+
+		// Picks the lower or higher bound depending on whether the turn and the camber lean the
+		// same way.
+		if (curvature < 0f) {
+			if (camber < 0f) {
+				speed = Mathf.Min (speed1, speed2);
+				speed = Mathf.Min (speed, speed3);
+			} else {
+				speed = Mathf.Max (speed1, speed2);
+				speed = Mathf.Max (speed, speed3);
+			}
+		} else {
+			if (camber < 0f) {
+				speed = Mathf.Max (speed1, speed2);
+				speed = Mathf.Max (speed, speed3);
+			} else {
+				speed = Mathf.Min (speed1, speed2);
+				speed = Mathf.Min (speed, speed3);
+			}
+		}
+		return speed;
+	}
+
+	void DebugOutputSpeedData()
+	{
+	}
+
+	void CalculateCurvatureOfSpline()
+	{
+		Debug.Log ("///////////////////////////////////////////////////////////////////////////////////////");
+	}
+
+	void CalculateSmoothedSpeedOfSpline()
+	{
+
+	}
+
+	void OnDrawGizmos()
+	{
+		DrawSplineData();
+	}
+
+	void DrawSplineData()
+	{
+	}
+
+	void OnDrawGizmosSelected()
+	{
+		DrawSplineData();
+	}
+
+	float MSTOMPH(float a)
+	{
+		// Converts metres per second to miles per hour. For example, 10 m/s gives about 22.4 mph.
+		return a*2.2374146f;
+	}
+
+	float MPHTOMS(float a)
+	{
+		return a*0.446f;
+	}
+
+	float BrakingDistance(float vi, float vf, float decelleration, float error = 6f)
+	{
+		// Kinematic stopping distance plus a fixed margin. The small term prevents division by
+		// zero. With vi 20, vf 0 and deceleration -10, the result is 20 + 6 = 26.
+		float dist = (vf*vf - vi*vi)/((2*decelleration) + 0.000001f) + error;
+		return dist;
+	}
+
+	void CalculateWidthData(Spline leftSpline, Spline rightSpline)
+	{
+
+	}
+
+}
