@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEditor;
 
 /// <summary>
 /// Whether a sent message must have a receiver to handle it.

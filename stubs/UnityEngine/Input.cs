@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Input (Unity 4): the keys and axes the host sets for the user.
+namespace UnityEngine
+{
+	public sealed class Input
+	{
+		/// True during the frame after the host pressed the key.
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return Host.s_keysDown.Contains(key);
+		}
+
+		public static float GetAxis(string axisName)
+		{
+			float value;
+			return Host.s_axes.TryGetValue(axisName, out value) ? value : 0f;
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Return = 13,
+		Escape = 27,
+		Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+	}
+}

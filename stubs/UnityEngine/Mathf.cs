@@ -1,0 +1,56 @@
+// Stand-in for UnityEngine.Mathf (Unity 4): float maths used by the game's scripts.
+using System;
+
+namespace UnityEngine
+{
+	public struct Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+		public const float Epsilon = 1.401298E-45f;
+
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int value) { return Math.Abs(value); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Tan(float f) { return (float)Math.Tan(f); }
+		public static float Asin(float f) { return (float)Math.Asin(f); }
+		public static float Acos(float f) { return (float)Math.Acos(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+
+		public static float Clamp(float value, float min, float max)
+		{
+			if (value < min) return min;
+			if (value > max) return max;
+			return value;
+		}
+
+		public static int Clamp(int value, int min, int max)
+		{
+			if (value < min) return min;
+			if (value > max) return max;
+			return value;
+		}
+
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		public static float InverseLerp(float a, float b, float value)
+		{
+			if (a == b) return 0f;
+			return Clamp01((value - a) / (b - a));
+		}
+
+		public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
+	}
+}
