@@ -18,7 +18,7 @@ public class CameraTransition : MonoBehaviour
 	{
 			// Runs only when a non-default game mode is set; otherwise the fly-through removes
 			// itself.
-			if(GlobalManager<OverallGameController>.Instance.GetGameMode() != default(eGameMode))
+			if(GlobalManager<OverallGameController>.Instance.GetGameMode() != default(Config.GameModes))
 			{
 				GameObject go = GameObject.Find("StartPosition_6");
 

@@ -68,7 +68,7 @@ public class Config : Config_Player
 	}
 
 	/// <summary>
-	/// None is last (value 4), so a GameModes field left unset defaults to TimeTrial, not None.
+	/// None is value 4, so a GameModes field left unset defaults to TimeTrial, not None.
 	/// </summary>
 	public enum GameModes
 	{
@@ -76,7 +76,8 @@ public class Config : Config_Player
 		SingleRace,
 		Championship,
 		Career,
-		None
+		None,
+		TwoDimentional
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Linq;
-using Vehicle_SDK;
 
 /// <summary>
 /// Drives the championship screen for the selected vehicle class: track order, round label,

@@ -167,6 +167,7 @@ namespace UnityEngine
 			SendToAll("Update");
 			StepCoroutines();
 			SendToAll("LateUpdate");
+			GUI.s_labels.Clear();
 			SendToAll("OnGUI");
 			ProcessDestroys();
 			if (s_pendingLevel >= 0)

@@ -1,0 +1,4 @@
+// Stand-in for NGUI's UISprite: a widget showing an image (art is not drawn here).
+public class UISprite : UIWidget
+{
+}
