@@ -308,14 +308,51 @@ public class ValtaToSplineData : MonoBehaviour {
 	{
 	}
 
+	/// <summary>
+	/// Each point's curvature through its neighbours, wrapping round the loop, and the speed the
+	/// grip allows there. The smoothed speed starts as that speed.
+	/// </summary>
 	void CalculateCurvatureOfSpline()
 	{
 		Debug.Log ("///////////////////////////////////////////////////////////////////////////////////////");
+		int count = m_racingLinePoints.Count;
+		for (int i = 0; i < count; i++)
+		{
+			Vector3 previous = m_racingLinePoints[(i + count - 1) % count];
+			Vector3 next = m_racingLinePoints[(i + 1) % count];
+			float curvature = CalculateCurvature(previous, m_racingLinePoints[i], next);
+			float speed = CalculateSpeedMPS(curvature, grip_Coeff);
+			m_racingLineCurvatureSpeedSmoothSpeed.Add(new Vector3(curvature, speed, speed));
+			progressBar = (float)i / count;
+		}
 	}
 
+	/// <summary>
+	/// Lowers each point's smoothed speed until braking can reach every slower point ahead in the
+	/// distance to it.
+	/// </summary>
 	void CalculateSmoothedSpeedOfSpline()
 	{
-
+		int count = m_racingLineCurvatureSpeedSmoothSpeed.Count;
+		float decelleration = -grip_Coeff * 9.81f;
+		float margin = BrakingDistance(0f, 0f, decelleration);
+		for (int i = 0; i < count; i++)
+		{
+			Vector3 data = m_racingLineCurvatureSpeedSmoothSpeed[i];
+			float distance = 0f;
+			for (int k = 1; k < count && distance < BrakingDistance(data.z, 0f, decelleration); k++)
+			{
+				int j = (i + k) % count;
+				distance += (m_racingLinePoints[j] - m_racingLinePoints[(j + count - 1) % count]).magnitude;
+				float slower = m_racingLineCurvatureSpeedSmoothSpeed[j].y;
+				if (slower < data.z && BrakingDistance(data.z, slower, decelleration) > distance)
+				{
+					data.z = Mathf.Sqrt(slower * slower - 2f * decelleration * Mathf.Max(distance - margin, 0f));
+				}
+			}
+			m_racingLineCurvatureSpeedSmoothSpeed[i] = data;
+			progressBar = (float)i / count;
+		}
 	}
 
 	void OnDrawGizmos()
@@ -325,6 +362,13 @@ public class ValtaToSplineData : MonoBehaviour {
 
 	void DrawSplineData()
 	{
+		if (!drawInEditor)
+			return;
+		int count = Mathf.Min(debudDrawLength, m_racingLinePoints.Count - 1);
+		for (int i = 0; i < count; i++)
+		{
+			Debug.DrawLine(m_racingLinePoints[i], m_racingLinePoints[i + 1], Color.green);
+		}
 	}
 
 	void OnDrawGizmosSelected()
@@ -351,9 +395,21 @@ public class ValtaToSplineData : MonoBehaviour {
 		return dist;
 	}
 
+	/// <summary>
+	/// Each point's distance to the left (x) and right (y) edge of the track.
+	/// </summary>
 	void CalculateWidthData(Spline leftSpline, Spline rightSpline)
 	{
+		foreach (Vector3 point in m_racingLinePoints)
+		{
+			m_racingLineWidth.Add(new Vector2(DistanceToSpline(point, leftSpline), DistanceToSpline(point, rightSpline)));
+		}
+	}
 
+	float DistanceToSpline(Vector3 point, Spline spline)
+	{
+		float param = spline.GetClosestPointParam(point, 15, 0f, 1f, 0.01f);
+		return (spline.GetPositionOnSpline(param) - point).magnitude;
 	}
 
 }

@@ -77,6 +77,8 @@ public class Vehicle : MonoBehaviour
 		// example at checkpoints.
 		m_resetPosition.Set(transform.position.x,transform.position.y,transform.position.z);
 		m_vehicle.m_resetPosition = m_resetPosition;
+		// The spawn rotation goes with it, so a reset before any SetReset is a valid pose.
+		m_vehicle.m_resetRotation = transform.rotation;
 		
 	    if(m_EnableSkidMarks)
 		{

@@ -20,9 +20,9 @@ public class VehicleInit : MonoBehaviour
 	public float[]	m_wheelOffset = new float[4];
 	public float[] m_maxBrakeTorque = new float[4];
 	
-	public WheelInit[]	m_wheelInit;
+	public Wheel_Init_SDK[]	m_wheelInit;
 	
-	public SuspensionInit[] m_suspensionInit;
+	public Suspension_Init_SDK[] m_suspensionInit;
 	
 	// * InternalPhysicsLoop is the amount of times to run the internal physics loop *
 	public int		m_internalPhysicsLoop = 12;
@@ -36,21 +36,21 @@ public class VehicleInit : MonoBehaviour
 	public int		m_SDKPhysicsLoop = 18;
 	
 	// * GearboxInit holds the initialisation details of the the vehicles gearbox *
-	public GearboxInit	m_gearboxInit;
+	public Gearbox_Init_SDK	m_gearboxInit;
 	
 	// * EngineInit holds the initialisation details of the the vehicles engine *
-	public EngineInit	m_engineInit;
+	public Engine_Init_SDK	m_engineInit;
 		
 	// * DifferentialInit_Centre is the type of differential to be used for the centre differential *
-	public Main_Differential_Init	m_differentialInit;
+	public Main_Diff_Init_SDK	m_differentialInit;
 		
 	// * TractionControlInit is the type of traction control the vehicle should use *
-	public TractionControl_Init		m_tractionInit;
+	public Traction_Control_Init_SDK		m_tractionInit;
 		
 	// * SteeringInit *    
-	public SteeringInit m_steeringInit;
+	public Steering_Init_SDK m_steeringInit;
 
-	public FlightControlInit m_flightControl;
+	public FlightControl_Init_SDK m_flightControl;
 	
 	// * Car vs plane settings *    
 	public float m_cornerBoost = 2.0f;

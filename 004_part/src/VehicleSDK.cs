@@ -335,6 +335,8 @@ public class VehicleSDK
 			rigidbody.rotation = m_resetRotation;
 			transform.rotation = m_resetRotation;
 			transform.position = m_resetPosition;
+			// A reset is a one-off request: cleared here, or the car stays pinned at the pose.
+			m_Input.m_Reset = false;
 		}
 	}
 	

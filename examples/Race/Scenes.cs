@@ -10,6 +10,7 @@ namespace Race
 		{
 			Host.RegisterScene("Splash", BuildSplash);
 			Host.RegisterScene("GUI", BuildGUI);
+			Vehicles.Register();
 		}
 
 		static void BuildSplash()

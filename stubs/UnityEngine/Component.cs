@@ -14,6 +14,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 
+		// The Unity 4 shortcuts to a component of the same object.
+		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
+		public Renderer renderer { get { return m_gameObject.renderer; } }
+		public AudioSource audio { get { return m_gameObject.audio; } }
+		public Camera camera { get { return m_gameObject.camera; } }
+
 		public string tag
 		{
 			get { return m_gameObject.tag; }

@@ -32,6 +32,12 @@ namespace UnityEngine
 		public Transform transform { get { return m_transform; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 
+		// The Unity 4 shortcuts to a component of this object.
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+
 		public bool activeInHierarchy
 		{
 			get
