@@ -208,6 +208,7 @@ public class AI_Avoidance : MonoBehaviour
                 float approxAvoidCarLength = 5f;
                 float approxAvoidCarWidth = 3.5f;
                 m_Test.m_splinePredition = prozSplinePredition;
+                m_Test.m_relativeSpeed = relativeSpeed;
                 m_Test.m_vehicleLength = approxAvoidCarLength;
                 m_Test.m_vehicleWidth = approxAvoidCarWidth;
                 m_Test.m_worldXDist = worldXDist;

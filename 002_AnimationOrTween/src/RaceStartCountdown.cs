@@ -50,7 +50,7 @@ public class RaceStartCountdown : MonoBehaviour
     // the scaled one-second wait below ends.
     Time.timeScale = 1.0f;
     Messenger<float>.Broadcast(Config.START_RACE_MESSAGE, 1.0f);
-    Messenger<float>.Broadcast(Config.UNFREEZE_CARS, 1.0f);
+    Messenger<float>.Broadcast(Config.UNFREEZE_CARS, 1.0f, MessengerMode.DONT_REQUIRE_LISTENER);
     yield return new WaitForSeconds(1.0f);
     label.text = "";
   }

@@ -1,6 +1,8 @@
-// The host example: it does the engine's part (registers the scenes, runs the frames) and the
-// user's part, which the argument picks:
-//   start   the game starts: the splash screen, then the menu.
+// The host example: it does the engine's part (registers the scenes and assets, runs the frames)
+// and the user's part, which the argument picks:
+//   start    the game starts: the splash screen, then the menu.
+//   single   a single race: the user picks a Super Mini and the track, starts, drives the player's
+//            car, reads the results and presses Continue, back to the menu.
 using System;
 using UnityEngine;
 
@@ -10,6 +12,7 @@ namespace Race
 	{
 		const float k_frame = 0.02f;
 		static int s_level = -1;
+		static bool s_wentWide;
 
 		public static int Main(string[] args)
 		{
@@ -21,24 +24,97 @@ namespace Race
 			case "start":
 				Run(4f);
 				break;
+			case "single":
+				Run(3.5f);
+				StartRace(Config.GameModes.SingleRace);
+				Race();
+				Run(3f);
+				break;
 			default:
-				Console.Error.WriteLine("unknown: " + what + " (try: start)");
+				Console.Error.WriteLine("unknown: " + what + " (try: start, single)");
 				return 1;
 			}
 			return 0;
 		}
 
-		/// Steps frames for that many seconds of real time, telling each level that loads.
+		/// In the menu: picks a Super Mini, the track and the mode, and starts.
+		static void StartRace(Config.GameModes mode)
+		{
+			OverallGameController game = GlobalManager<OverallGameController>.Instance;
+			game.SetSelectedVehicle(Vehicles.SuperMini, "Super Mini", 0, 0);
+			game.SetLevelSelected(Track.Name);
+			game.SetGameMode(mode);
+			Console.WriteLine("[host] user: " + mode + " with " + Vehicles.SuperMini + " on " + Track.Name);
+			game.StartRace();
+			Run(0.1f);
+		}
+
+		/// Drives the player's car until the results offer Continue, reads them and presses it.
+		static void Race()
+		{
+			SingleRaceHUD hud = GameObject.Find("HUD").GetComponent<SingleRaceHUD>();
+			// The race configuration's line-up.
+			foreach (string name in new string[] { "AI_1", "AI_2", "AI_3", "AI_4", "AI_5", "Player_1" })
+			{
+				GameObject car = GameObject.Find(name).GetComponent<LogicInputOutput>().VehicleObject;
+				Console.WriteLine("[host] grid: " + car.name + " (" + GameObject.Find(name).GetComponent<LogicInfo>().teamName + ") at " + car.transform.position);
+			}
+			float shown = 0f;
+			for (float t = 0f; t < 400f && !hud.singleRaceContinueButton.activeSelf; t += k_frame)
+			{
+				Drive();
+				if (Time.time >= shown)
+				{
+					Console.WriteLine("[host] t=" + Time.time.ToString("F1") + " s HUD: lap " + hud.currentLapNo.text + ", position " + hud.currentPosition.text + hud.ordinal.text + ", speed " + hud.speed.text + ", time " + hud.lapTime.text);
+					shown = Time.time + 10f;
+				}
+				Step();
+			}
+			Console.WriteLine("[host] results:");
+			foreach (GameObject row in hud.resultsToDisplaySingle)
+			{
+				UILabel name = row.transform.FindChild("NameLabel").GetComponent<UILabel>();
+				Console.WriteLine("[host]   " + row.name + " " + name.text + " " + row.transform.FindChild("TimeLabel").GetComponent<UILabel>().text + (name.color == Color.green ? " (player)" : ""));
+			}
+			Console.WriteLine("[host] coins earned " + hud.coinsEarned.text + ", total " + hud.totalCoins.text + "; user presses Continue");
+			hud.SendMessage("ContinueButtonPressed");
+		}
+
+		/// The user's hands: steers where the car's own AI would (the vehicle turns left for a
+		/// positive input, the axis is positive right) with the throttle down; the brake assist
+		/// slows for the bends.
+		static void Drive()
+		{
+			GameObject player = GameObject.Find("Player_1");
+			if (!player)
+				return;
+			AI_Input ai = player.transform.FindChild("AIDriverObject").GetComponent<AI_Input>();
+			Host.SetAxis("Horizontal", Mathf.Clamp(-ai.GetSteering(), -1f, 1f));
+			// Once, just past the start line, the user runs wide into the run-off.
+			Vector3 car = player.GetComponent<LogicInputOutput>().VehicleObject.transform.position;
+			if (!s_wentWide && car.z > 5f && car.z < 60f && car.x > Track.Radius - 20f)
+			{
+				Host.SetAxis("Horizontal", 1f);
+				s_wentWide = car.x > Track.Radius + Track.HalfWidth;
+			}
+			Host.SetAxis("Vertical", 1f);
+		}
+
+		/// Steps frames for that many seconds of real time.
 		static void Run(float seconds)
 		{
 			for (float t = 0f; t < seconds; t += k_frame)
+				Step();
+		}
+
+		/// One frame, telling each level that loads.
+		static void Step()
+		{
+			Host.Step(k_frame);
+			if (Application.loadedLevel != s_level)
 			{
-				if (Application.loadedLevel != s_level)
-				{
-					s_level = Application.loadedLevel;
-					Console.WriteLine("[host] t=" + Time.time.ToString("F2") + " s: level " + s_level + " (" + Application.loadedLevelName + ") loaded");
-				}
-				Host.Step(k_frame);
+				s_level = Application.loadedLevel;
+				Console.WriteLine("[host] t=" + Time.time.ToString("F2") + " s: level " + s_level + " (" + Application.loadedLevelName + ") loaded");
 			}
 		}
 	}

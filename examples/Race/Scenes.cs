@@ -1,4 +1,5 @@
-// The engine's part: the scenes the game loads, in build order, built in code.
+// The engine's part: the scenes the game loads, in build order, built in code, and the assets it
+// loads from Resources.
 using UnityEngine;
 
 namespace Race
@@ -9,17 +10,15 @@ namespace Race
 		public static void Register()
 		{
 			Host.RegisterScene("Splash", BuildSplash);
-			Host.RegisterScene("GUI", BuildGUI);
+			Menu.Register();
+			Track.Register();
 			Vehicles.Register();
+			Menu.RegisterLiveries();
 		}
 
 		static void BuildSplash()
 		{
 			new GameObject("Splash").AddComponent<Splash>();
-		}
-
-		static void BuildGUI()
-		{
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace Race
 		{
 			Skidmarks skidmarks = Host.RegisterPrefab("Skidmarks", BuildSkidmarks).GetComponent<Skidmarks>();
 			// Per class: the engine's peak torque (N m) and the final drive.
-			Register(SuperMini, skidmarks, 220f, 4.0f);
+			Register(SuperMini, skidmarks, 220f, 5.5f);
 			Register(MuscleCar, skidmarks, 330f, 3.4f);
 			Register(SuperCar, skidmarks, 380f, 3.3f);
 			Register(FormulaForce, skidmarks, 400f, 3.5f);
