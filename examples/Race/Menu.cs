@@ -1,6 +1,6 @@
 // The engine's part for the menu: scene GUI with what the race needs from the menu (the game's
-// OverallGameController with its inspector values, the single race controller), and the blank
-// scenes BeforeGUI and blank that lead back to it.
+// OverallGameController with its inspector values, the single race and time trial controllers),
+// and the blank scenes BeforeGUI and blank that lead back to it.
 using UnityEngine;
 
 namespace Race
@@ -23,11 +23,13 @@ namespace Race
 			new string[] { Vehicles.FormulaForce, "Formula Force", "FF_Red", "FF_Blue" },
 		};
 
-		/// The livery materials the vehicles name, blank placeholders under Liveries/.
-		public static void RegisterLiveries()
+		/// The livery materials the vehicles name, blank placeholders under Liveries/, and each
+		/// vehicle's time-trial ghost, a car body with no physics.
+		public static void RegisterAssets()
 		{
 			foreach (string[] v in k_vehicles)
 			{
+				Host.RegisterPrefab(v[0] + "_Ghost", root => root.AddComponent<MeshRenderer>());
 				for (int i = 2; i < v.Length; i++)
 				{
 					Material livery = new Material();
@@ -65,6 +67,7 @@ namespace Race
 				vd.className = v[1];
 				vd.liveries = new string[] { v[2], v[3] };
 				vd.liveriesLocked = new bool[] { false, true };
+				vd.timeTrialName = v[0] + "_Ghost";
 				game.vehicles.Add(vd);
 			}
 			game.vehicledclassLocked = new bool[] { false, true, true, true };
@@ -72,6 +75,8 @@ namespace Race
 
 			GameObject singleRace = new GameObject("GameControllerSingleRace");
 			singleRace.AddComponent<FFGameController>().gameMode = Config.GameModes.SingleRace;
+			GameObject timeTrial = new GameObject("GameControllerTimeTrial");
+			timeTrial.AddComponent<FFGameController>().gameMode = Config.GameModes.TimeTrial;
 		}
 
 		static void BuildBlank()

@@ -3,6 +3,8 @@
 //   start    the game starts: the splash screen, then the menu.
 //   single   a single race: the user picks a Super Mini and the track, starts, drives the player's
 //            car, reads the results and presses Continue, back to the menu.
+//   timetrial  the same in time trial: one lap against the saved ghost, if there is one.
+// A second argument sets the folder of the saved game (Application.persistentDataPath).
 using System;
 using UnityEngine;
 
@@ -17,6 +19,8 @@ namespace Race
 		public static int Main(string[] args)
 		{
 			string what = args.Length > 0 ? args[0] : "start";
+			if (args.Length > 1)
+				Host.PersistentDataPath = args[1];
 			Scenes.Register();
 			Host.Start();
 			switch (what)
@@ -25,13 +29,14 @@ namespace Race
 				Run(4f);
 				break;
 			case "single":
+			case "timetrial":
 				Run(3.5f);
-				StartRace(Config.GameModes.SingleRace);
-				Race();
+				StartRace(what == "single" ? Config.GameModes.SingleRace : Config.GameModes.TimeTrial);
+				Race(what == "timetrial");
 				Run(3f);
 				break;
 			default:
-				Console.Error.WriteLine("unknown: " + what + " (try: start, single)");
+				Console.Error.WriteLine("unknown: " + what + " (try: start, single, timetrial)");
 				return 1;
 			}
 			return 0;
@@ -49,50 +54,63 @@ namespace Race
 			Run(0.1f);
 		}
 
-		/// Drives the player's car until the results offer Continue, reads them and presses it.
-		static void Race()
+		/// Drives the player's car until the results show, reads them and presses Continue.
+		static void Race(bool timeTrial)
 		{
 			SingleRaceHUD hud = GameObject.Find("HUD").GetComponent<SingleRaceHUD>();
 			// The race configuration's line-up.
 			foreach (string name in new string[] { "AI_1", "AI_2", "AI_3", "AI_4", "AI_5", "Player_1" })
 			{
+				if (!GameObject.Find(name))
+					continue;
 				GameObject car = GameObject.Find(name).GetComponent<LogicInputOutput>().VehicleObject;
 				Console.WriteLine("[host] grid: " + car.name + " (" + GameObject.Find(name).GetComponent<LogicInfo>().teamName + ") at " + car.transform.position);
 			}
+			UIPanel timeTrialResults = hud.resultsTimeTrial.GetComponent<UIPanel>();
 			float shown = 0f;
-			for (float t = 0f; t < 400f && !hud.singleRaceContinueButton.activeSelf; t += k_frame)
+			for (float t = 0f; t < 400f && !hud.singleRaceContinueButton.activeSelf && timeTrialResults.alpha < 1f; t += k_frame)
 			{
-				Drive();
+				Drive(timeTrial);
 				if (Time.time >= shown)
 				{
-					Console.WriteLine("[host] t=" + Time.time.ToString("F1") + " s HUD: lap " + hud.currentLapNo.text + ", position " + hud.currentPosition.text + hud.ordinal.text + ", speed " + hud.speed.text + ", time " + hud.lapTime.text);
-					shown = Time.time + 10f;
+					Console.WriteLine("[host] t=" + Time.time.ToString("F1") + " s HUD: lap " + hud.currentLapNo.text + ", position " + hud.currentPosition.text + hud.ordinal.text + ", speed " + hud.speed.text + ", time " + hud.lapTime.text + (timeTrial ? ", gap " + hud.timetrialDiffTime.text : ""));
+					shown = Time.time + (timeTrial ? 5f : 10f);
 				}
 				Step();
 			}
-			Console.WriteLine("[host] results:");
-			foreach (GameObject row in hud.resultsToDisplaySingle)
+			if (timeTrial)
 			{
-				UILabel name = row.transform.FindChild("NameLabel").GetComponent<UILabel>();
-				Console.WriteLine("[host]   " + row.name + " " + name.text + " " + row.transform.FindChild("TimeLabel").GetComponent<UILabel>().text + (name.color == Color.green ? " (player)" : ""));
+				Console.WriteLine("[host] results: " + (hud.timeTrialFastestLapLabel.alpha == 1f ? "fastest lap" : "try again") + ", your time " + hud.timeTrialFastestLapValueLabel.text + ", record " + hud.timeTrialRecordValueLabel.text);
 			}
-			Console.WriteLine("[host] coins earned " + hud.coinsEarned.text + ", total " + hud.totalCoins.text + "; user presses Continue");
+			else
+			{
+				Console.WriteLine("[host] results:");
+				foreach (GameObject row in hud.resultsToDisplaySingle)
+				{
+					UILabel name = row.transform.FindChild("NameLabel").GetComponent<UILabel>();
+					Console.WriteLine("[host]   " + row.name + " " + name.text + " " + row.transform.FindChild("TimeLabel").GetComponent<UILabel>().text + (name.color == Color.green ? " (player)" : ""));
+				}
+				Console.WriteLine("[host] coins earned " + hud.coinsEarned.text + ", total " + hud.totalCoins.text);
+			}
+			Console.WriteLine("[host] user presses Continue");
 			hud.SendMessage("ContinueButtonPressed");
 		}
 
 		/// The user's hands: steers where the car's own AI would (the vehicle turns left for a
 		/// positive input, the axis is positive right) with the throttle down; the brake assist
 		/// slows for the bends.
-		static void Drive()
+		static void Drive(bool timeTrial)
 		{
 			GameObject player = GameObject.Find("Player_1");
 			if (!player)
 				return;
 			AI_Input ai = player.transform.FindChild("AIDriverObject").GetComponent<AI_Input>();
 			Host.SetAxis("Horizontal", Mathf.Clamp(-ai.GetSteering(), -1f, 1f));
-			// Once, just past the start line, the user runs wide into the run-off.
+			// Once, just past the start line, the user runs wide into the run-off; not when chasing
+			// a time trial ghost.
 			Vector3 car = player.GetComponent<LogicInputOutput>().VehicleObject.transform.position;
-			if (!s_wentWide && car.z > 5f && car.z < 60f && car.x > Track.Radius - 20f)
+			GhostManager ghost = timeTrial ? (GhostManager)UnityEngine.Object.FindObjectOfType(typeof(GhostManager)) : null;
+			if (!s_wentWide && !(ghost && ghost.replayObject) && car.z > 5f && car.z < 60f && car.x > Track.Radius - 20f)
 			{
 				Host.SetAxis("Horizontal", 1f);
 				s_wentWide = car.x > Track.Radius + Track.HalfWidth;

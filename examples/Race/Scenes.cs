@@ -13,7 +13,7 @@ namespace Race
 			Menu.Register();
 			Track.Register();
 			Vehicles.Register();
-			Menu.RegisterLiveries();
+			Menu.RegisterAssets();
 		}
 
 		static void BuildSplash()
