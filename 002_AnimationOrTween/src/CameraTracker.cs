@@ -21,9 +21,9 @@ public class CameraTracker : MonoBehaviour
 			//If we don't have the object yet, search for it by the tracked vehicle number
 			if (!cameraTarget)
 			{
-				// Target 2 looks up "Player2_Vehicle". The search repeats each frame until the
+				// Target 2 looks up "Player_2_Vehicle". The search repeats each frame until the
 				// object is found.
-				string findTarget = "Player" + trackVehichleNo.ToString () + "_Vehicle";
+				string findTarget = "Player_" + trackVehichleNo.ToString () + "_Vehicle";
 				cameraTarget = GameObject.Find (findTarget);
 			}
 			transform.LookAt(cameraTarget.transform.position);

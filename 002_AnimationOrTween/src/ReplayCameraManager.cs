@@ -48,11 +48,11 @@ public class ReplayCameraManager : MonoBehaviour {
 	void Update ()
     {
         // The vehicle is looked up by name until one is found, e.g. trackVehicleNo 2 gives
-        // "Player2_Vehicle". The VehicleCameras holder is then parented to it and zeroed, so the
+        // "Player_2_Vehicle". The VehicleCameras holder is then parented to it and zeroed, so the
         // mounted cameras move with it.
         if(!vehicleToTrack)
         {
-            string name = "Player" + trackVehicleNo.ToString() + "_Vehicle";
+            string name = "Player_" + trackVehicleNo.ToString() + "_Vehicle";
             vehicleToTrack = GameObject.Find(name);
             GameObject g = transform.FindChild("VehicleCameras").gameObject;
             g.transform.parent = vehicleToTrack.transform;

@@ -1,6 +1,8 @@
-// The engine's part for the menu: scene GUI with what the race needs from the menu (the game's
-// OverallGameController with its inspector values, the single race and time trial controllers),
-// and the blank scenes BeforeGUI and blank that lead back to it.
+// The engine's part for the menu: scene GUI with what the code looks up there (the game's
+// OverallGameController with its inspector values, the single race, time trial and championship
+// controllers, the main menu, garage, pop-ups, billing and music), the blank scenes BeforeGUI and
+// blank that lead back to it, and the championship's other tracks.
+using System.Linq;
 using UnityEngine;
 
 namespace Race
@@ -12,6 +14,16 @@ namespace Race
 			Host.RegisterScene("GUI", BuildGUI);
 			Host.RegisterScene("BeforeGUI", BuildBlank);
 			Host.RegisterScene("blank", BuildBlank);
+		}
+
+		/// The tracks in championship order; a class races the first 7, 8, 9 or 10 (the screen's list).
+		public static readonly string[] Tracks = { Track.Name, "Abu_Dhabi", "Russia_Stripped", "Florida_Short", "Bahrain", "Canada", "Hungary", "Japan", "LasVegas", "Salzburg" };
+
+		/// Every other track the championship loads by name: the one track scene.
+		public static void RegisterTracks()
+		{
+			foreach (string name in Tracks.Skip(1))
+				Host.RegisterScene(name, Track.Build);
 		}
 
 		/// The vehicles of the garage: prefab, class, livery materials.
@@ -77,6 +89,71 @@ namespace Race
 			singleRace.AddComponent<FFGameController>().gameMode = Config.GameModes.SingleRace;
 			GameObject timeTrial = new GameObject("GameControllerTimeTrial");
 			timeTrial.AddComponent<FFGameController>().gameMode = Config.GameModes.TimeTrial;
+
+			GameObject mainMenu = new GameObject("MainMenu");
+			mainMenu.tag = "MainMenu";
+			GameObject garage = new GameObject("Garage");
+			garage.tag = "TheGarage";
+			singleRace.GetComponent<FFGameController>().garage = garage;
+			timeTrial.GetComponent<FFGameController>().garage = garage;
+			FFGameMenu menu = new GameObject("GameMenuStuff").AddComponent<FFGameMenu>();
+			menu.unlockWindow = Track.Child(menu.gameObject, "UnlockWindow", Vector3.zero);
+			menu.unlockLabel = Track.Widget<UILabel>(menu.unlockWindow, "UnlockLabel");
+			menu.unlockWindow.SetActive(false);
+			new GameObject("UnibillFF").AddComponent<FFUnibill>();
+			new GameObject("BackgroundMusic").AddComponent<BackgroundMusic>().audioTrackName = "MenuMusic";
+			BuildChampionship(mainMenu, garage);
+		}
+
+		/// FFChampionship with every panel, label, sprite, button and tweener it names; the
+		/// standings rows sit under the second round panel.
+		static void BuildChampionship(GameObject mainMenu, GameObject garage)
+		{
+			FFChampionship champ = new GameObject("GameControllerChampionship").AddComponent<FFChampionship>();
+			champ.chanpionshipOrderClass1 = Tracks.Take(7).ToArray();
+			champ.chanpionshipOrderClass2 = Tracks.Take(8).ToArray();
+			champ.chanpionshipOrderClass3 = Tracks.Take(9).ToArray();
+			champ.chanpionshipOrderClass4 = Tracks.Take(10).ToArray();
+			champ.mainHub = Track.Child(mainMenu, "MainHub", Vector3.zero);
+			champ.gameModeTransform = Track.Child(mainMenu, "GameMode", Vector3.zero);
+			champ.anchors = new GameObject[] { Track.Child(mainMenu, "AnchorGameMode", Vector3.zero), Track.Child(mainMenu, "AnchorLevelSelect", Vector3.zero) };
+			champ.garageObj = garage;
+			champ.garageUIPanel = Track.Widget<UIPanel>(garage, "GarageUIPanel").gameObject;
+			champ.uiCamera = Track.Widget<Camera>(champ.gameObject, "UICamera");
+			GameObject anchor = champ.anchorChampionship = Track.Child(champ.gameObject, "AnchorChampionship", Vector3.zero);
+			champ.vehicleClassLabel = Track.Widget<UILabel>(anchor, "VehicleClass");
+			champ.vehicleClassesChamp = new UISprite[4];
+			champ.championshipRndNumbers = new UILabel[10];
+			champ.championshipRndNames = new UILabel[10];
+			for (int i = 0; i < 10; i++)
+			{
+				if (i < 4)
+					champ.vehicleClassesChamp[i] = Track.Widget<UISprite>(anchor, "Class_" + (i + 1));
+				champ.championshipRndNumbers[i] = Track.Widget<UILabel>(anchor, "TrackNumber_" + (i + 1));
+				champ.championshipRndNames[i] = Track.Widget<UILabel>(anchor, "TrackName_" + (i + 1));
+			}
+			champ.championshipRndPanels = new GameObject[2];
+			for (int i = 0; i < 2; i++)
+			{
+				champ.championshipRndPanels[i] = Track.Widget<UIPanel>(anchor, "ChampionshipRound_" + (i + 1)).gameObject;
+				Track.Widget<UITweener>(champ.championshipRndPanels[i], "Tween");
+			}
+			GameObject round = champ.championshipRndPanels[1];
+			champ.championshipRoundLabel = Track.Widget<UILabel>(round, "RoundLabel");
+			champ.pointsChampionshipObject = Track.Child(round, "PointsChampionship", Vector3.zero);
+			for (int i = 1; i <= 6; i++)
+			{
+				GameObject row = Track.Child(champ.pointsChampionshipObject, "ResultsChamp_" + i, Vector3.zero);
+				Track.Widget<UILabel>(row, "PosLabel").text = i.ToString();
+				Track.Widget<UILabel>(row, "NameLabel");
+				Track.Widget<UILabel>(row, "PointsLabel");
+			}
+			champ.nextButton1 = Track.Widget<UIImageButton>(anchor, "NextButton1").gameObject;
+			champ.nextButton2 = Track.Widget<UIImageButton>(anchor, "NextButton2").gameObject;
+			champ.backButton1 = Track.Widget<UIImageButton>(anchor, "BackButton1").gameObject;
+			champ.champTrophyPanel = Track.Widget<UIPanel>(champ.gameObject, "ChampTrophyPanel").gameObject;
+			champ.champTrophyCarClass = Track.Widget<UILabel>(champ.champTrophyPanel, "CarClass");
+			champ.champTrophyPanel.SetActive(false);
 		}
 
 		static void BuildBlank()

@@ -3,9 +3,16 @@
 //   start    the game starts: the splash screen, then the menu.
 //   single   a single race: the user picks a Super Mini and the track, starts, drives the player's
 //            car, reads the results and presses Continue, back to the menu.
+//            Once in the race it pauses, sets the vehicle options and tilt, and continues.
 //   timetrial  the same in time trial: one lap against the saved ghost, if there is one.
+//   championship  the user picks a Super Mini and starts its championship (or resumes the saved
+//            round), races each round, presses Continue and reads the standings, to the final ones.
+//   obb      the game starts on a device whose expansion folder holds the main OBB file: the OBB
+//            screen, then the menu.
 // A second argument sets the folder of the saved game (Application.persistentDataPath).
 using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Race
@@ -15,6 +22,7 @@ namespace Race
 		const float k_frame = 0.02f;
 		static int s_level = -1;
 		static bool s_wentWide;
+		static bool s_paused;
 
 		public static int Main(string[] args)
 		{
@@ -35,23 +43,90 @@ namespace Race
 				Race(what == "timetrial");
 				Run(3f);
 				break;
+			case "championship":
+				Run(3.5f);
+				Championship();
+				break;
+			case "obb":
+				string folder = Path.Combine(Path.GetTempPath(), "race-obb");
+				Directory.CreateDirectory(folder);
+				File.WriteAllText(Path.Combine(folder, "main.1.com.example.race.obb"), "");
+				GooglePlayDownloader.ExpansionFolder = folder;
+				Console.WriteLine("[host] device: expansion folder " + folder + " with the main OBB");
+				Host.LoadScene("DownloadObb");
+				Run(5.5f);
+				break;
 			default:
-				Console.Error.WriteLine("unknown: " + what + " (try: start, single, timetrial)");
+				Console.Error.WriteLine("unknown: " + what + " (try: start, single, timetrial, championship, obb)");
 				return 1;
 			}
 			return 0;
 		}
 
 		/// In the menu: picks a Super Mini, the track and the mode, and starts.
-		static void StartRace(Config.GameModes mode)
+		public static void StartRace(Config.GameModes mode)
 		{
 			OverallGameController game = GlobalManager<OverallGameController>.Instance;
 			game.SetSelectedVehicle(Vehicles.SuperMini, "Super Mini", 0, 0);
 			game.SetLevelSelected(Track.Name);
 			game.SetGameMode(mode);
+			s_wentWide = false;
 			Console.WriteLine("[host] user: " + mode + " with " + Vehicles.SuperMini + " on " + Track.Name);
 			game.StartRace();
 			Run(0.1f);
+		}
+
+		/// In the menu: picks a Super Mini and starts its championship, or resumes the saved round;
+		/// races each round, Continue, and reads the standings, until the final standings.
+		static void Championship()
+		{
+			OverallGameController game = GlobalManager<OverallGameController>.Instance;
+			Console.WriteLine("[host] loaded: coins " + game.coins + ", classes locked " + string.Join(" ", game.vehicledclassLocked) + ", Super Mini round " + game.championshipRoundClass[0] + ", points " + string.Join(" ", game.champPlayers.Select(p => p.pointsClass[0])));
+			game.SetSelectedVehicle(Vehicles.SuperMini, "Super Mini", 0, 0);
+			game.gameObject.SendMessage("SetGameModeChamptionshipRace");
+			game.StartRace();
+			FFChampionship champ = GameObject.Find("GameControllerChampionship").GetComponent<FFChampionship>();
+			if (game.championshipRound == 1)
+			{
+				Console.WriteLine("[host] user: starts a Super Mini championship");
+				champ.SendMessage("StartChampionship");
+			}
+			do
+			{
+				Console.WriteLine("[host] user: starts round " + game.championshipRound + " (" + champ.chanpionshipOrderClass1[game.championshipRound - 1] + ")");
+				champ.SendMessage("StartChampionshipRound");
+				Run(0.1f);
+				Race(false);
+				Run(1f);
+				champ = GameObject.Find("GameControllerChampionship").GetComponent<FFChampionship>();
+				Console.WriteLine("[host] standings, " + champ.championshipRoundLabel.text + ":");
+				foreach (Transform row in champ.pointsChampionshipObject.transform)
+					Console.WriteLine("[host]   " + row.name + " " + row.FindChild("NameLabel").GetComponent<UILabel>().text + " " + row.FindChild("PointsLabel").GetComponent<UILabel>().text);
+			}
+			while (champ.nextButton1.activeSelf);
+			FFGameMenu menu = GameObject.Find("GameMenuStuff").GetComponent<FFGameMenu>();
+			Console.WriteLine("[host] trophy: " + (champ.champTrophyPanel.activeSelf ? champ.champTrophyCarClass.text : "none") + ", classes locked " + string.Join(" ", game.vehicledclassLocked) + ", unlock window: " + (menu.unlockWindow.activeSelf ? menu.unlockLabel.text : "hidden"));
+		}
+
+		/// Once in a single race: the user pauses, turns the brake assist on at a set strength and
+		/// tilt on in the vehicle options, and continues.
+		static void Pause(SingleRaceHUD hud)
+		{
+			s_paused = true;
+			hud.SendMessage("PauseButtonPressed");
+			float paused = Time.time;
+			Run(1f);
+			Console.WriteLine("[host] user pauses: time scale " + Time.timeScale + ", game time still " + (Time.time == paused) + ", VEH bus muted " + MasterAudio.GrabBusByName("VEH").isMuted);
+			hud.SendMessage("PauseMenuVehicleOptionsButtonPressed");
+			hud.brakeAssistState.value = 1f;
+			hud.brakeAssistValue.value = 0.6f;
+			hud.buttonTiltSlider.value = 1f;
+			hud.OnSliderChangeTilt();
+			hud.SendMessage("PauseMenuVehicleOptionsBackButtonPressed");
+			LogicInputOutput io = GameObject.Find("Player_1").GetComponent<LogicInputOutput>();
+			Console.WriteLine("[host] options: auto brake " + io.m_UseAutoBrake + " at " + io.m_autobrakeValue + ", tilt " + GlobalManager<OverallGameController>.Instance.tilt);
+			hud.SendMessage("PauseMenuContinueButtonPressed");
+			Console.WriteLine("[host] user continues: time scale " + Time.timeScale + ", VEH bus muted " + MasterAudio.GrabBusByName("VEH").isMuted);
 		}
 
 		/// Drives the player's car until the results show, reads them and presses Continue.
@@ -70,6 +145,8 @@ namespace Race
 			float shown = 0f;
 			for (float t = 0f; t < 400f && !hud.singleRaceContinueButton.activeSelf && timeTrialResults.alpha < 1f; t += k_frame)
 			{
+				if (!s_paused && hud.pauseButton.activeSelf && Time.time > 20f && GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.SingleRace)
+					Pause(hud);
 				Drive(timeTrial);
 				if (Time.time >= shown)
 				{
@@ -99,8 +176,9 @@ namespace Race
 		/// The user's hands: steers where the car's own AI would (the vehicle turns left for a
 		/// positive input, the axis is positive right) with the throttle down; the brake assist
 		/// slows for the bends.
-		static void Drive(bool timeTrial)
+		public static void Drive(bool timeTrial)
 		{
+			TrackSide.User();
 			GameObject player = GameObject.Find("Player_1");
 			if (!player)
 				return;

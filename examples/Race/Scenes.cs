@@ -14,6 +14,14 @@ namespace Race
 			Track.Register();
 			Vehicles.Register();
 			Menu.RegisterAssets();
+			Menu.RegisterTracks();
+			Host.RegisterScene("DownloadObb", BuildObb);
+		}
+
+		/// The OBB screen: the game's start on a device with expansion files.
+		static void BuildObb()
+		{
+			new GameObject("DownloadObb").AddComponent<DownloadObbExample>();
 		}
 
 		static void BuildSplash()

@@ -24,11 +24,13 @@ namespace Race
 			Spline spline = new GameObject(name).AddComponent<Spline>();
 			spline.closed = true;
 			List<Vector3> nodes = new List<Vector3>();
-			for (float z = -Straight / 2; z < Straight / 2; z += 30f)
+			// Nodes every 7.5 degrees round the bends, and as far apart along the straights.
+			float step = Straight / (int)(Straight / (radius * 7.5f * Mathf.Deg2Rad) + 0.5f);
+			for (float z = -Straight / 2; z < Straight / 2 - 0.1f; z += step)
 				nodes.Add(new Vector3(radius, 0f, z));
 			for (float a = 0f; a < 180f; a += 7.5f)
 				nodes.Add(new Vector3(radius * Mathf.Cos(a * Mathf.Deg2Rad), 0f, Straight / 2 + radius * Mathf.Sin(a * Mathf.Deg2Rad)));
-			for (float z = Straight / 2; z > -Straight / 2; z -= 30f)
+			for (float z = Straight / 2; z > -Straight / 2 + 0.1f; z -= step)
 				nodes.Add(new Vector3(-radius, 0f, z));
 			for (float a = 180f; a < 360f; a += 7.5f)
 				nodes.Add(new Vector3(radius * Mathf.Cos(a * Mathf.Deg2Rad), 0f, -Straight / 2 + radius * Mathf.Sin(a * Mathf.Deg2Rad)));
@@ -37,7 +39,7 @@ namespace Race
 			return spline;
 		}
 
-		static void Build()
+		internal static void Build()
 		{
 			Box("Ground", new Vector3(0f, -0.5f, 0f), new Vector3(2000f, 1f, 2000f), false).layer = 11;
 			// A tunnel roof over the -x straight.
@@ -85,6 +87,7 @@ namespace Race
 			countdown.AddComponent<RaceStartCountdown>();
 
 			BuildHUD();
+			TrackSide.Build();
 		}
 
 		/// Every panel, label, slider and button SingleRaceHUD names; art is not drawn.
@@ -167,12 +170,12 @@ namespace Race
 			return go;
 		}
 
-		static T Widget<T>(GameObject parent, string name) where T : Component
+		internal static T Widget<T>(GameObject parent, string name) where T : Component
 		{
 			return Child(parent, name, Vector3.zero).AddComponent<T>();
 		}
 
-		static GameObject Child(GameObject parent, string name, Vector3 position)
+		internal static GameObject Child(GameObject parent, string name, Vector3 position)
 		{
 			GameObject go = new GameObject(name);
 			if (parent != null)

@@ -1,46 +1,24 @@
-// J14: the racing line bake on a stadium-shaped loop.
-using System.Collections.Generic;
+// J14: the racing line bake on a loop like the example track's, with tighter bends.
 using UnityEngine;
 using Xunit;
+using Track = Race.Track;
 
 namespace Game.Tests
 {
 	public class RacingLineTests : World
 	{
-		const float Radius = 30f, Straight = 100f, HalfWidth = 5f;
-
-		/// A closed spline round a stadium: up the +x straight, round the far bend, down the -x side.
-		static Spline Stadium(float radius)
-		{
-			Spline spline = new GameObject("spline").AddComponent<Spline>();
-			spline.closed = true;
-			List<Vector3> nodes = new List<Vector3>();
-			for (float z = -Straight / 2; z < Straight / 2; z += 10f)
-				nodes.Add(new Vector3(radius, 0f, z));
-			for (float a = 0f; a < 180f; a += 15f)
-				nodes.Add(new Vector3(radius * Mathf.Cos(a * Mathf.Deg2Rad), 0f, Straight / 2 + radius * Mathf.Sin(a * Mathf.Deg2Rad)));
-			for (float z = Straight / 2; z > -Straight / 2; z -= 10f)
-				nodes.Add(new Vector3(-radius, 0f, z));
-			for (float a = 180f; a < 360f; a += 15f)
-				nodes.Add(new Vector3(radius * Mathf.Cos(a * Mathf.Deg2Rad), 0f, -Straight / 2 + radius * Mathf.Sin(a * Mathf.Deg2Rad)));
-			foreach (Vector3 p in nodes)
-			{
-				Transform node = new GameObject("node").transform;
-				node.parent = spline.transform;
-				node.position = p;
-			}
-			return spline;
-		}
+		const float Radius = 40f;
 
 		[Fact]
 		public void BakeSamplesTheLineWithSpeedsAndWidths()
 		{
 			new GameObject("StartEnd").transform.position = new Vector3(Radius, 0f, 0f);
 			ValtaToSplineData data = new GameObject("line").AddComponent<ValtaToSplineData>();
-			data.CreateSplineData(Stadium(Radius), Stadium(Radius - HalfWidth), Stadium(Radius + HalfWidth));
+			data.CreateSplineData(Track.Stadium("centre", Radius), Track.Stadium("left", Radius - Track.HalfWidth), Track.Stadium("right", Radius + Track.HalfWidth));
 
+			// Two straights and a circle of points about a metre apart.
 			int n = data.GetLength();
-			Assert.InRange(n, 370, 390);
+			Assert.InRange(n, 540, 560);
 			Assert.Equal(n, data.m_racingLineOrientation.Count);
 			Assert.Equal(n, data.m_racingLineCurvatureSpeedSmoothSpeed.Count);
 			Assert.Equal(n, data.m_racingLineWidth.Count);
@@ -56,20 +34,22 @@ namespace Game.Tests
 			}
 			Assert.True(seams <= 1);
 
+			float slowest = float.MaxValue;
 			for (int i = 0; i < n; i++)
 			{
 				Vector3 speeds = data.GetCurvatureSpeedAndSmoothSpeed(i);
 				Assert.True(speeds.z <= speeds.y);
-				Assert.InRange(data.GetWidth(i).x, HalfWidth - 0.5f, HalfWidth + 0.5f);
-				Assert.InRange(data.GetWidth(i).y, HalfWidth - 0.5f, HalfWidth + 0.5f);
+				slowest = Mathf.Min(slowest, speeds.y);
+				Assert.InRange(data.GetWidth(i).x, Track.HalfWidth - 0.5f, Track.HalfWidth + 0.5f);
+				Assert.InRange(data.GetWidth(i).y, Track.HalfWidth - 0.5f, Track.HalfWidth + 0.5f);
 			}
 
 			Vector3 straight = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(Radius, 0f, 0f)));
-			Vector3 bend = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(0f, 0f, Straight / 2 + Radius)));
-			Vector3 beforeBend = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(Radius, 0f, Straight / 2 - 10f)));
+			Vector3 bend = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(0f, 0f, Track.Straight / 2 + Radius)));
+			Vector3 beforeBend = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(Radius, 0f, Track.Straight / 2 - 10f)));
 			Assert.True(bend.y < straight.y / 10f);
 			// Ten metres before the bend the car must already be slowing for it.
-			Assert.True(beforeBend.z < beforeBend.y && beforeBend.z > bend.z);
+			Assert.True(beforeBend.z < beforeBend.y && beforeBend.z > slowest);
 		}
 	}
 }
