@@ -44,9 +44,7 @@ namespace Race
 				Host.RegisterPrefab(v[0] + "_Ghost", root => root.AddComponent<MeshRenderer>());
 				for (int i = 2; i < v.Length; i++)
 				{
-					Material livery = new Material();
-					livery.name = v[i];
-					Host.RegisterResource("Liveries/" + v[i], livery);
+					Host.RegisterResource("Liveries/" + v[i], Track.Mat(v[i]));
 				}
 			}
 		}

@@ -136,10 +136,11 @@ namespace Race
 			// The race configuration's line-up.
 			foreach (string name in new string[] { "AI_1", "AI_2", "AI_3", "AI_4", "AI_5", "Player_1" })
 			{
-				if (!GameObject.Find(name))
+				GameObject logic = GameObject.Find(name);
+				if (!logic)
 					continue;
-				GameObject car = GameObject.Find(name).GetComponent<LogicInputOutput>().VehicleObject;
-				Console.WriteLine("[host] grid: " + car.name + " (" + GameObject.Find(name).GetComponent<LogicInfo>().teamName + ") at " + car.transform.position);
+				GameObject car = logic.GetComponent<LogicInputOutput>().VehicleObject;
+				Console.WriteLine("[host] grid: " + car.name + " (" + logic.GetComponent<LogicInfo>().teamName + ") at " + car.transform.position);
 			}
 			UIPanel timeTrialResults = hud.resultsTimeTrial.GetComponent<UIPanel>();
 			float shown = 0f;

@@ -141,10 +141,8 @@ namespace Race
 			root.AddComponent<LogicInfo>();
 			root.AddComponent<AI_GetNearestSplinePoint>();
 			BreakLightController lights = root.AddComponent<BreakLightController>();
-			lights.lightOnMaterial = new Material();
-			lights.lightOnMaterial.name = "BrakeLightOn";
-			lights.lightOffMaterial = new Material();
-			lights.lightOffMaterial.name = "BrakeLightOff";
+			lights.lightOnMaterial = Mat("BrakeLightOn");
+			lights.lightOffMaterial = Mat("BrakeLightOff");
 
 			GameObject ai = Child(root, "AIDriverObject", Vector3.zero);
 			ai.AddComponent<AI_Input>();
@@ -160,7 +158,7 @@ namespace Race
 			return new Vector3(2f * HalfWidth + 6f, 4f, 2f);
 		}
 
-		static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger, float yaw = 0f)
+		internal static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger, float yaw = 0f)
 		{
 			GameObject go = Child(null, name, position);
 			go.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
@@ -175,13 +173,22 @@ namespace Race
 			return Child(parent, name, Vector3.zero).AddComponent<T>();
 		}
 
+		/// A new object at that position in its parent's space.
 		internal static GameObject Child(GameObject parent, string name, Vector3 position)
 		{
 			GameObject go = new GameObject(name);
 			if (parent != null)
 				go.transform.parent = parent.transform;
-			go.transform.position = position;
+			go.transform.localPosition = position;
 			return go;
+		}
+
+		/// A blank placeholder material.
+		internal static Material Mat(string name)
+		{
+			Material m = new Material();
+			m.name = name;
+			return m;
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace Race
 		static void BuildSkidmarks(GameObject root)
 		{
 			root.AddComponent<Skidmarks>();
-			ParticleEmitter smoke = Child(root, "SkidSmoke", Vector3.zero).AddComponent<ParticleEmitter>();
+			ParticleEmitter smoke = Track.Child(root, "SkidSmoke", Vector3.zero).AddComponent<ParticleEmitter>();
 			smoke.minEmission = 20f;
 			smoke.maxEmission = 30f;
 			smoke.minEnergy = 1f;
@@ -161,26 +161,18 @@ namespace Race
 			typeof(Vehicle).GetField("m_skidmarks", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(vehicle, skidmarks);
 			root.AddComponent<VehicleNewSoundController>();
 
-			Child(root, "Body", new Vector3(0f, 0.25f, 0f)).AddComponent<MeshRenderer>();
-			GameObject breaklight = Child(root, "Breaklight", new Vector3(0f, 0.4f, -2f));
+			Track.Child(root, "Body", new Vector3(0f, 0.25f, 0f)).AddComponent<MeshRenderer>();
+			GameObject breaklight = Track.Child(root, "Breaklight", new Vector3(0f, 0.4f, -2f));
 			breaklight.AddComponent<MeshRenderer>();
 			root.AddComponent<BreaklightObject>().breaklightObject = breaklight;
 			string[] wheels = { "Wheel_FL", "Wheel_FR", "Wheel_RL", "Wheel_RR" };
 			vehicle.m_WheelTransforms = new Transform[4];
 			for (int i = 0; i < 4; i++)
 			{
-				vehicle.m_WheelTransforms[i] = Child(root, wheels[i], init.m_suspensionPos[i] - new Vector3(0f, 0.35f, 0f)).transform;
+				vehicle.m_WheelTransforms[i] = Track.Child(root, wheels[i], init.m_suspensionPos[i] - new Vector3(0f, 0.35f, 0f)).transform;
 				vehicle.m_WheelTransforms[i].gameObject.AddComponent<MeshRenderer>();
 			}
-			Child(root, "BlobShadow", Vector3.zero).AddComponent<BlobShadowController>();
-		}
-
-		static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.parent = parent.transform;
-			child.transform.localPosition = localPosition;
-			return child;
+			Track.Child(root, "BlobShadow", Vector3.zero).AddComponent<BlobShadowController>();
 		}
 	}
 }
