@@ -22,7 +22,7 @@ public static class BroadcasterInner
 		Delegate d = tableName[eventName];
 		if (d != null && d.GetType() != listenerBeingAdded.GetType())
 		{
-			throw new InvalidOperationException(string.Format("Attempting to add listener with inconsistent signature for event {0}. Current listeners have type {1} and listener being added has type {2}", eventName, d.GetType().Name, listenerBeingAdded.GetType().Name));
+			throw new InvalidOperationException(string.Format("Event {0} already has listeners of type {1}; a listener of type {2} cannot join them.", eventName, d.GetType().Name, listenerBeingAdded.GetType().Name));
 		}
 	}
 
@@ -31,15 +31,15 @@ public static class BroadcasterInner
 		Delegate d;
 		if (!tableName.TryGetValue(eventName, out d))
 		{
-			throw new InvalidOperationException(string.Format("Attempting to remove listener for event {0} but Broadcaster doesn't know about this event.", eventName));
+			throw new InvalidOperationException(string.Format("Event {0} is not in the table, so no listener can be removed from it.", eventName));
 		}
 		if (d == null)
 		{
-			throw new InvalidOperationException(string.Format("Attempting to remove listener for event {0} but current listener is null.", eventName));
+			throw new InvalidOperationException(string.Format("Event {0} has no listener left to remove.", eventName));
 		}
 		if (d.GetType() != listenerBeingRemoved.GetType())
 		{
-			throw new InvalidOperationException(string.Format("Attempting to remove listener with inconsistent signature for event {0}. Current listeners have type {1} and listener being removed has type {2}", eventName, d.GetType().Name, listenerBeingRemoved.GetType().Name));
+			throw new InvalidOperationException(string.Format("Event {0} has listeners of type {1}; a listener of type {2} is not among them.", eventName, d.GetType().Name, listenerBeingRemoved.GetType().Name));
 		}
 	}
 
@@ -58,12 +58,12 @@ public static class BroadcasterInner
 	{
 		if (messageType == TypeOfMessage.requireReceiver && !tableName.ContainsKey(eventName))
 		{
-			throw new InvalidOperationException(string.Format("Sending event {0} but no listener found.", eventName));
+			throw new InvalidOperationException(string.Format("Event {0} was sent and nobody listens for it.", eventName));
 		}
 	}
 
 	public static Exception GenerateMessageException(string eventName)
 	{
-		return new InvalidOperationException(string.Format("Sending event {0} but listeners have a different signature than the sender.", eventName));
+		return new InvalidOperationException(string.Format("Event {0} was sent with arguments that its listeners do not take.", eventName));
 	}
 }

@@ -16,7 +16,7 @@ static internal class MessengerInternal
 		eventTable.TryGetValue(eventType, out d);
 		if (d != null && d.GetType() != listenerBeingAdded.GetType())
 		{
-			throw new InvalidOperationException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
+			throw new InvalidOperationException(string.Format("Message {0} already has listeners of type {1}; a listener of type {2} cannot join them.", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
 		}
 		eventTable[eventType] = Delegate.Combine(d, listenerBeingAdded);
 	}
@@ -26,11 +26,11 @@ static internal class MessengerInternal
 		Delegate d;
 		if (!eventTable.TryGetValue(eventType, out d))
 		{
-			throw new InvalidOperationException(string.Format("Attempting to remove listener for type {0} but Messenger doesn't know about this event type.", eventType));
+			throw new InvalidOperationException(string.Format("Message {0} has no listeners, so none can be removed.", eventType));
 		}
 		if (d.GetType() != listenerBeingRemoved.GetType())
 		{
-			throw new InvalidOperationException(string.Format("Attempting to remove listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being removed has type {2}", eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
+			throw new InvalidOperationException(string.Format("Message {0} has listeners of type {1}; a listener of type {2} is not among them.", eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
 		}
 		d = Delegate.Remove(d, listenerBeingRemoved);
 		if (d == null)
@@ -48,13 +48,13 @@ static internal class MessengerInternal
 		if (!eventTable.TryGetValue(eventType, out d))
 		{
 			if (mode == MessengerMode.REQUIRE_LISTENER)
-				throw new InvalidOperationException(string.Format("Broadcasting message {0} but no listener found.", eventType));
+				throw new InvalidOperationException(string.Format("Message {0} was sent and nobody listens for it.", eventType));
 			return null;
 		}
 		T callback = d as T;
 		if (callback == null)
 		{
-			throw new InvalidOperationException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", eventType));
+			throw new InvalidOperationException(string.Format("Message {0} was sent with arguments that its listeners do not take.", eventType));
 		}
 		return callback;
 	}
