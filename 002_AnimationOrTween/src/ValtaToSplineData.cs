@@ -250,7 +250,7 @@ public class ValtaToSplineData : MonoBehaviour {
 		Vector3 referenceVector = new Vector3(0f,1f,0f);
 		Vector3 normalVec = Vector3.Cross(distVec, referenceVector);
 		normalVec.Normalize();
-		float dist = distVec.sqrMagnitude/2;
+		float dist = distVec.magnitude/2;
 		float dist2 = Vector3.Dot(point2-point1, normalVec);
 		float curvature = (dist2/(dist*dist + dist2*dist2))*2f;
 		return curvature;

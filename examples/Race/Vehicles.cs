@@ -67,7 +67,9 @@ namespace Race
 			{
 				init.m_suspensionPos[i] = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 0f, i < 2 ? 1.3f : -1.3f);
 				init.m_wheelSteerRatio[i] = i < 2 ? 1f : 0f;
-				init.m_maxBrakeTorque[i] = i < 2 ? 2000f : 1200f;
+				// Under what the tyres hold (about 1.2 x 2500 N x 0.34 m a wheel, less at the rear
+				// when braking), so a full brake does not lock the wheels and spin the car.
+				init.m_maxBrakeTorque[i] = i < 2 ? 1000f : 500f;
 
 				Wheel_Init_SDK wheel = new Wheel_Init_SDK();
 				wheel.m_radius = 0.34f;

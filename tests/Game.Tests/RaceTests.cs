@@ -168,14 +168,18 @@ namespace Game.Tests
 					if (Mathf.Abs(rival.m_relativeSpeed - (ai.GetSpeed() - rival.m_LogicInfo.GetSpeed())) > 0.01f)
 						RivalSpeedsWrong++;
 				}
-				float target = driver.GetComponent<AI_RaceScript>().GetOverrideAccel();
+				AI_RaceScript script = driver.GetComponent<AI_RaceScript>();
+				float target = script.GetOverrideAccel();
 				if (target >= 0f)
 				{
-					// Tied to the player's speed (1 to 5 faster or slower), within 0 and the line's speed.
+					// Tied to the player's speed (1 to 5 faster or slower), within 0 and the line's speed
+					// times the MaxTrackSpeed of the segment the car is in.
 					RaceScriptSamples++;
-					float playerSpeed = player.GetSpeed(), lineSpeed = ai.GetComponent<AI_GetNearestSplinePoint>().GetCustomSpeed();
+					List<RaceScriptSegment> segments = (List<RaceScriptSegment>)typeof(AI_RaceScript).GetField("raceSegments", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
+					RaceScriptSegment segment = segments[Mathf.Clamp((int)(ai.GetRacePercentage() * segments.Count), 0, segments.Count - 1)];
+					float playerSpeed = player.GetSpeed(), cap = ai.GetComponent<AI_GetNearestSplinePoint>().GetCustomSpeed() * segment.maxTrackSpeed;
 					bool tied = Mathf.Abs(target - playerSpeed) <= 5.01f && Mathf.Abs(target - playerSpeed) >= 0.99f;
-					if (!(tied || target == 0f || Mathf.Abs(target - lineSpeed) < 0.01f) || target > lineSpeed + 0.01f)
+					if (!(tied || target == 0f || Mathf.Abs(target - cap) < 0.01f) || target > cap + 0.01f)
 						RaceScriptOutOfBounds++;
 				}
 			}

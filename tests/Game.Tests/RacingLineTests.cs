@@ -1,4 +1,5 @@
 // J14: the racing line bake on a loop like the example track's, with tighter bends.
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Track = Race.Track;
@@ -48,6 +49,10 @@ namespace Game.Tests
 			Vector3 bend = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(0f, 0f, Track.Straight / 2 + Radius)));
 			Vector3 beforeBend = data.GetCurvatureSpeedAndSmoothSpeed(data.GetNearestIndex(new Vector3(Radius, 0f, Track.Straight / 2 - 10f)));
 			Assert.True(bend.y < straight.y / 10f);
+			// The rule: on the bend the curvature is 1 / R and the target speed sqrt(g x grip x R).
+			float grip = (float)typeof(ValtaToSplineData).GetField("grip_Coeff", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(data);
+			Assert.InRange(Mathf.Abs(bend.x), 0.98f / Radius, 1.02f / Radius);
+			Assert.InRange(bend.y, 0.99f * Mathf.Sqrt(9.81f * grip * Radius), 1.01f * Mathf.Sqrt(9.81f * grip * Radius));
 			// Ten metres before the bend the car must already be slowing for it.
 			Assert.True(beforeBend.z < beforeBend.y && beforeBend.z > slowest);
 		}

@@ -197,7 +197,13 @@ namespace Game.Tests
 		[Fact]
 		public void J9_ASlidingWheelLaysSkidMarksAndSmokeAndTellsTheSound()
 		{
-			Vehicle car = Car(new Vector3(0f, 0.8f, 0f), 90f, AddOldSound); // along +x: the skid test reads the world x speed
+			// Along +x: the skid test reads the world x speed; brakes stronger than the tyres hold.
+			Vehicle car = Car(new Vector3(0f, 0.8f, 0f), 90f, prefab =>
+			{
+				AddOldSound(prefab);
+				for (int i = 0; i < 4; i++)
+					prefab.GetComponent<VehicleInit>().m_maxBrakeTorque[i] = 3000f;
+			});
 			AudioSource skid = car.transform.FindChild("Skid").GetComponent<AudioSource>();
 			Skidmarks marks = UnityEngine.Object.FindObjectOfType(typeof(Skidmarks)) as Skidmarks;
 			ParticleEmitter smoke = marks.GetComponentInChildren<ParticleEmitter>();
