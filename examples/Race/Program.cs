@@ -1,15 +1,17 @@
 // The host example: it does the engine's part (registers the scenes and assets, runs the frames)
 // and the user's part, which the argument picks:
 //   start    the game starts: the splash screen, then the menu.
-//   single   a single race: the user picks a Super Mini and the track, starts, drives the player's
+//   single   a single race: the user picks the vehicle and the track, starts, drives the player's
 //            car, reads the results and presses Continue, back to the menu.
 //            Once in the race it pauses, sets the vehicle options and tilt, and continues.
 //   timetrial  the same in time trial: one lap against the saved ghost, if there is one.
-//   championship  the user picks a Super Mini and starts its championship (or resumes the saved
-//            round), races each round, presses Continue and reads the standings, to the final ones.
+//   championship  the user picks the vehicle and starts its class's championship (or resumes the
+//            saved round), races each round, presses Continue and reads the standings, to the final ones.
 //   obb      the game starts on a device whose expansion folder holds the main OBB file: the OBB
 //            screen, then the menu.
-// A second argument sets the folder of the saved game (Application.persistentDataPath).
+// A second argument sets the folder of the saved game (Application.persistentDataPath); a third
+// picks the vehicle prefab for single, timetrial and championship (default the Super Mini), which
+// the garage refuses while its class is locked.
 using System;
 using System.IO;
 using System.Linq;
@@ -39,13 +41,15 @@ namespace Race
 			case "single":
 			case "timetrial":
 				Run(3.5f);
-				StartRace(what == "single" ? Config.GameModes.SingleRace : Config.GameModes.TimeTrial);
+				if (!StartRace(what == "single" ? Config.GameModes.SingleRace : Config.GameModes.TimeTrial, args.Length > 2 ? args[2] : Vehicles.SuperMini))
+					return 1;
 				Race(what == "timetrial");
 				Run(3f);
 				break;
 			case "championship":
 				Run(3.5f);
-				Championship();
+				if (!Championship(args.Length > 2 ? args[2] : Vehicles.SuperMini))
+					return 1;
 				break;
 			case "obb":
 				string folder = Path.Combine(Path.GetTempPath(), "race-obb");
@@ -63,37 +67,58 @@ namespace Race
 			return 0;
 		}
 
-		/// In the menu: picks a Super Mini, the track and the mode, and starts.
-		public static void StartRace(Config.GameModes mode)
+		/// In the garage: picks the vehicle of that prefab from the game's list; one whose class is
+		/// locked is refused, as the garage does not let it be picked. Gives its index, or -1.
+		static int PickVehicle(OverallGameController game, string prefab)
+		{
+			int index = game.vehicles.FindIndex(v => v.name == prefab);
+			if (index < 0 || game.vehicles[index].locked)
+			{
+				Console.Error.WriteLine(index < 0 ? "unknown vehicle: " + prefab + " (try: " + string.Join(", ", game.vehicles.Select(v => v.name)) + ")" : "locked: the garage does not let " + prefab + " be picked while the " + game.vehicles[index].className + " class is locked (win the class before it)");
+				return -1;
+			}
+			game.SetSelectedVehicle(prefab, game.vehicles[index].className, 0, index);
+			return index;
+		}
+
+		/// In the menu: picks the vehicle, the track and the mode, and starts; false when the garage
+		/// refuses the vehicle.
+		public static bool StartRace(Config.GameModes mode, string vehicle = Vehicles.SuperMini)
 		{
 			OverallGameController game = GlobalManager<OverallGameController>.Instance;
-			game.SetSelectedVehicle(Vehicles.SuperMini, "Super Mini", 0, 0);
+			if (PickVehicle(game, vehicle) < 0)
+				return false;
 			game.SetLevelSelected(Track.Name);
 			game.SetGameMode(mode);
 			s_wentWide = false;
-			Console.WriteLine("[host] user: " + mode + " with " + Vehicles.SuperMini + " on " + Track.Name);
+			Console.WriteLine("[host] user: " + mode + " with " + vehicle + " on " + Track.Name);
 			game.StartRace();
 			Run(0.1f);
+			return true;
 		}
 
-		/// In the menu: picks a Super Mini and starts its championship, or resumes the saved round;
-		/// races each round, Continue, and reads the standings, until the final standings.
-		static void Championship()
+		/// In the menu: picks the vehicle and starts its class's championship, or resumes the saved
+		/// round; races each round, Continue, and reads the standings, until the final standings.
+		/// False when the garage refuses the vehicle.
+		static bool Championship(string vehicle)
 		{
 			OverallGameController game = GlobalManager<OverallGameController>.Instance;
-			Console.WriteLine("[host] loaded: coins " + game.coins + ", classes locked " + string.Join(" ", game.vehicledclassLocked) + ", Super Mini round " + game.championshipRoundClass[0] + ", points " + string.Join(" ", game.champPlayers.Select(p => p.pointsClass[0])));
-			game.SetSelectedVehicle(Vehicles.SuperMini, "Super Mini", 0, 0);
+			int c = PickVehicle(game, vehicle);
+			if (c < 0)
+				return false;
+			string className = game.vehicles[c].className;
+			Console.WriteLine("[host] loaded: coins " + game.coins + ", classes locked " + string.Join(" ", game.vehicledclassLocked) + ", " + className + " round " + game.championshipRoundClass[c] + ", points " + string.Join(" ", game.champPlayers.Select(p => p.pointsClass[c])));
 			game.gameObject.SendMessage("SetGameModeChamptionshipRace");
 			game.StartRace();
 			FFChampionship champ = GameObject.Find("GameControllerChampionship").GetComponent<FFChampionship>();
 			if (game.championshipRound == 1)
 			{
-				Console.WriteLine("[host] user: starts a Super Mini championship");
+				Console.WriteLine("[host] user: starts a " + className + " championship");
 				champ.SendMessage("StartChampionship");
 			}
 			do
 			{
-				Console.WriteLine("[host] user: starts round " + game.championshipRound + " (" + champ.chanpionshipOrderClass1[game.championshipRound - 1] + ")");
+				Console.WriteLine("[host] user: starts round " + game.championshipRound + " (" + Menu.Tracks[game.championshipRound - 1] + ")");
 				champ.SendMessage("StartChampionshipRound");
 				Run(0.1f);
 				Race(false);
@@ -106,10 +131,11 @@ namespace Race
 			while (champ.nextButton1.activeSelf);
 			FFGameMenu menu = GameObject.Find("GameMenuStuff").GetComponent<FFGameMenu>();
 			Console.WriteLine("[host] trophy: " + (champ.champTrophyPanel.activeSelf ? champ.champTrophyCarClass.text : "none") + ", classes locked " + string.Join(" ", game.vehicledclassLocked) + ", unlock window: " + (menu.unlockWindow.activeSelf ? menu.unlockLabel.text : "hidden"));
+			return true;
 		}
 
-		/// Once in a single race: the user pauses, turns the brake assist on at a set strength and
-		/// tilt on in the vehicle options, and continues.
+		/// Once in a single race or time trial: the user pauses, turns the brake assist on at a set
+		/// strength and tilt on in the vehicle options, and continues.
 		static void Pause(SingleRaceHUD hud)
 		{
 			s_paused = true;
@@ -146,7 +172,7 @@ namespace Race
 			float shown = 0f;
 			for (float t = 0f; t < 400f && !hud.singleRaceContinueButton.activeSelf && timeTrialResults.alpha < 1f; t += k_frame)
 			{
-				if (!s_paused && hud.pauseButton.activeSelf && Time.time > 20f && GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.SingleRace)
+				if (!s_paused && hud.pauseButton.activeSelf && Time.time > 20f && GlobalManager<OverallGameController>.Instance.GetGameMode() != Config.GameModes.Championship)
 					Pause(hud);
 				Drive(timeTrial);
 				if (Time.time >= shown)
