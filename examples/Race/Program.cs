@@ -29,6 +29,7 @@ namespace Race
 		public static int Main(string[] args)
 		{
 			string what = args.Length > 0 ? args[0] : "start";
+			string vehicle = args.Length > 2 ? args[2] : Vehicles.SuperMini;
 			if (args.Length > 1)
 				Host.PersistentDataPath = args[1];
 			Scenes.Register();
@@ -41,14 +42,14 @@ namespace Race
 			case "single":
 			case "timetrial":
 				Run(3.5f);
-				if (!StartRace(what == "single" ? Config.GameModes.SingleRace : Config.GameModes.TimeTrial, args.Length > 2 ? args[2] : Vehicles.SuperMini))
+				if (!StartRace(what == "single" ? Config.GameModes.SingleRace : Config.GameModes.TimeTrial, vehicle))
 					return 1;
 				Race(what == "timetrial");
 				Run(3f);
 				break;
 			case "championship":
 				Run(3.5f);
-				if (!Championship(args.Length > 2 ? args[2] : Vehicles.SuperMini))
+				if (!Championship(vehicle))
 					return 1;
 				break;
 			case "obb":
