@@ -1065,12 +1065,16 @@ public class AI_Avoidance : MonoBehaviour
                 break;
             case 22:
                 if (!m_Infront.IsValid() && !m_InfrontRight.IsValid() && !m_AlongsideRight.IsValid()) { Debug.LogError("case 22"); }
-                // When the alongside-right car is 5 m or more off, this case changes nothing this
-                // frame. The return flag also stays clear.
+                // When the alongside-right car is 5 m or more off, only the two cars ahead are
+                // handled.
                 if (m_AlongsideRight.m_splineXDist < 5f) //key:AlongsiderRight
                 {
                     AvoidanceAction(16);//Route onto left. Already Avoiding on left (due to alongsideRight) so carry that on.
                     m_Infront.m_rightConstraintSet = true;
+                    AvoidanceAction(6);
+                }
+                else
+                {
                     AvoidanceAction(6);
                 }
                 break;

@@ -121,8 +121,9 @@ public class AI_Steering : MonoBehaviour
         Vector3 upVec = up;
         Vector3 rightVec = right;
 
-        // When forward is perpendicular to up this is 0 and the target is not moved.
-        float fDot = -Vector3.Dot(frontVec, upVec);
+        // The target's height above or below the car, along the car's up, is taken off, so the
+        // target lies in the car's plane.
+        float fDot = -Vector3.Dot(targetTT - pos, upVec);
         Vector3 aheadPoint = targetTT + fDot * upVec;
 
         Vector3 dist = aheadPoint - pos;

@@ -26,7 +26,8 @@ public class CameraTracker : MonoBehaviour
 				string findTarget = "Player_" + trackVehichleNo.ToString () + "_Vehicle";
 				cameraTarget = GameObject.Find (findTarget);
 			}
-			transform.LookAt(cameraTarget.transform.position);
+			if (cameraTarget)
+				transform.LookAt(cameraTarget.transform.position);
 		}
 	}
 	

@@ -663,23 +663,19 @@ public class FFChampionship : MonoBehaviour {
 							{   
 								if (child3.transform.gameObject.name.Equals("PosLabel"))
 								{
-									// The human player's row is the only one tinted green. Labels
-									// are never set back to another colour here, so the tint stays
-									// on a reused row.
-									if (player.ai == false)
-										child3.GetComponent<UILabel>().color = Color.green;
+									// The human player's row is the only one tinted green; a row
+									// that now shows an AI driver goes back to white.
+									child3.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
 								}
 								if (child3.transform.gameObject.name.Equals("NameLabel"))
 								{
 									child3.GetComponent<UILabel>().text = player.displayName;
-									if (player.ai == false)
-										child3.GetComponent<UILabel>().color = Color.green;
+									child3.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
 								}
 								if (child3.transform.gameObject.name.Equals("PointsLabel"))
 								{
 									child3.GetComponent<UILabel>().text = player.points.ToString();
-									if (player.ai == false)
-										child3.GetComponent<UILabel>().color = Color.green;
+									child3.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
 								}
 							}
 						}

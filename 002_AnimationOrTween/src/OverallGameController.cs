@@ -865,83 +865,88 @@ public class OverallGameController : GlobalManager<OverallGameController>
                 {
                     vehicledclassLocked[i] = vlocked[i];
                 }
-                //load the championshiprounds for each vehicle class
-                championshipRoundClass[0] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperMini");
-                championshipRoundClass[1] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundMuscle");
-                championshipRoundClass[2] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperCar");
-                championshipRoundClass[3] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundFF");
-
-                for (int i = 0; i < 4; i++)
+                // The championship tags are written only by SaveGameStateChampionship, so a file that
+                // only the general save wrote has none of them yet.
+                if (ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperMini"))
                 {
-                    Debug.Log("Rounds = " + championshipRoundClass[i]);
-                }
+                    //load the championshiprounds for each vehicle class
+                    championshipRoundClass[0] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperMini");
+                    championshipRoundClass[1] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundMuscle");
+                    championshipRoundClass[2] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperCar");
+                    championshipRoundClass[3] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundFF");
 
-                //load the championship points for each vehicle class
-                List<int> pointsH = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperMini");
-                List<int> pointsM = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsMuscle");
-                List<int> pointsJ = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperCar");
-                List<int> pointsFF = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsFF");
-
-                // Display names are optional tags. They are applied only when present and when
-                // their count equals the player count; otherwise the existing names are kept.
-                List<string> dnh=null;
-                if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini"))
-                {
-                    dnh = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini");
-                }
-                List<string> dnm=null;
-                if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle"))
-                {
-                    dnm = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle");
-                }
-                List<string> dnsc=null;
-                if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar"))
-                {
-                    dnsc = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar");
-                }
-                List<string> dnff=null;
-                if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF"))
-                {
-                    dnff = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF");
-                }
-                //load player names
-
-
-
-                for (int i = 0; i < champPlayers.Length; i++)
-                {
-                    champPlayers[i].pointsClass[0] = pointsH[i];
-                    champPlayers[i].pointsClass[1] = pointsM[i];
-                    champPlayers[i].pointsClass[2] = pointsJ[i];
-                    champPlayers[i].pointsClass[3] = pointsFF[i];
-
-                    if (dnh != null && dnh.Count == champPlayers.Length)
+                    for (int i = 0; i < 4; i++)
                     {
-                        champPlayers[i].displayNamesClass[0] = dnh[i];
+                        Debug.Log("Rounds = " + championshipRoundClass[i]);
                     }
-                    if (dnm != null && dnm.Count == champPlayers.Length)
+
+                    //load the championship points for each vehicle class
+                    List<int> pointsH = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperMini");
+                    List<int> pointsM = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsMuscle");
+                    List<int> pointsJ = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperCar");
+                    List<int> pointsFF = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsFF");
+
+                    // Display names are optional tags. They are applied only when present and when
+                    // their count equals the player count; otherwise the existing names are kept.
+                    List<string> dnh=null;
+                    if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini"))
                     {
-                        champPlayers[i].displayNamesClass[1] = dnm[i];
+                        dnh = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini");
                     }
-                    if (dnsc != null && dnsc.Count == champPlayers.Length)
+                    List<string> dnm=null;
+                    if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle"))
                     {
-                        champPlayers[i].displayNamesClass[2] = dnsc[i];
+                        dnm = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle");
                     }
-                    if (dnff != null && dnff.Count == champPlayers.Length)
+                    List<string> dnsc=null;
+                    if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar"))
                     {
-                        champPlayers[i].displayNamesClass[3] = dnff[i];
+                        dnsc = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar");
                     }
+                    List<string> dnff=null;
+                    if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF"))
+                    {
+                        dnff = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF");
+                    }
+                    //load player names
+
+
+
+                    for (int i = 0; i < champPlayers.Length; i++)
+                    {
+                        champPlayers[i].pointsClass[0] = pointsH[i];
+                        champPlayers[i].pointsClass[1] = pointsM[i];
+                        champPlayers[i].pointsClass[2] = pointsJ[i];
+                        champPlayers[i].pointsClass[3] = pointsFF[i];
+
+                        if (dnh != null && dnh.Count == champPlayers.Length)
+                        {
+                            champPlayers[i].displayNamesClass[0] = dnh[i];
+                        }
+                        if (dnm != null && dnm.Count == champPlayers.Length)
+                        {
+                            champPlayers[i].displayNamesClass[1] = dnm[i];
+                        }
+                        if (dnsc != null && dnsc.Count == champPlayers.Length)
+                        {
+                            champPlayers[i].displayNamesClass[2] = dnsc[i];
+                        }
+                        if (dnff != null && dnff.Count == champPlayers.Length)
+                        {
+                            champPlayers[i].displayNamesClass[3] = dnff[i];
+                        }
+                    }
+
+                    liverySelectedClass[0] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedSuperMini");
+                    liverySelectedClass[1] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedMuscle");
+                    liverySelectedClass[2] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedSuperCar");
+                    liverySelectedClass[3] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedFF");
+
+                    vehicleSelectedIndexClass[0] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedSuperMini");
+                    vehicleSelectedIndexClass[1] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedMuscle");
+                    vehicleSelectedIndexClass[2] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedSuperCar");
+                    vehicleSelectedIndexClass[3] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedFF");
                 }
-
-                liverySelectedClass[0] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedSuperMini");
-                liverySelectedClass[1] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedMuscle");
-                liverySelectedClass[2] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedSuperCar");
-                liverySelectedClass[3] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedFF");
-
-                vehicleSelectedIndexClass[0] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedSuperMini");
-                vehicleSelectedIndexClass[1] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedMuscle");
-                vehicleSelectedIndexClass[2] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedSuperCar");
-                vehicleSelectedIndexClass[3] = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedFF");
 
                 coins = ES2.Load<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=coins");
                 Debug.Log("Coins = " + coins);
@@ -953,7 +958,7 @@ public class OverallGameController : GlobalManager<OverallGameController>
                     int k = 0;
                     for (int i = 0; i < vehicles.Count; i++)
                     {
-                        for (int j = 0; j < vehicles[i].liveriesLocked.Length; j++)
+                        for (int j = 0; j < vehicles[i].liveriesLocked.Length && k < ln.Count; j++)
                         {
                             vehicles[i].liveriesLocked[j] = ln[k];
                             k++;
@@ -1033,13 +1038,23 @@ public class OverallGameController : GlobalManager<OverallGameController>
     }
 
     /// <summary>
-    /// Restores first-run locks. Only Super Mini is unlocked, and each vehicle keeps only livery 0.
+    /// Restores first-run locks and progress. Only Super Mini is unlocked, each vehicle keeps only
+    /// livery 0, and every class's championship is back at round 1 with no points or selections.
     /// SetupLockedVehicles then sets tracks 0 to 7 open and tracks 8 and 9 locked. A purchase count
     /// of 1 still reopens everything.
     /// </summary>
     private void ResetGameStuff()
     {
         coins = 0;
+        championshipRound = 1;
+        championshipRoundClass = new int[]{1,1,1,1};
+        liverySelectedClass = new int[4];
+        vehicleSelectedIndexClass = new int[4];
+        foreach (Players player in champPlayers)
+        {
+            player.points = 0;
+            player.pointsClass = new int[4];
+        }
         vehicledclassLocked[0]=false;
         vehicledclassLocked[1]=true;
         vehicledclassLocked[2]=true;

@@ -88,9 +88,9 @@ public class PID_Controller : MonoBehaviour
 		if (m_NumErrorsRecorded >= 2) {
 			float deltaError = m_Error [m_CurrentIndex] - m_Error [m_PreviousIndex];
 			float deltaTime = m_Timestep [m_CurrentIndex];
-			// Divides by the newest timestep only. At 0.001 or below it returns a fixed large
-			// value instead of dividing.
-			return deltaTime > 0.001f ? deltaError / deltaTime : 999999.0f;
+			// Divides by the newest timestep only. At 0.001 or below (e.g. while paused) there is
+			// no rate to measure, so the derivative adds nothing.
+			return deltaTime > 0.001f ? deltaError / deltaTime : 0f;
 		}
 
 		return 0f;

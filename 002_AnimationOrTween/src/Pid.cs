@@ -74,7 +74,7 @@ public class Pid
 		if (m_NumErrorsRecorded >= 2) {
 			float deltaError = m_Error [m_CurrentIndex] - m_Error [m_PreviousIndex];
 			float deltaTime = m_Timestep [m_CurrentIndex];
-			return deltaTime > 0.001f ? deltaError / deltaTime : 999999.0f;
+			return deltaTime > 0.001f ? deltaError / deltaTime : 0f;
 		}
 		
 		return 0f;

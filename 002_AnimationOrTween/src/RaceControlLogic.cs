@@ -274,9 +274,10 @@ public class RaceControlLogic : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Builds every car on the grid from the "LineUp" array of the config chosen by game mode. The
-	/// lineup is read only when both single race and championship configs are assigned; the AI
-	/// script broadcast and the vehicle list broadcast run either way.
+	/// Builds every car on the grid from the "LineUp" array of the config chosen by game mode (a
+	/// career race takes the championship's). The lineup is read only when both single race and
+	/// championship configs are assigned; the AI script broadcast and the vehicle list broadcast
+	/// run either way.
 	/// </summary>
 	private void ParseRaceScript()
 	{
@@ -288,7 +289,7 @@ public class RaceControlLogic : MonoBehaviour
 			{
 				response =  singleRaceConfig.text;
 			}
-			else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Championship)
+			else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Championship || GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Career)
 			{
 				response =  championshipRaceConfig.text;
 			}

@@ -48,16 +48,19 @@ public class ReplayCameraManager : MonoBehaviour {
 	void Update ()
     {
         // The vehicle is looked up by name until one is found, e.g. trackVehicleNo 2 gives
-        // "Player_2_Vehicle". The VehicleCameras holder is then parented to it and zeroed, so the
-        // mounted cameras move with it.
+        // "Player_2_Vehicle". Once found, the VehicleCameras holder is parented to it and zeroed, so
+        // the mounted cameras move with it.
         if(!vehicleToTrack)
         {
             string name = "Player_" + trackVehicleNo.ToString() + "_Vehicle";
             vehicleToTrack = GameObject.Find(name);
-            GameObject g = transform.FindChild("VehicleCameras").gameObject;
-            g.transform.parent = vehicleToTrack.transform;
-            g.transform.localPosition = Vector3.zero;
-            g.transform.localRotation = Quaternion.identity;
+            if (vehicleToTrack)
+            {
+                GameObject g = transform.FindChild("VehicleCameras").gameObject;
+                g.transform.parent = vehicleToTrack.transform;
+                g.transform.localPosition = Vector3.zero;
+                g.transform.localRotation = Quaternion.identity;
+            }
         }
 
         // All camera keys are ignored when neither set has any cameras.
@@ -65,8 +68,9 @@ public class ReplayCameraManager : MonoBehaviour {
         {
             if(Input.GetKeyDown(toggleCamerasOnOff))
             {
-                // Turning on always shows the vehicle camera at currentVCamera. The main camera is
-                // active exactly while the replay cameras are off.
+                // Turning on always shows the vehicle camera at currentVCamera; turning off hides
+                // the camera in use. The main camera is active exactly while the replay cameras are
+                // off.
                 enabled = !enabled;
                 //if for some reason there is no main camera in the scene, stops trying to disable it
                 //would still throw up an error since it tries to disable the parent which doesn't exist
@@ -74,16 +78,20 @@ public class ReplayCameraManager : MonoBehaviour {
                 {
                     mainCamera.SetActive(!enabled);
                 }
+                if (useStaticCameras)
+                {
+                    staticCameras[currentSCamera].SetActive(false);
+                }
                 vehicleCameras[currentVCamera].SetActive(enabled);
                 useStaticCameras = false;
             }
             if(enabled)
             {
-                if (Input.GetKeyDown(closestStatic))
+                if (Input.GetKeyDown(closestStatic) && vehicleToTrack)
                 {
-                    // Finds the static camera nearest the tracked vehicle. The comparison is
-                    // strict, so on a tie the lower index wins. Starting from float.MaxValue means
-                    // the first camera is always taken before any later one.
+                    // Finds the static camera nearest the tracked vehicle, once there is one. The
+                    // comparison is strict, so on a tie the lower index wins. Starting from
+                    // float.MaxValue means the first camera is always taken before any later one.
                     int closest = 0;
                     //an arbitrary large number that will be replaced sooner rather than later
                     float smallestfloat = float.MaxValue;

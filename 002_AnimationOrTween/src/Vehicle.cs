@@ -277,6 +277,7 @@ public class Vehicle : MonoBehaviour
 
     void OnDestroy()
     {
+		Messenger<float>.RemoveListener("dragForce", new Callback<float>(DragForceHandler));
 		m_VehicleInit=null;
 		// This clear throws if m_WheelTransforms was never assigned.
 		System.Array.Clear(m_WheelTransforms, 0, m_WheelTransforms.Length);
@@ -394,6 +395,7 @@ public class Vehicle : MonoBehaviour
 					// onto it. The returned index is kept so the next call continues the same
 					// mark.
 					int lastSkid = m_skidmarks.AddSkidMark(pos, normal, 0.5f, m_lastSkid[i]);
+					bool continuingSkid = m_lastSkid[i] != -1;
 		            m_lastSkid[i] = lastSkid;
 			
 					if (m_sound)
@@ -406,10 +408,10 @@ public class Vehicle : MonoBehaviour
 					//Now do smoke.
 	                // Do particle smoke
 	                Vector3 emitVelocity = transform.TransformDirection(m_skidSmoke.localVelocity) + m_skidSmoke.worldVelocity;
-	                // After the assignment above, this branch depends only on what AddSkidMark
-	                // returned. The else branch emits a single puff with no interpolation from the
-	                // last position.
-	                if (m_lastSkid[i] != -1)
+	                // A skid that goes on from the last segment fills the way from the last emit
+	                // point. A new skid emits a single puff with no interpolation, as its last emit
+	                // point and time belong to an earlier skid.
+	                if (continuingSkid)
 	                {
 	                    float intensity = Random.Range(m_skidSmoke.minEmission, m_skidSmoke.maxEmission);
 	                    float distanceTime = m_lastEmitTime[i] * intensity;
@@ -544,9 +546,8 @@ public class Vehicle : MonoBehaviour
 				lastInTunnel = false;
 			}
 			
-			// Sunlights are switched only when a camera follow script was found. The camera's
-			// target is not checked here.
-			if (m_mainCameraSmoothFollowScript)
+			// Sunlights are switched only by the vehicle the camera follows.
+			if (m_mainCameraSmoothFollowScript && m_mainCameraSmoothFollowScript.target == gameObject.transform)
 			{
 				if (inTunnel)
 				{
@@ -579,6 +580,7 @@ public class Vehicle : MonoBehaviour
 	
 	public void FixedUpdate()
 	{
+		ApplyDraggingForce();
 		// Wheel visuals are set right after the physics step so that they match the latest hub
 		// positions.
 		m_vehicle.FixedUpdate();

@@ -120,6 +120,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AGeneralSaveAloneIsLoadedByTheNextStart()
+		{
+			// The menu wrote both blocks when it loaded; this file holds the general one alone.
+			ES2.Delete(SaveFile);
+			m_game.coins = 700;
+			m_game.vehicles[0].liveriesLocked[1] = false;
+			m_game.SaveGameState();
+
+			Host.Reset();
+			Race.Scenes.Register();
+			Menu();
+			Assert.Equal(700, m_game.coins);
+			Assert.False(m_game.vehicles[0].liveriesLocked[1]);
+			Assert.Equal(1, m_game.championshipRoundClass[0]);
+		}
+
+		[Fact]
 		public void ClassLocksDriveTheVehicleAndTrackLocks()
 		{
 			Assert.Equal(new[] { false, true, true, true }, m_game.vehicles.Select(v => v.locked));
@@ -221,6 +238,9 @@ namespace Game.Tests
 			m_game.coins = 500;
 			m_game.UnlockVehicleClass(3);
 			m_game.vehicles[0].liveriesLocked[1] = false;
+			m_game.championshipRoundClass[0] = 4;
+			m_game.champPlayers[5].pointsClass[0] = 30;
+			m_game.liverySelectedClass[0] = 1;
 			m_game.SaveGameState();
 			ES2.Save<float>(1f, data + "/options/tilt");
 			ES2.Save<float>(30f, data + "/Korea_Stripped/formulaforcefastest.txt?tag=time");
@@ -233,6 +253,9 @@ namespace Game.Tests
 			Assert.Equal(new[] { false, true }, m_game.vehicles[0].liveriesLocked);
 			Assert.True(m_game.vehicles[3].locked);
 			Assert.True(m_game.trackLocked[8]);
+			Assert.Equal(1, m_game.championshipRoundClass[0]);
+			Assert.Equal(0, m_game.champPlayers[5].pointsClass[0]);
+			Assert.Equal(0, m_game.liverySelectedClass[0]);
 		}
 
 		[Fact]

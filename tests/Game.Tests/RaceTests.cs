@@ -1,4 +1,5 @@
-// J12, J15-J17, J19-J23, J25, J27-J29, J32: the example's single race, run once and recorded.
+// J12, J15-J17, J19-J23, J25, J27-J29, J32: the example's single race, run once and recorded;
+// a career grid and an avoidance case on the grid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -119,7 +120,8 @@ namespace Game.Tests
 					Vector3 off = line - playerCar.transform.position;
 					ResetDistanceFromLine = Mathf.Sqrt(off.x * off.x + off.z * off.z);
 				}
-				if (t > 40f && HudAtMidRace == null)
+				// Two cars on the same point of the line have no order to check.
+				if (t > 40f && HudAtMidRace == null && Logic.Values.Select(l => l.GetRacePosSpline()).Distinct().Count() == Logic.Count)
 					SnapshotMidRace(hud, player);
 				if (player.GetRaceState() == Config.RACE_STATE.RACE_LAP)
 					SampleAI(player);
@@ -190,6 +192,55 @@ namespace Game.Tests
 			Host.Reset();
 			if (Directory.Exists(DataFolder))
 				Directory.Delete(DataFolder, true);
+		}
+	}
+
+	/// Races loaded straight from the menu, looked at on the grid.
+	public class GridTests : World
+	{
+		static void Load(Config.GameModes mode)
+		{
+			Race.Scenes.Register();
+			Host.LoadScene("GUI");
+			Host.Step(0.02f);
+			OverallGameController game = GlobalManager<OverallGameController>.Instance;
+			game.SetSelectedVehicle(Race.Vehicles.SuperMini, "Super Mini", 0, 0);
+			game.SetGameMode(mode);
+			Host.LoadScene(Race.Track.Name);
+			Host.Step(0.02f);
+		}
+
+		[Fact]
+		public void ACareerRaceLinesUpTheChampionshipGrid()
+		{
+			Load(Config.GameModes.Career);
+			foreach (string name in new string[] { "AI_1", "AI_2", "AI_3", "AI_4", "AI_5", "Player_1" })
+				Assert.NotNull(GameObject.Find(name + "_Vehicle"));
+		}
+
+		static AvoidCar Slot(AI_Avoidance avoidance, string name, AvoidCar.WHERE where)
+		{
+			AvoidCar slot = (AvoidCar)typeof(AI_Avoidance).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(avoidance);
+			slot.m_AheadBehindAlongside = where;
+			return slot;
+		}
+
+		[Fact]
+		public void AiPassesTheCarsAheadWhileTheCarAlongsideRightIsFarOff()
+		{
+			Load(Config.GameModes.SingleRace);
+			AI_Avoidance avoidance = GameObject.Find("AI_1").GetComponentInChildren<AI_Avoidance>();
+			AvoidCar ahead = Slot(avoidance, "m_Infront", AvoidCar.WHERE.AHEAD);
+			ahead.m_LogicInfo = GameObject.Find("AI_2").GetComponent<LogicInfo>();
+			ahead.m_splineZDist = 10f;
+			ahead.m_splineXDist = ahead.m_actualSplineXDist = 1f;
+			ahead.m_leftDistance = 5f;
+			ahead.m_splinePredition = 2f;
+			Slot(avoidance, "m_InfrontRight", AvoidCar.WHERE.AHEAD).m_splineZDist = 30f;
+			Slot(avoidance, "m_AlongsideRight", AvoidCar.WHERE.ALONGSIDE).m_splineXDist = 6f;
+			typeof(AI_Avoidance).GetMethod("AvoidanceAction", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(avoidance, new object[] { 22 });
+			// Passes the car ahead on its left, 3 m off it.
+			Assert.Equal(-2f, (float)typeof(AI_Avoidance).GetField("m_TargetOffset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(avoidance));
 		}
 	}
 

@@ -14,6 +14,9 @@ namespace Game.Tests
 			pid.Record(1f, 0.1f);
 			// 5 x 1 + 0.1 x (2 x 0.1 + 1 x 0.1) + 0.05 x (1 - 2) / 0.1
 			Assert.Equal(5f + 0.03f - 0.5f, pid.GetOutput(), 4);
+			// A frame with no time passing (paused) has no rate of change.
+			pid.Record(1f, 0f);
+			Assert.Equal(5f + 0.03f, pid.GetOutput(), 4);
 		}
 
 		[Fact]
@@ -27,6 +30,9 @@ namespace Game.Tests
 			// The sixth sample pushes out the first: 2 + 3 + 4 + 5 + 6.
 			Assert.Equal(20f, pid.GetErrorIntegral(), 4);
 			Assert.Equal(2f * 6f + 20f, pid.GetOutput(), 4);
+			pid.m_D_Coefficient = 1f;
+			pid.Record(6f, 0f);
+			Assert.Equal(0f, pid.GetErrorDerivative());
 		}
 
 		[Fact]

@@ -59,6 +59,13 @@ namespace Game.Tests
 			return seen;
 		}
 
+		static GameObject Under(GameObject parent, string name)
+		{
+			GameObject child = new GameObject(name);
+			child.transform.parent = parent.transform;
+			return child;
+		}
+
 		/// The car is frozen on the grid until GO: puts it somewhere for one frame.
 		void Put(float x, float z)
 		{
@@ -280,6 +287,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReplayCamerasWaitForTheirCarToComeOnTrack()
+		{
+			TextWriter errorOut = Console.Error;
+			StringWriter errors = new StringWriter();
+			Console.SetError(errors);
+			try
+			{
+				GameObject replay = new GameObject("LateReplay"), onCar = Under(replay, "VehicleCameras");
+				GameObject mounted = Under(onCar, "LateMounted"), still = Under(Under(replay, "StaticCameras"), "LateStatic");
+				still.transform.position = new Vector3(0f, 5f, 0f);
+				typeof(CameraTracker).GetField("trackTarget", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(still.AddComponent<CameraTracker>(), true);
+				ReplayCameraManager manager = replay.AddComponent<ReplayCameraManager>();
+				typeof(ReplayCameraManager).GetField("trackVehicleNo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, 7);
+				typeof(ReplayCameraManager).GetField("toggleCamerasOnOff", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, Race.TrackSide.OnOff);
+				Host.Step(0.02f);
+				still.SetActive(true);
+				Host.PressKey(Race.TrackSide.OnOff);
+				Host.Step(0.02f);
+				Assert.True(mounted.activeSelf);
+
+				GameObject late = new GameObject("Player_7_Vehicle");
+				late.transform.position = new Vector3(30f, 0f, 40f);
+				Host.Step(0.02f);
+				Assert.Same(late.transform, onCar.transform.parent);
+				Assert.True(Vector3.Dot(still.transform.forward, (late.transform.position - still.transform.position).normalized) > 0.9999f);
+				Assert.Equal("", errors.ToString());
+			}
+			finally
+			{
+				Console.SetError(errorOut);
+			}
+		}
+
+		[Fact]
 		public void ReplayKeysShowOneCameraAtATime()
 		{
 			Transform onCar = m_car.transform.FindChild("VehicleCameras"), byTrack = GameObject.Find("ReplayCameras").transform.FindChild("StaticCameras");
@@ -289,8 +330,8 @@ namespace Game.Tests
 				foreach (Transform c in holder)
 					cameras.Add(c.gameObject);
 			KeyCode on = Race.TrackSide.OnOff, next = Race.TrackSide.Next, back = Race.TrackSide.Previous, closest = Race.TrackSide.Closest, swap = Race.TrackSide.Swap;
-			KeyCode[] keys = { on, next, next, back, closest, next, back, back, swap, swap, swap, on, back };
-			string[] shown = { "VehicleCam_Bonnet", "VehicleCam_Chase", "VehicleCam_Bonnet", "VehicleCam_Chase", "StaticCam_1", "StaticCam_2", "StaticCam_1", "StaticCam_3", "VehicleCam_Chase", "StaticCam_3", "VehicleCam_Chase", "Main Camera", "Main Camera" };
+			KeyCode[] keys = { on, next, next, back, closest, next, back, back, swap, swap, swap, on, back, on, closest, on };
+			string[] shown = { "VehicleCam_Bonnet", "VehicleCam_Chase", "VehicleCam_Bonnet", "VehicleCam_Chase", "StaticCam_1", "StaticCam_2", "StaticCam_1", "StaticCam_3", "VehicleCam_Chase", "StaticCam_3", "VehicleCam_Chase", "Main Camera", "Main Camera", "VehicleCam_Chase", "StaticCam_1", "Main Camera" };
 			for (int i = 0; i < keys.Length; i++)
 			{
 				Host.PressKey(keys[i]);

@@ -225,6 +225,18 @@ namespace Game.Tests
 			Host.Run(0.2f);
 			Assert.Equal(count, marks.m_count);
 			Assert.Equal(0f, skid.volume);
+
+			// A later skid starts with one puff a wheel, not a trail from where the last one ended.
+			Drive(car, 1f, 0f, 0f, 5f);
+			int emitted = smoke.m_emitted;
+			car.m_vehicle.m_Input.m_accel_Input = 0f;
+			car.m_vehicle.m_Input.m_brake_Input = 1f;
+			for (int i = 0; i < 100 && marks.m_count == count; i++)
+			{
+				emitted = smoke.m_emitted;
+				Host.Step(0.02f);
+			}
+			Assert.InRange(smoke.m_emitted - emitted, 1, 4);
 		}
 
 		[Fact]
@@ -266,6 +278,14 @@ namespace Game.Tests
 			Assert.True(sun.activeSelf);
 			Assert.Equal(AudioReverbPreset.Off, own.reverbPreset);
 			Assert.All(loops, r => Assert.Equal(AudioReverbPreset.Off, r.reverbPreset));
+
+			// An AI car under the roof, which the camera does not follow, leaves the sunlights alone.
+			Car(new Vector3(0f, 0.8f, 60f), 0f, prefab => prefab.GetComponent<Vehicle>().m_AI = true);
+			for (int i = 0; i < 25; i++)
+			{
+				Host.Step(0.02f);
+				Assert.True(sun.activeSelf);
+			}
 		}
 
 		static AudioSource Playing(string group)
@@ -365,6 +385,27 @@ namespace Game.Tests
 			sound.Startup(false);
 			sound.Tunnel(false, 0.1f);
 			Assert.Equal(AudioReverbPreset.Parking, car.GetComponent<AudioReverbFilter>().reverbPreset); // AI cars get no reverb
+		}
+
+		static int DragListeners()
+		{
+			Delegate listeners;
+			return MessengerInternal.eventTable.TryGetValue("dragForce", out listeners) ? listeners.GetInvocationList().Length : 0;
+		}
+
+		[Fact]
+		public void DragForceMessagePushesThePlayersCarUntilItIsGone()
+		{
+			int before = DragListeners();
+			Vehicle car = Car(new Vector3(0f, 0.8f, 0f));
+			Host.Run(1f);
+			Messenger<float>.Broadcast("dragForce", 20f);
+			Host.Run(1f);
+			Assert.True(Vector3.Dot(car.rigidbody.velocity, car.transform.forward) > 0.5f);
+			Assert.Equal(before + 1, DragListeners());
+			UnityEngine.Object.Destroy(car.gameObject);
+			Host.Step(0.02f);
+			Assert.Equal(before, DragListeners());
 		}
 
 		[Fact]
