@@ -91,6 +91,7 @@ public class Engine
 		if(m_angVel < m_tickover)
 		{
 			m_angVel = m_tickover;
+			angVel = m_tickover;
 		}
 		
 		// This part of the function works out the torque with linear interpolation along the engine torque curve.

@@ -719,6 +719,10 @@ public class VehicleSDK
 		
 		int numWheelsOnGround = m_VehicleState.m_wheelsOnGroundCtr;
 		
+		// Flight control is worked out again below only while airborne, so it is cleared first.
+		m_flightControl.m_force = Vector3.zero;
+		m_flightControl.m_torque = Vector3.zero;
+		
 		Vector3 filteredForces = new Vector3();
 		
 		if (numWheelsOnGround == 0)

@@ -72,9 +72,9 @@ public class VehicleState
 			Quaternion quat = Quaternion.AngleAxis(angle, pWheel.getAxis());
 			rotX.SetTRS(Vector3.zero, quat, Vector3.one);
 			// The spin about the wheel axis is applied on top of the hub orientation, then column
-			// 3 is overwritten so the translation is always the hub position.
+			// 3 is overwritten so the translation is always the hub position (a point, w = 1).
 			m_worldWheelTransform[i] = rotX * pWheel.m_hubOrient;
-			m_worldWheelTransform[i].SetColumn(3, m_worldWheelPos[i]);
+			m_worldWheelTransform[i].SetColumn(3, new Vector4(m_worldWheelPos[i].x, m_worldWheelPos[i].y, m_worldWheelPos[i].z, 1f));
 
 			pWheel.getCollision(ref m_wheelCollisionInfo[i]);
 
@@ -133,8 +133,9 @@ public class VehicleState
         Vector3 cs_rv = m_vehicle.m_ChassisState.m_rightVec;
         // Removes the part of the chassis right vector along the ground normal. With an up normal
         // (0,1,0) and right (1,0.2,0), this leaves (1,0,0). Uses the average normal, not a single
-        // wheel's.
-        m_flatRight = cs_rv - (Vector3.Dot(cs_rv, m_avgNormal) * m_avgNormal);
+        // wheel's, made unit length for the projection.
+        Vector3 unitNormal = m_avgNormal.normalized;
+        m_flatRight = cs_rv - (Vector3.Dot(cs_rv, unitNormal) * unitNormal);
         m_flatRight.Normalize();
     }
 
