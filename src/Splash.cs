@@ -5,24 +5,16 @@ using System.Collections;
 [Serializable]
 public class Splash : MonoBehaviour
 {
-    public Splash()
-    {
-    }
-
     /// <summary>
     /// Unity runs an IEnumerator Start as a coroutine.
     /// </summary>
     public virtual IEnumerator Start()
     {
-        UnityEngine.Debug.Log("Pause Splash");
+        Debug.Log("Pause Splash");
         yield return new WaitForSeconds(3f);
         // Loads the next scene in build order; the load is not awaited.
         Application.LoadLevelAsync(Application.loadedLevel + 1);
-        UnityEngine.Debug.Log("Loading new screen");
+        Debug.Log("Loading new screen");
         UnityEngine.Object.Destroy(gameObject);
-    }
-
-    public virtual void Main()
-    {
     }
 }
