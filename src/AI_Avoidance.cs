@@ -97,7 +97,7 @@ public class AI_Avoidance : MonoBehaviour
     {
         // The broadcast includes our own car. Skipping our parent keeps us out of our own
         // avoidance checks.
-        if (this.gameObject.transform.parent.gameObject.Equals(obj))
+        if (gameObject.transform.parent.gameObject.Equals(obj))
         {
             return;
         }
@@ -1422,7 +1422,7 @@ public class AI_Avoidance : MonoBehaviour
 
     void Update()
     {
-        this.Update2();
+        Update2();
     }
     private void UpdateOriginal()
     {
