@@ -669,7 +669,7 @@ public class AI_Avoidance : MonoBehaviour
     /// only sets the flag when no avoidance claims the steering. ReturnToLine then runs last and
     /// acts only on that flag. Player-driven cars skip all of this.
     /// </summary>
-    private void Update2()
+    private void UpdateAvoidance()
     {
         if (!m_inputOutputLObj.m_isPlayer)
         {
@@ -1422,7 +1422,7 @@ public class AI_Avoidance : MonoBehaviour
 
     void Update()
     {
-        Update2();
+        UpdateAvoidance();
     }
     private void UpdateOriginal()
     {
