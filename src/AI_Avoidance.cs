@@ -175,21 +175,21 @@ public class AI_Avoidance : MonoBehaviour
             {
                 m_Test.m_splineZDist = distInfrontBehind;
                 m_Test.m_LogicInfo = item;
-                AI_Steering thisSteering = item.transform.gameObject.GetComponentInChildren<AI_Steering>();
+                AI_Steering theirSteering = item.transform.gameObject.GetComponentInChildren<AI_Steering>();
                 // Lateral gap measured along the spline. It is their offset from the line minus
                 // ours. Positive and negative values select right-hand and left-hand buckets in
                 // SetAhead.
-                float distFromMyLine = thisSteering.GetDistToSpline() - m_steering.GetDistToSpline();
+                float distFromMyLine = theirSteering.GetDistToSpline() - m_steering.GetDistToSpline();
                 m_Test.m_splineXDist = distFromMyLine;
-                m_Test.m_actualSplineXDist = thisSteering.GetDistToSpline();
+                m_Test.m_actualSplineXDist = theirSteering.GetDistToSpline();
                 Vector2 minAndMaxWidthToWall = item.GetWidth();
-                float width = thisSteering.GetDistToSpline();
+                float theirOffset = theirSteering.GetDistToSpline();
                 // Free width on their left, from their offset out to the left edge. GetWidth's x
                 // is the left extent and y the right extent. Example: extents (6, 6) with the
                 // rival 2 m off the line gives 8 m on the left and 4 m on the right. Both values
                 // are clamped so they never go negative.
-                float leftDistThem = Mathf.Abs(Mathf.Min(-minAndMaxWidthToWall.x - width, 0));
-                float rightDistThem = Mathf.Max(minAndMaxWidthToWall.y - width, 0);
+                float leftDistThem = Mathf.Abs(Mathf.Min(-minAndMaxWidthToWall.x - theirOffset, 0));
+                float rightDistThem = Mathf.Max(minAndMaxWidthToWall.y - theirOffset, 0);
                 m_Test.m_leftDistance = leftDistThem;
                 m_Test.m_rightDistance = rightDistThem;
 
@@ -204,10 +204,10 @@ public class AI_Avoidance : MonoBehaviour
                 // Rough time to reach them along the spline. It is positive when a car ahead is
                 // slower than us, or a car behind is faster. It is negative when the gap is
                 // opening.
-                float prozSplinePredition = distInfrontBehind / relativeSpeed;
+                float splinePrediction = distInfrontBehind / relativeSpeed;
                 float approxAvoidCarLength = 5f;
                 float approxAvoidCarWidth = 3.5f;
-                m_Test.m_splinePredition = prozSplinePredition;
+                m_Test.m_splinePredition = splinePrediction;
                 m_Test.m_relativeSpeed = relativeSpeed;
                 m_Test.m_vehicleLength = approxAvoidCarLength;
                 m_Test.m_vehicleWidth = approxAvoidCarWidth;
@@ -218,14 +218,14 @@ public class AI_Avoidance : MonoBehaviour
                 if (distInfrontBehind > 0)
                 {
                     //check if it is dead ahead, towards 60 degrees around ahead
-                    float this36 = DEGTORAD(30f);
+                    float aheadMaxAngle = DEGTORAD(30f);
                     Vector3 toDirection = toVector;
                     toDirection.Normalize();
                     // Angle between our heading and the direction to them, from 0 to pi radians. A
                     // car more than 30 degrees off the nose counts as alongside only while within
                     // 7 m along the spline. Further out, it still counts as ahead.
-                    float cosAngle = Mathf.Acos(Vector3.Dot(forwardVec, toDirection));
-                    if (Mathf.Abs(cosAngle) < this36)
+                    float angleToThem = Mathf.Acos(Vector3.Dot(forwardVec, toDirection));
+                    if (Mathf.Abs(angleToThem) < aheadMaxAngle)
                     {
                         where = AvoidCar.WHERE.AHEAD;
                     }
@@ -244,11 +244,11 @@ public class AI_Avoidance : MonoBehaviour
                     // Mirror test for cars behind. Within 25 degrees of straight back means
                     // behind. A wider angle counts as alongside only within 6 m of spline
                     // distance.
-                    float threeSixty = DEGTORAD(155f);
+                    float behindMinAngle = DEGTORAD(155f);
                     Vector3 toDirection = toVector;
                     toDirection.Normalize();
-                    float cosAngle = Mathf.Acos(Vector3.Dot(forwardVec, toDirection));
-                    if (Mathf.Abs(cosAngle) > threeSixty)
+                    float angleToThem = Mathf.Acos(Vector3.Dot(forwardVec, toDirection));
+                    if (Mathf.Abs(angleToThem) > behindMinAngle)
                     {
                         where = AvoidCar.WHERE.BEHIND;
                     }
