@@ -93,17 +93,17 @@ public class AI_Avoidance : MonoBehaviour
     /// Fills three parallel lists, one entry per competitor, kept in step by index. The object, its
     /// LogicInfo and its Vehicle are always added together.
     /// </summary>
-    void ListVehiclesMessageHandler(GameObject obj)
+    void ListVehiclesMessageHandler(GameObject car)
     {
         // The broadcast includes our own car. Skipping our parent keeps us out of our own
         // avoidance checks.
-        if (gameObject.transform.parent.gameObject.Equals(obj))
+        if (gameObject.transform.parent.gameObject.Equals(car))
         {
             return;
         }
-        listCompetitorsObjects.Add(obj);
-        listCompetitorsLogicInfo.Add(obj.GetComponentInChildren<LogicInfo>());
-        listCompetitorsVehicles.Add(obj.GetComponent<LogicInputOutput>().VehicleObject.GetComponent<Vehicle>());
+        listCompetitorsObjects.Add(car);
+        listCompetitorsLogicInfo.Add(car.GetComponentInChildren<LogicInfo>());
+        listCompetitorsVehicles.Add(car.GetComponent<LogicInputOutput>().VehicleObject.GetComponent<Vehicle>());
     }
 
 
