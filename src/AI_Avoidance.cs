@@ -1331,21 +1331,17 @@ public class AI_Avoidance : MonoBehaviour
         if (goLeft)
         {            
             distFromCenter = pAvoidCar.m_actualSplineXDist - sd;
-            float dist = distFromCenter;
-            float dtk3 = dist;
             // The lateral gap is passed as the distance only to set the move rate. The target is
             // the absolute offset computed above.
-            dist = Math.Abs(pAvoidCar.m_splineXDist);
-            SetTargetOffset(dtk3, dist, predictionFindPointX);
+            float dist = Math.Abs(pAvoidCar.m_splineXDist);
+            SetTargetOffset(distFromCenter, dist, predictionFindPointX);
         }
         else
         if (goRight)
         {
             distFromCenter = pAvoidCar.m_actualSplineXDist + sd;
-            float dist = distFromCenter;
-            float dtk3 = dist;
-            dist = Math.Abs(pAvoidCar.m_splineXDist);
-            SetTargetOffset(dtk3, dist, predictionFindPointX);
+            float dist = Math.Abs(pAvoidCar.m_splineXDist);
+            SetTargetOffset(distFromCenter, dist, predictionFindPointX);
         }
         else
         {
@@ -1388,10 +1384,8 @@ public class AI_Avoidance : MonoBehaviour
         if (Math.Abs(pAvoidCar.m_splineXDist) < halfcarLength)
         {
             float distFromCenter = pAvoidCar.m_actualSplineXDist + halfcarLength;
-            float dist = distFromCenter;
-            float dtk3 = dist;
-            dist = Math.Abs(pAvoidCar.m_splineXDist);
-            SetTargetOffset(dtk3, dist, 0.75f);
+            float dist = Math.Abs(pAvoidCar.m_splineXDist);
+            SetTargetOffset(distFromCenter, dist, 0.75f);
         }
 
         else
@@ -1408,10 +1402,8 @@ public class AI_Avoidance : MonoBehaviour
         {
             // Mirror of the left case: we aim 4.5 m to the other side of the right-hand car.
             float distFromCenter = pAvoidCar.m_actualSplineXDist - halfcarLength;
-            float dist = distFromCenter;
-            float dtk3 = dist;
-            dist = Math.Abs(pAvoidCar.m_splineXDist);
-            SetTargetOffset(dtk3, dist, 0.75f);
+            float dist = Math.Abs(pAvoidCar.m_splineXDist);
+            SetTargetOffset(distFromCenter, dist, 0.75f);
         }
         else
         {
