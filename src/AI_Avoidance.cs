@@ -1327,10 +1327,10 @@ public class AI_Avoidance : MonoBehaviour
             }
         }
         float distFromCenter;
-        float sd = 3f;//steeringdistance
+        float steeringDistance = 3f;
         if (goLeft)
         {            
-            distFromCenter = pAvoidCar.m_actualSplineXDist - sd;
+            distFromCenter = pAvoidCar.m_actualSplineXDist - steeringDistance;
             // The lateral gap is passed as the distance only to set the move rate. The target is
             // the absolute offset computed above.
             float dist = Math.Abs(pAvoidCar.m_splineXDist);
@@ -1339,7 +1339,7 @@ public class AI_Avoidance : MonoBehaviour
         else
         if (goRight)
         {
-            distFromCenter = pAvoidCar.m_actualSplineXDist + sd;
+            distFromCenter = pAvoidCar.m_actualSplineXDist + steeringDistance;
             float dist = Math.Abs(pAvoidCar.m_splineXDist);
             SetTargetOffset(distFromCenter, dist, predictionFindPointX);
         }
