@@ -730,10 +730,10 @@ public class AI_Avoidance : MonoBehaviour
                 if (!m_InfrontLeft.IsValid()) { Debug.LogError("case 1"); }
                 // The trigger distance is redrawn each frame from 10 to 20 m, so the reaction
                 // point jitters from frame to frame.
-                float dist = UnityEngine.Random.Range(10f, 20f);
+                float triggerDistLeft = UnityEngine.Random.Range(10f, 20f);
                 // Avoidance starts when we are closing (positive relative speed) or the car is
                 // within that random distance. Otherwise we head back to the line.
-                if (m_InfrontLeft.m_relativeSpeed > 0 || m_InfrontLeft.m_splineZDist < dist)
+                if (m_InfrontLeft.m_relativeSpeed > 0 || m_InfrontLeft.m_splineZDist < triggerDistLeft)
                 {//start to avoid as this relative speed is down, or 10m away
                     AvoidInfrontLeft(m_InfrontLeft);
                 }
@@ -777,8 +777,8 @@ public class AI_Avoidance : MonoBehaviour
                 break;
             case 4:
                 if (!m_InfrontRight.IsValid()) { Debug.LogError("case 4"); }
-                float dist4 = UnityEngine.Random.Range(10f, 20f); 
-                if (m_InfrontRight.m_relativeSpeed > 0 || m_InfrontRight.m_splineZDist < dist4)
+                float triggerDistRight = UnityEngine.Random.Range(10f, 20f); 
+                if (m_InfrontRight.m_relativeSpeed > 0 || m_InfrontRight.m_splineZDist < triggerDistRight)
                 {//start to avoid as this relative speed is down, or 10m away
                     AvoidInfrontRight(m_InfrontRight);
                 }
