@@ -1425,9 +1425,9 @@ public class AI_Avoidance : MonoBehaviour
         if (!m_inputOutputLObj.m_isPlayer)
         {
             float posOnSpline = m_LogicInfo.GetPosOnSpline();
-            int comp = -1;
+            int closestIndex = -1;
             //find the one in front closest
-            float closestComp = 40.0f;
+            float closestDist = 40.0f;
             int i = 0;
             //Dont go after the closest one in front, instead go after the next one in line. Thats why we want a match up
             //Such as 15 infront, 25infront, 45 infront, we check if we are 5m behind within the infront ones, so we head up to the one at 25m
@@ -1437,22 +1437,22 @@ public class AI_Avoidance : MonoBehaviour
             {//get all the ones that are infront and within 40m ahead
                 float itemOnSpline = item.GetPosOnSpline();
                 float dist = DistanceInfrontBehindF(itemOnSpline, posOnSpline) * m_aiSpline.GetSplineLength();
-                if (dist > 0 && dist < closestComp)
+                if (dist > 0 && dist < closestDist)
                 {//if its closer this time then store it away
-                    closestComp = dist;
-                    comp = i;
+                    closestDist = dist;
+                    closestIndex = i;
                 }
                 i++;
             }
 
             //We found the closest one.
-            if (comp != -1)
+            if (closestIndex != -1)
             {
-                LogicInfo logicThem = listCompetitorsLogicInfo.ElementAt(comp);
+                LogicInfo logicThem = listCompetitorsLogicInfo.ElementAt(closestIndex);
                 AI_Steering steeringThem = logicThem.transform.gameObject.GetComponentInChildren<AI_Steering>();
                 float lineDifference = m_steering.GetDistToSpline() - steeringThem.GetDistToSpline();//dist from other cars offset steering and dist offset of me
                 float steeringOffset = m_steering.GetOffset();
-                if (Mathf.Abs(lineDifference) < 0.85f && closestComp > 4f)
+                if (Mathf.Abs(lineDifference) < 0.85f && closestDist > 4f)
                 {//if we're within reasonable distance of eachother, closer than 4 is tailgate proximity so we wont adjust.
                     if (steeringThem.GetDistToSpline() < 0)
                     { ///on the right side so go left offset over and leave space
