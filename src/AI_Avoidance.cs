@@ -1501,10 +1501,10 @@ public class AI_Avoidance : MonoBehaviour
         // is negative.
         float time = 0;
         float time2 = 0;
-        float cs = m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_speed; //our speed
-        float os = pAvoid.m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_speed; //other speed        
-        Vector3 forwardSpeed = m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_forwardVec * (tTime * cs); //drive this further across world in 1 second
-        Vector3 forwardSpeedOther = pAvoid.m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_forwardVec * (tTime * os);
+        float ourSpeed = m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_speed;
+        float otherSpeed = pAvoid.m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_speed;
+        Vector3 forwardSpeed = m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_forwardVec * (tTime * ourSpeed); //drive this further across world in 1 second
+        Vector3 forwardSpeedOther = pAvoid.m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_forwardVec * (tTime * otherSpeed);
         // Heights are zeroed on both paths and positions, so only ground-plane motion decides a
         // contact.
         forwardSpeed.y = 0;
