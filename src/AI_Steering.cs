@@ -116,28 +116,24 @@ public class AI_Steering : MonoBehaviour
         Vector3 offsetFromSpline = side * m_splineOffsetTarget;
 
         Vector3 targetTT = targetT + offsetFromSpline;
-        Vector3 pos = currentT;
-        Vector3 frontVec = forward;
-        Vector3 upVec = up;
-        Vector3 rightVec = right;
 
         // The target's height above or below the car, along the car's up, is taken off, so the
         // target lies in the car's plane.
-        float fDot = -Vector3.Dot(targetTT - pos, upVec);
-        Vector3 aheadPoint = targetTT + fDot * upVec;
+        float fDot = -Vector3.Dot(targetTT - currentT, up);
+        Vector3 aheadPoint = targetTT + fDot * up;
 
-        Vector3 dist = aheadPoint - pos;
+        Vector3 dist = aheadPoint - currentT;
 
         float dLateral = dist.magnitude;
 
-        float dLatDot = (Vector3.Dot(dist, rightVec)) ;
+        float dLatDot = (Vector3.Dot(dist, right)) ;
 
 
         // Sine of the angle between heading and target: sideways part over straight-line distance.
         // Target 10 ahead and 5 right gives 5 / 11.18 ≈ 0.447.
         float sineAngle = dLatDot / dLateral;
 
-        Vector3 dist2 = (pos - nearestT);
+        Vector3 dist2 = (currentT - nearestT);
 
         // Signed sideways distance of the car from the nearest spline point, along the spline's
         // right axis.
@@ -154,8 +150,6 @@ public class AI_Steering : MonoBehaviour
             m_splineOffsetTarget = Mathf.Clamp(dist2d, -width.x, width.y);
         }
 
-        Vector3 fromSpl = side * distToSpl;
-
         // Clamped every frame, so values from SetOffset are also kept within -width.x to width.y.
         m_splineOffsetTarget = Mathf.Clamp(m_splineOffsetTarget, -width.x , width.y);
 
@@ -165,8 +159,6 @@ public class AI_Steering : MonoBehaviour
 
     float GetSineAngle2(Vector3 currentT, Vector3 targetT1, Vector3 targetT2, Vector3 up, Vector3 right, Vector3 forward)
     {
-
-        Vector3 frontVec = forward;
 
         Vector3 dir = (targetT2 - targetT1);
 
@@ -184,11 +176,9 @@ public class AI_Steering : MonoBehaviour
 
         dir -= righth;
 
-        Vector3 dir2 = node; 
+        float dLateral =  -Vector3.Dot(forward, node);
 
-        float dLateral =  -Vector3.Dot(frontVec, dir2);
-
-        float dLatDot = Vector3.Dot(frontVec, dir);
+        float dLatDot = Vector3.Dot(forward, dir);
 
 
         float angle = Mathf.Atan2(dLateral, dLatDot);
