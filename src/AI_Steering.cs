@@ -80,9 +80,9 @@ public class AI_Steering : MonoBehaviour
         // Steering is left untouched until the start message arrives.
         if (startRace)
         {
-            Vector3 nearestHAhead = m_aiSpline.GetNearestPointAhead();
+            Vector3 nearestPointAhead = m_aiSpline.GetNearestPointAhead();
 
-            Vector3 nearestH = m_aiSpline.GetNearestPoint();
+            Vector3 nearestPoint = m_aiSpline.GetNearestPoint();
 
             width = m_aiSpline.GetWidth();
             // Width and orientation must be read before GetSineAngle, which uses both.
@@ -92,7 +92,7 @@ public class AI_Steering : MonoBehaviour
             Vector3 up = m_Vehicle.m_vehicle.m_ChassisState.m_upVec;
             Vector3 pos = m_Vehicle.m_vehicle.m_ChassisState.m_pos;
             // Sign flipped here and again on the controller output, so the two cancel.
-            angle = -GetSineAngle(pos, nearestHAhead, up, right, forward, nearestH);
+            angle = -GetSineAngle(pos, nearestPointAhead, up, right, forward, nearestPoint);
 
             m_PID.Record(angle, Time.deltaTime);
 
@@ -115,31 +115,31 @@ public class AI_Steering : MonoBehaviour
         Vector3 side = orientationAHead * Vector3.right;
         Vector3 offsetFromSpline = side * m_splineOffsetTarget;
 
-        Vector3 targetTT = targetT + offsetFromSpline;
+        Vector3 offsetTarget = targetT + offsetFromSpline;
 
         // The target's height above or below the car, along the car's up, is taken off, so the
         // target lies in the car's plane.
-        float fDot = -Vector3.Dot(targetTT - currentT, up);
-        Vector3 aheadPoint = targetTT + fDot * up;
+        float heightOffset = -Vector3.Dot(offsetTarget - currentT, up);
+        Vector3 aheadPoint = offsetTarget + heightOffset * up;
 
-        Vector3 dist = aheadPoint - currentT;
+        Vector3 toAheadPoint = aheadPoint - currentT;
 
-        float dLateral = dist.magnitude;
+        float distance = toAheadPoint.magnitude;
 
-        float dLatDot = (Vector3.Dot(dist, right)) ;
+        float lateral = (Vector3.Dot(toAheadPoint, right)) ;
 
 
         // Sine of the angle between heading and target: sideways part over straight-line distance.
         // Target 10 ahead and 5 right gives 5 / 11.18 ≈ 0.447.
-        float sineAngle = dLatDot / dLateral;
+        float sineAngle = lateral / distance;
 
-        Vector3 dist2 = (currentT - nearestT);
+        Vector3 fromNearest = (currentT - nearestT);
 
         // Signed sideways distance of the car from the nearest spline point, along the spline's
         // right axis.
-        float dist2d = Vector3.Dot(dist2, side);
+        float sidewaysDist = Vector3.Dot(fromNearest, side);
 
-        distToSpl = dist2d;
+        distToSpl = sidewaysDist;
 
 
         if (firstTime)
@@ -147,7 +147,7 @@ public class AI_Steering : MonoBehaviour
             firstTime = false;
             // Only on the first frame the offset starts at the car's own sideways distance, so it
             // keeps its line instead of swinging to the centre line.
-            m_splineOffsetTarget = Mathf.Clamp(dist2d, -width.x, width.y);
+            m_splineOffsetTarget = Mathf.Clamp(sidewaysDist, -width.x, width.y);
         }
 
         // Clamped every frame, so values from SetOffset are also kept within -width.x to width.y.
@@ -162,21 +162,21 @@ public class AI_Steering : MonoBehaviour
 
         Vector3 dir = (targetT2 - targetT1);
 
-        Vector3 node = orientationAHead * Vector3.right * dir.magnitude;
-        Vector3 righth = node.normalized;
+        Vector3 sideSpan = orientationAHead * Vector3.right * dir.magnitude;
+        Vector3 sideDir = sideSpan.normalized;
 
-        Debug.DrawLine(targetT2, targetT2 + node * 10, Color.red);
+        Debug.DrawLine(targetT2, targetT2 + sideSpan * 10, Color.red);
 
-        Vector3 fff = currentT - targetT2;
+        Vector3 fromTarget = currentT - targetT2;
 
-        float c = Vector3.Dot(fff, righth);
+        float sideways = Vector3.Dot(fromTarget, sideDir);
 
-        righth *= 0.15f * c;
+        sideDir *= 0.15f * sideways;
 
 
-        dir -= righth;
+        dir -= sideDir;
 
-        float dLateral =  -Vector3.Dot(forward, node);
+        float dLateral =  -Vector3.Dot(forward, sideSpan);
 
         float dLatDot = Vector3.Dot(forward, dir);
 
