@@ -177,31 +177,25 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
 	    Vector3 car_up = orientationAHead * Vector3.up;
 	    // Shifts the target sideways along the line's right axis by m_splineOffsetTarget.
 	    Vector3 m_dist = car_forward * m_splineOffsetTarget;
-	    Vector3 m_left = car_forward * width.y;
-     	Vector3 m_right = car_forward * -width.x;
      	
      	Vector3 m_targetT = targetT + m_dist;
-     	Vector3 m_currentT = currentT;
 
-		Vector3 m_plane_normal = car_up;
-        Vector3 q = right;
-
-     	Vector3 toProjE = m_targetT - m_currentT;
+     	Vector3 toProjE = m_targetT - currentT;
         // Removes the part of the car-to-target vector along the line's up axis, so height
         // differences do not change the result.
-        float ortho = -Vector3.Dot(toProjE, m_plane_normal);
-        Vector3 orthoVect = ortho * m_plane_normal;
+        float ortho = -Vector3.Dot(toProjE, car_up);
+        Vector3 orthoVect = ortho * car_up;
 		Vector3 projectedE = m_targetT + orthoVect;
 		
-	    Vector3 negVectDirect = projectedE - m_currentT;
+	    Vector3 negVectDirect = projectedE - currentT;
 
         float lenNegVectDirect = negVectDirect.magnitude;
-        float result = Vector3.Dot(negVectDirect, q);
+        float result = Vector3.Dot(negVectDirect, right);
         // Dot with right over the vector's length, so the result lies in [-1, 1]; a zero-length
         // vector gives NaN.
         float fFinalAngle = result / lenNegVectDirect;
 		
-       	Vector3 carToAheadVector = m_currentT - m_targetT;
+       	Vector3 carToAheadVector = currentT - m_targetT;
         
         float newTargetDist = Vector3.Dot(carToAheadVector, car_forward);
 		
@@ -220,7 +214,6 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
 	}
 	
 	float GetSineAngle2(Vector3 currentT, Vector3 targetT1, Vector3 targetT2, Vector3 up, Vector3 right, Vector3 forward) {
-		Vector3 layoutDirection = forward;
 		Vector3 m_direction = targetT2 - targetT1;
 		Vector3 m_crossDirection = orientationAHead * Vector3.right * m_direction.magnitude;
 		
@@ -235,10 +228,8 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
 		m_direction -= newCrossDir;
 		
 		//want to see where the target is relative so negate both vectors
-		Vector3 negVectDirect = m_crossDirection;
-		
-		float yS = -Vector3.Dot(layoutDirection, negVectDirect);
-		float x = Vector3.Dot(layoutDirection, m_direction);
+		float yS = -Vector3.Dot(forward, m_crossDirection);
+		float x = Vector3.Dot(forward, m_direction);
 
 		// Atan2 returns radians in (-pi, pi].
 		float sineAngle = Mathf.Atan2(yS, x);
