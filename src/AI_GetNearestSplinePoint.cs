@@ -135,8 +135,8 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
             int totalLength = wwSplineData.GetLength();
 
             // Both params are fractions of a lap in [0, 1), e.g. index 250 of 1000 gives 0.25.
-            nearestParam = (float)nearestIndex / (float)totalLength;
-            nearestParamAHead = (float)finalDestPos / (float)totalLength;
+            nearestParam = (float)nearestIndex / totalLength;
+            nearestParamAHead = (float)finalDestPos / totalLength;
 
             // The speed is sampled 5 indices ahead of the car, wrapped the same way as the
             // look-ahead.
@@ -147,7 +147,7 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
             }
 
             Vector3 cur_speed = wwSplineData.GetCurvatureSpeedAndSmoothSpeed(tempindex);
-            customSpeed = cur_speed.z * 1.0f;
+            customSpeed = cur_speed.z;
             wwSplineData.GetMinWidth(nearestIndex, (int)addDist, ref width);
             // Takes 3 units off each side and clamps at 0, so a section narrower than the margin
             // reports 0 rather than a negative width.
