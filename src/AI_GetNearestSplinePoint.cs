@@ -110,14 +110,14 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
                 nearestIndex = wwSplineData.GetNearestIndex(position, nearestIndex - 10, nearestIndex + 10);
             }
 
-            float suggestedSpeed = m_Vehicle.m_vehicle.m_ChassisState.m_speed;
-            float minTime = 18f;
+            float vehicleSpeed = m_Vehicle.m_vehicle.m_ChassisState.m_speed;
+            float minLookAhead = 18f;
             // Look-ahead in indices is 0.45 per unit of speed, at least 18: speed 60 gives 27,
             // speed 20 gives 9 and is raised to 18.
-            float addDist = suggestedSpeed * 0.45f;
-            if (addDist < minTime)
+            float addDist = vehicleSpeed * 0.45f;
+            if (addDist < minLookAhead)
             {
-                addDist = minTime;
+                addDist = minLookAhead;
             }
 
             int finalDestPos = nearestIndex + (int)addDist;
@@ -140,14 +140,14 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
 
             // The speed is sampled 5 indices ahead of the car, wrapped the same way as the
             // look-ahead.
-            int tempindex = nearestIndex + 5;
-            if (tempindex >= wwSplineData.GetLength())
+            int speedIndex = nearestIndex + 5;
+            if (speedIndex >= wwSplineData.GetLength())
             {
-                tempindex -= wwSplineData.GetLength();
+                speedIndex -= wwSplineData.GetLength();
             }
 
-            Vector3 cur_speed = wwSplineData.GetCurvatureSpeedAndSmoothSpeed(tempindex);
-            customSpeed = cur_speed.z;
+            Vector3 speedData = wwSplineData.GetCurvatureSpeedAndSmoothSpeed(speedIndex);
+            customSpeed = speedData.z;
             wwSplineData.GetMinWidth(nearestIndex, (int)addDist, ref width);
             // Takes 3 units off each side and clamps at 0, so a section narrower than the margin
             // reports 0 rather than a negative width.
@@ -173,70 +173,70 @@ public class AI_GetNearestSplinePoint : MonoBehaviour {
 	
 	float GetSineAngle(Vector3 currentT, Vector3 targetT, Vector3 up, Vector3 right, Vector3 forward) {
   		//Get orientation from spline
-	    Vector3 car_forward = orientationAHead * Vector3.right;
-	    Vector3 car_up = orientationAHead * Vector3.up;
+	    Vector3 lineRight = orientationAHead * Vector3.right;
+	    Vector3 lineUp = orientationAHead * Vector3.up;
 	    // Shifts the target sideways along the line's right axis by m_splineOffsetTarget.
-	    Vector3 m_dist = car_forward * m_splineOffsetTarget;
+	    Vector3 offsetFromLine = lineRight * m_splineOffsetTarget;
      	
-     	Vector3 m_targetT = targetT + m_dist;
+     	Vector3 offsetTarget = targetT + offsetFromLine;
 
-     	Vector3 toProjE = m_targetT - currentT;
+     	Vector3 toTarget = offsetTarget - currentT;
         // Removes the part of the car-to-target vector along the line's up axis, so height
         // differences do not change the result.
-        float ortho = -Vector3.Dot(toProjE, car_up);
-        Vector3 orthoVect = ortho * car_up;
-		Vector3 projectedE = m_targetT + orthoVect;
+        float ortho = -Vector3.Dot(toTarget, lineUp);
+        Vector3 orthoVect = ortho * lineUp;
+		Vector3 projectedTarget = offsetTarget + orthoVect;
 		
-	    Vector3 negVectDirect = projectedE - currentT;
+	    Vector3 toProjected = projectedTarget - currentT;
 
-        float lenNegVectDirect = negVectDirect.magnitude;
-        float result = Vector3.Dot(negVectDirect, right);
+        float distance = toProjected.magnitude;
+        float lateral = Vector3.Dot(toProjected, right);
         // Dot with right over the vector's length, so the result lies in [-1, 1]; a zero-length
         // vector gives NaN.
-        float fFinalAngle = result / lenNegVectDirect;
+        float sineAngle = lateral / distance;
 		
-       	Vector3 carToAheadVector = currentT - m_targetT;
+       	Vector3 targetToCar = currentT - offsetTarget;
         
-        float newTargetDist = Vector3.Dot(carToAheadVector, car_forward);
+        float sidewaysDist = Vector3.Dot(targetToCar, lineRight);
 		
 		//sfirstTime is to stop a massive gap between splineOffset between car position and target spline offset
 		if (firstTime) {
 			// Runs once only, seeding the offset from the car's own lateral offset clamped to
 			// [-1.5, 2].
 			firstTime = false;
-			m_splineOffsetTarget = Mathf.Clamp(newTargetDist, -1.5f, 2);
+			m_splineOffsetTarget = Mathf.Clamp(sidewaysDist, -1.5f, 2);
 		}
 		
 	    //NegVect lineCross go opposite direction of spline because you are currently heading in the same
 		//direction as the spline, so need to be countered
 
-	    return fFinalAngle;
+	    return sineAngle;
 	}
 	
 	float GetSineAngle2(Vector3 currentT, Vector3 targetT1, Vector3 targetT2, Vector3 up, Vector3 right, Vector3 forward) {
-		Vector3 m_direction = targetT2 - targetT1;
-		Vector3 m_crossDirection = orientationAHead * Vector3.right * m_direction.magnitude;
+		Vector3 direction = targetT2 - targetT1;
+		Vector3 crossDirection = orientationAHead * Vector3.right * direction.magnitude;
 		
-		//control offset of ideal path by multiplying sineAngle by another direction
-		Vector3 newCrossDir = m_crossDirection.normalized;
+		//control offset of ideal path by multiplying angle by another direction
+		Vector3 newCrossDir = crossDirection.normalized;
 		
-		Vector3 carToAheadVect = (currentT - targetT2);
-		float cosTheta = Vector3.Dot(carToAheadVect, newCrossDir);
+		Vector3 aheadToCar = (currentT - targetT2);
+		float sideways = Vector3.Dot(aheadToCar, newCrossDir);
 		// Bends the direction by 15% of the car's lateral offset from the look-ahead point.
-		newCrossDir *= (0.15f * cosTheta);
+		newCrossDir *= (0.15f * sideways);
 		
-		m_direction -= newCrossDir;
+		direction -= newCrossDir;
 		
 		//want to see where the target is relative so negate both vectors
-		float yS = -Vector3.Dot(forward, m_crossDirection);
-		float x = Vector3.Dot(forward, m_direction);
+		float yS = -Vector3.Dot(forward, crossDirection);
+		float x = Vector3.Dot(forward, direction);
 
 		// Atan2 returns radians in (-pi, pi].
-		float sineAngle = Mathf.Atan2(yS, x);
+		float angle = Mathf.Atan2(yS, x);
 
 		//NegVect lineCross go opposite direction of spline because you are currently heading in the same
 		//direction as the spline, so need to be countered
-		return sineAngle;
+		return angle;
 	}
 	
 	public int GetNearestIndexPoint() {
