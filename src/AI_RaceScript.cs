@@ -102,7 +102,6 @@ public class AI_RaceScript: MonoBehaviour
 			// 1.0 not 1; otherwise the casts throw.
 			results = (IList)search["RaceScript"];
 
-			int i = 0;
 			foreach(IDictionary track in results)
 			{
 				double _maxTrackSpeed = (double)track["MaxTrackSpeed"];
@@ -132,7 +131,6 @@ public class AI_RaceScript: MonoBehaviour
 				segment.disableDistance = (float)_disableAfter;
 				
 				raceSegments.Add(segment);
-				i++;
 			}
 		}		
 		else
@@ -295,10 +293,9 @@ public class AI_RaceScript: MonoBehaviour
 		//sample = 0.1;
 		//result should be -0.11
 		
-		float num1 = testSample;
 		// Folds the difference of two lap positions into [-0.5, 0.5], the shorter way round; the
 		// two steps in each direction cover differences up to 2.5 laps.
-		float num2 = num1 - sample;
+		float num2 = testSample - sample;
 
 		//num2 can be expected to be between -1 and 1
 		//update the loop infront_behind to handle this
@@ -337,12 +334,11 @@ public class AI_RaceScript: MonoBehaviour
 	{
 		float num;
 		float slope;
-		float num1 = value;
-		if (num1 <= x0)
+		if (value <= x0)
 		{
 			num = 0f;
 		}
-		else if (num1 >= x1)
+		else if (value >= x1)
 		{
 			num = 1f;
 		}
@@ -351,7 +347,7 @@ public class AI_RaceScript: MonoBehaviour
 			slope = x1 - x0;
 			// Same as (value - x0) / (x1 - x0); e.g. value 20.5 with (1, 40) gives 19.5 / 39 =
 			// 0.5. x1 must exceed x0.
-			num = num1 / slope - x0 / slope;
+			num = value / slope - x0 / slope;
 		}
 		return num;
 	}
