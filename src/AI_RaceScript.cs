@@ -18,12 +18,12 @@ public class AI_RaceScript: MonoBehaviour
 	
 	List<RaceScriptSegment>		raceSegments;
 	
-	GameObject				    plyerObject = null;
+	GameObject				    playerObject = null;
 	
 	string scriptFileName;
-	string response;
-	IDictionary search;
-	IList results;
+	string scriptText;
+	IDictionary scriptData;
+	IList segmentEntries;
  	
 	void Awake()
 	{
@@ -45,18 +45,18 @@ public class AI_RaceScript: MonoBehaviour
 			raceSegments.Clear();
 		}
 		raceSegments = null;
-		plyerObject = null;
+		playerObject = null;
 		
-		if (search != null)
+		if (scriptData != null)
 		{
-			search.Clear();
+			scriptData.Clear();
 		}
-		search = null;
-		if (results != null)
+		scriptData = null;
+		if (segmentEntries != null)
 		{
-			results.Clear();
+			segmentEntries.Clear();
 		}
-		results = null;
+		segmentEntries = null;
 	}
 	
 	// Use this for initialization
@@ -94,15 +94,15 @@ public class AI_RaceScript: MonoBehaviour
 		{
 			raceSegments = new List<RaceScriptSegment>();
 			
-			response = asset.text.ToString();
+			scriptText = asset.text.ToString();
 
-			search = (IDictionary)MiniJSON.Json.Deserialize(response);
+			scriptData = (IDictionary)MiniJSON.Json.Deserialize(scriptText);
 			// MiniJSON returns whole numbers as long and others as double, so Distance and Enabled
 			// must be written without a decimal point and the other three fields with one, e.g.
 			// 1.0 not 1; otherwise the casts throw.
-			results = (IList)search["RaceScript"];
+			segmentEntries = (IList)scriptData["RaceScript"];
 
-			foreach(IDictionary track in results)
+			foreach(IDictionary track in segmentEntries)
 			{
 				double _maxTrackSpeed = (double)track["MaxTrackSpeed"];
 				double _minTrackSpeed = (double)track["MinTrackSpeed"];
@@ -151,17 +151,17 @@ public class AI_RaceScript: MonoBehaviour
 		
 		if (m_raceControlLogic)
 		{
-        	m_raceControlLogic.GetPlayer(ref plyerObject);
-			if (plyerObject)
+        	m_raceControlLogic.GetPlayer(ref playerObject);
+			if (playerObject)
 			{
-				m_PlayerLogicInfo = plyerObject.GetComponentInChildren<LogicInfo>();
+				m_PlayerLogicInfo = playerObject.GetComponentInChildren<LogicInfo>();
 				
 				//do not check yourself if you are the player
-				if (plyerObject.Equals(gameObject.transform.parent.gameObject))
+				if (playerObject.Equals(gameObject.transform.parent.gameObject))
 				{
-					// When this car is the player, clearing plyerObject sends Update to the
+					// When this car is the player, clearing playerObject sends Update to the
 					// fallback branches.
-					plyerObject = null;
+					playerObject = null;
 				}
 			}
 		}
@@ -176,7 +176,7 @@ public class AI_RaceScript: MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		if (m_raceControlLogic && plyerObject && raceSegments != null && (raceSegments.Count > 0))
+		if (m_raceControlLogic && playerObject && raceSegments != null && (raceSegments.Count > 0))
 		{
 			//doing it in terms of % of the track
 			//if distance is greater than player send car 50m which = 2 seconds slower to the player 50 being a complex
@@ -209,25 +209,25 @@ public class AI_RaceScript: MonoBehaviour
 			float player_speed = m_PlayerLogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_speed;
 			float ai_speed = m_LogicInfo.GetVehicle().m_vehicle.m_ChassisState.m_speed;
 			// Speed cap for this frame: the line's speed value times the segment's maximum.
-			float tempspeed = m_aiSpline.GetCustomSpeed() * segment.maxTrackSpeed;
+			float speedCap = m_aiSpline.GetCustomSpeed() * segment.maxTrackSpeed;
 			
-			float speedPercentage = ai_speed / tempspeed * 100;
+			float speedPercentage = ai_speed / speedCap * 100;
 			
 			//push them closer to player/segment distance if outside of segment distance + 0-? meters
 			if (distance < segment.distance)
 			{
 				//how much faster
-				float difference2 = Mathf.Abs(segment.distance - distance);
+				float gapError = Mathf.Abs(segment.distance - distance);
 				// A gap of 1 to 40 maps to 0 to 1, so the override is player speed plus 1 to 5
 				// when closer than the segment distance, minus 1 to 5 otherwise; e.g. gap 20.5
 				// gives 0.5 and an offset of 3.
-				float difference3 = FuzzyRightShoulder(difference2, 1, 40);
+				float gapWeight = FuzzyRightShoulder(gapError, 1, 40);
 				
-				float overrideSpeed1 = 1 + (difference3 * 4);
+				float speedOffset = 1 + (gapWeight * 4);
 				
-				float newSpeed = player_speed + overrideSpeed1;
-				// Result is kept within [0, tempspeed].
-				newSpeed = Mathf.Min(tempspeed, newSpeed);
+				float newSpeed = player_speed + speedOffset;
+				// Result is kept within [0, speedCap].
+				newSpeed = Mathf.Min(speedCap, newSpeed);
 				newSpeed = Mathf.Max(0, newSpeed);
 				
 				m_DirectTargetSpeed = newSpeed;
@@ -237,13 +237,13 @@ public class AI_RaceScript: MonoBehaviour
 			else
 			{
 				//how much slower
-				float difference4 = Mathf.Abs(distance - segment.distance);
-				float difference5 = FuzzyRightShoulder(difference4, 1, 40);
+				float gapError = Mathf.Abs(distance - segment.distance);
+				float gapWeight = FuzzyRightShoulder(gapError, 1, 40);
 				
-				float overrideSpeed2 = 1 + (difference5 * 4);
+				float speedOffset = 1 + (gapWeight * 4);
 			
-				float newSpeed = player_speed - overrideSpeed2;
-				newSpeed = Mathf.Min(tempspeed, newSpeed);
+				float newSpeed = player_speed - speedOffset;
+				newSpeed = Mathf.Min(speedCap, newSpeed);
 				newSpeed = Mathf.Max(0, newSpeed);
 				
 				m_DirectTargetSpeed = newSpeed;
@@ -252,16 +252,16 @@ public class AI_RaceScript: MonoBehaviour
 			}
 			
 			// Above 0.15 steering the boosts are off; above 0.2 the override is dropped entirely.
-			float temp_sa = m_steering.GetSteeringAngle();
+			float steeringAngle = m_steering.GetSteeringAngle();
 			//if cornering turn off extra speed
-			if (Mathf.Abs(temp_sa) > 0.15f)
+			if (Mathf.Abs(steeringAngle) > 0.15f)
 			{
 				m_Vehicle.m_useAccelBoost = false;
 				m_Vehicle.m_useBrakeBoost = false;
 			}
 				
 			//if moving under 10mph stop all this logic
-			if (player_speed < 10 || ai_speed < 10 || (speedPercentage < segment.minTrackSpeed * 100) || (Mathf.Abs(temp_sa) > 0.2f))
+			if (player_speed < 10 || ai_speed < 10 || (speedPercentage < segment.minTrackSpeed * 100) || (Mathf.Abs(steeringAngle) > 0.2f))
 			{
 				// -1 hands speed control back to the vehicle logic.
 				m_DirectTargetSpeed = -1;
@@ -295,61 +295,61 @@ public class AI_RaceScript: MonoBehaviour
 		
 		// Folds the difference of two lap positions into [-0.5, 0.5], the shorter way round; the
 		// two steps in each direction cover differences up to 2.5 laps.
-		float num2 = testSample - sample;
+		float difference = testSample - sample;
 
-		//num2 can be expected to be between -1 and 1
+		//difference can be expected to be between -1 and 1
 		//update the loop infront_behind to handle this
 		float maxValue = 1;
 		float mediumValue = maxValue * 0.5f;
 		
 		//if its a larger positive value then the wrapped version is also correct
 		//as they value can be wrapped back around to a -value
-		//e.g num2 = 0.9 also means num2 = -0.1
-		if (num2 > mediumValue)
+		//e.g difference = 0.9 also means difference = -0.1
+		if (difference > mediumValue)
 		{
 			// An input of exactly 0.5 or -0.5 is returned unchanged.
-			num2 -= maxValue;
-			if (num2 > mediumValue)
+			difference -= maxValue;
+			if (difference > mediumValue)
 			{
-				num2 -= maxValue;			
+				difference -= maxValue;			
 			}
 		}
 		
 		//if its a larger negative value then it is better to use the
-		//positive wrapped version e.g = num2 = -0.9 should become
-		//num2 = 0.9 why 0.9 is the better value
-		if (num2 < -mediumValue)
+		//positive wrapped version e.g = difference = -0.9 should become
+		//difference = 0.9 why 0.9 is the better value
+		if (difference < -mediumValue)
 		{
-			num2 += maxValue;
-			if (num2 < -mediumValue)
+			difference += maxValue;
+			if (difference < -mediumValue)
 			{
-				num2 += maxValue;
+				difference += maxValue;
 			}
 		}
 		
-		return num2;
+		return difference;
 	}	
 	
 	float FuzzyRightShoulder(float value, float x0, float x1)
 	{
-		float num;
+		float membership;
 		float slope;
 		if (value <= x0)
 		{
-			num = 0f;
+			membership = 0f;
 		}
 		else if (value >= x1)
 		{
-			num = 1f;
+			membership = 1f;
 		}
 		else
 		{
 			slope = x1 - x0;
 			// Same as (value - x0) / (x1 - x0); e.g. value 20.5 with (1, 40) gives 19.5 / 39 =
 			// 0.5. x1 must exceed x0.
-			num = value / slope - x0 / slope;
+			membership = value / slope - x0 / slope;
 		}
-		return num;
+		return membership;
 	}
 	
 }
