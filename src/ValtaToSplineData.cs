@@ -142,22 +142,22 @@ public class ValtaToSplineData : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// nextIndex is a count of points ahead of index, wrapped once past the end. With 100 widths,
-	/// index 95 and nextIndex 10 scan 95..99 and 0..4. If no point is scanned, both results stay
+	/// count is the number of points scanned from index on, wrapped once past the end. With 100 widths,
+	/// index 95 and count 10 scan 95..99 and 0..4. If no point is scanned, both results stay
 	/// float.MaxValue.
 	/// </summary>
-	public void GetMinWidth(int index, int nextIndex, ref Vector2 minWidth)
+	public void GetMinWidth(int index, int count, ref Vector2 minWidth)
 	{
-		int min = index + nextIndex;
-		if( min >= m_racingLineWidth.Count ){
-			min -= m_racingLineWidth.Count;
+		int endIndex = index + count;
+		if( endIndex >= m_racingLineWidth.Count ){
+			endIndex -= m_racingLineWidth.Count;
 		}
 
 		float minX = float.MaxValue;
 		float minY = float.MaxValue;
 
-		if (index < min) {
-			for (int i = index; i < min; i++) {
+		if (index < endIndex) {
+			for (int i = index; i < endIndex; i++) {
 				minX = Mathf.Min (m_racingLineWidth [i].x, minX);
 				minY = Mathf.Min (m_racingLineWidth [i].y, minY);
 			}
@@ -166,7 +166,7 @@ public class ValtaToSplineData : MonoBehaviour {
 				minX = Mathf.Min (m_racingLineWidth [i].x, minX);
 				minY = Mathf.Min (m_racingLineWidth [i].y, minY);
 			}
-			for (int i = 0; i < min; i++) {
+			for (int i = 0; i < endIndex; i++) {
 				minX = Mathf.Min (m_racingLineWidth [i].x, minX);
 				minY = Mathf.Min (m_racingLineWidth [i].y, minY);
 			}
@@ -185,14 +185,14 @@ public class ValtaToSplineData : MonoBehaviour {
 	/// Does nothing unless all three splines and the StartEnd object exist. Points are appended, so
 	/// calling it twice duplicates the data.
 	/// </summary>
-	public void CreateSplineData(Spline sp, Spline leftSpline, Spline rightSpline)
+	public void CreateSplineData(Spline spline, Spline leftSpline, Spline rightSpline)
 	{
 		startendObj = GameObject.Find("StartEnd");
 
-		if( sp && leftSpline && rightSpline && startendObj)
+		if( spline && leftSpline && rightSpline && startendObj)
 		{
 			// For the spline to create the new Spline line, that will make the debug line show properly
-			sp.UpdateSpline ();
+			spline.UpdateSpline ();
 			leftSpline.UpdateSpline ();
 			rightSpline.UpdateSpline ();
 
@@ -200,36 +200,36 @@ public class ValtaToSplineData : MonoBehaviour {
 
 			Vector3 startPosition = startendObj.transform.position;
 			// The parameter of the start marker on the spline is where sampling begins.
-			float startParam = sp.GetClosestPointParam (startPosition, 15, 0f, 1f, 0.01f);
+			float startParam = spline.GetClosestPointParam (startPosition, 15, 0f, 1f, 0.01f);
 
 			// Normalized step for one unit of distance along the spline, so the points come out
 			// about one unit apart.
-			float progress = sp.ConvertDistanceToNormalizedParameter( 1f );
+			float paramStep = spline.ConvertDistanceToNormalizedParameter( 1f );
 			float normalizedParam = startParam;
-			float oneScale = normalizedParam;
+			float wrapEnd = normalizedParam;
 			// The first pass runs from the start marker to the spline's end.
 			while( normalizedParam < 1f){
-				Vector3 pos = sp.GetPositionOnSpline( normalizedParam );
-				Quaternion orien = sp.GetOrientationOnSpline( normalizedParam );
+				Vector3 pos = spline.GetPositionOnSpline( normalizedParam );
+				Quaternion orien = spline.GetOrientationOnSpline( normalizedParam );
 
 				m_racingLinePoints.Add( pos );
 				m_racingLineOrientation.Add( orien );
 
-				normalizedParam += progress;
+				normalizedParam += paramStep;
 				progressBar = normalizedParam;
 			}
 			// The second pass wraps to the beginning and stops one step short of the start
 			// parameter, so the start point is not sampled twice.
-			normalizedParam = progress;
-			oneScale -= progress;
-			while( normalizedParam < oneScale ){
-				Vector3 pos = sp.GetPositionOnSpline( normalizedParam );
-				Quaternion orien = sp.GetOrientationOnSpline( normalizedParam );
+			normalizedParam = paramStep;
+			wrapEnd -= paramStep;
+			while( normalizedParam < wrapEnd ){
+				Vector3 pos = spline.GetPositionOnSpline( normalizedParam );
+				Quaternion orien = spline.GetOrientationOnSpline( normalizedParam );
 
 				m_racingLinePoints.Add( pos );
 				m_racingLineOrientation.Add( orien );
 
-				normalizedParam += progress;
+				normalizedParam += paramStep;
 			}
 			progressBar = 0f;
 
@@ -250,22 +250,22 @@ public class ValtaToSplineData : MonoBehaviour {
 		Vector3 referenceVector = new Vector3(0f,1f,0f);
 		Vector3 normalVec = Vector3.Cross(distVec, referenceVector);
 		normalVec.Normalize();
-		float dist = distVec.magnitude/2;
-		float dist2 = Vector3.Dot(point2-point1, normalVec);
-		float curvature = (dist2/(dist*dist + dist2*dist2))*2f;
+		float halfChord = distVec.magnitude/2;
+		float offset = Vector3.Dot(point2-point1, normalVec);
+		float curvature = (offset/(halfChord*halfChord + offset*offset))*2f;
 		return curvature;
 	}
 
 	float CalculateSpeedMPS(float curvature, float co_eff = 2f, float gravity = 9.81f){
 		// The floor keeps a straight section from dividing by zero. At curvature 0.01 with the
 		// defaults, sqrt(9.81*2/0.01) is about 44.3 m/s.
-		float radius = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
-		return Mathf.Sqrt(gravity*co_eff/radius);
+		float absCurvature = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
+		return Mathf.Sqrt(gravity*co_eff/absCurvature);
 	}
 
 	float CalculateSpeedMPSCamber2(float curvature, float camber, float co_eff, float gravity){
-		float radius = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
-		float R = 1.0f/radius;
+		float absCurvature = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
+		float R = 1.0f/absCurvature;
 
 		float camberInDeg = camber*57.29578f;//convert to degrees
 		float maxSpeedMSSq = R*gravity*(Mathf.Sin(camberInDeg)-co_eff*Mathf.Cos(camberInDeg))/(Mathf.Cos(camberInDeg)+co_eff*Mathf.Sin(camberInDeg));
@@ -274,13 +274,13 @@ public class ValtaToSplineData : MonoBehaviour {
 	}
 
 	float CalculateSpeedMPSCamber(float curvature, float camber, float co_eff, float gravity){
-		float radius = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
-		float R = 1.0f/radius;
+		float absCurvature = Mathf.Max(Mathf.Abs(curvature), 0.0000001f);
+		float R = 1.0f/absCurvature;
 		float speed = 0.0f;
 		// Abs keeps the square root defined when the banked terms go negative.
 		float speed1 = Mathf.Sqrt(Mathf.Abs((Mathf.Tan(camber)+co_eff/(1-(co_eff*Mathf.Tan(camber))))*R*gravity));
 		float speed2 = Mathf.Sqrt(Mathf.Abs((Mathf.Tan(camber)-co_eff/(1+(co_eff*Mathf.Tan(camber))))*R*gravity));
-		float speed3 = Mathf.Sqrt(gravity*co_eff/radius);
+		float speed3 = Mathf.Sqrt(gravity*co_eff/absCurvature);
 
 		// Picks the lower or higher bound depending on whether the turn and the camber lean the
 		// same way.
