@@ -247,7 +247,7 @@ public class ValtaToSplineData : MonoBehaviour {
 	/// </summary>
 	float CalculateCurvature(Vector3 point1, Vector3 point2, Vector3 point3){//line1 = point1 -> point3;
 		Vector3 distVec = point3-point1;
-		Vector3 referenceVector = new Vector3(0f,1f,0f);
+		Vector3 referenceVector = Vector3.up;
 		Vector3 normalVec = Vector3.Cross(distVec, referenceVector);
 		normalVec.Normalize();
 		float halfChord = distVec.magnitude/2;
