@@ -16,9 +16,9 @@ public class RaceControlLogic : MonoBehaviour
 	public TextAsset raceConfig;
 	public TextAsset singleRaceConfig;
 	public TextAsset championshipRaceConfig;
-	private string response;
-	private IDictionary search;
-	private IList results;
+	private string configText;
+	private IDictionary configData;
+	private IList lineUp;
 	private int numberOfLaps;
 	private GameObject startEndObject;
 	private float lastSort;
@@ -116,9 +116,9 @@ public class RaceControlLogic : MonoBehaviour
 		raceConfig = null;
 		singleRaceConfig = null;
 		championshipRaceConfig = null;
-		response = null;
-		search = null;
-		results = null;
+		configText = null;
+		configData = null;
+		lineUp = null;
 
 		Destroy (startEndObject);
 		Destroy (logicForHud);
@@ -287,55 +287,55 @@ public class RaceControlLogic : MonoBehaviour
 		
 			if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.SingleRace)
 			{
-				response =  singleRaceConfig.text;
+				configText =  singleRaceConfig.text;
 			}
 			else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Championship || GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Career)
 			{
-				response =  championshipRaceConfig.text;
+				configText =  championshipRaceConfig.text;
 			}
 			
 			// MiniJSON returns whole numbers as long and decimals as double, so the fields below
 			// are cast from those types and then narrowed.
-			search = Json.Deserialize(response) as IDictionary;
-			results = (IList)search["LineUp"];
+			configData = Json.Deserialize(configText) as IDictionary;
+			lineUp = (IList)configData["LineUp"];
 			
 			// Vehicle and logic arrays share one index per lineup entry, so logicObjects[i] always
 			// drives vehicleObjects[i].
-			vehicleObjects = new GameObject[results.Count];
-			logicObjects = new GameObject[results.Count];
+			vehicleObjects = new GameObject[lineUp.Count];
+			logicObjects = new GameObject[lineUp.Count];
 		
 		
 			int index = 0;
 		
 			string currentVehicleClass = "none";
-			foreach (IDictionary kvp in results)
+			foreach (IDictionary entry in lineUp)
 			{
 			
 			
-				string name = (string)kvp["PlayerName"];
-				string vehiclePrefab_SuperMini = (string)kvp["VehiclePrefab_SuperMini"];
-				string vehiclePrefab_Muscle = (string)kvp["VehiclePrefab_Muscle"];
-				string vehiclePrefab_SuperCar = (string)kvp["VehiclePrefab_SuperCar"];
-				string vehiclePrefab_FF = (string)kvp["VehiclePrefab_FF"];
+				string name = (string)entry["PlayerName"];
+				string vehiclePrefab_SuperMini = (string)entry["VehiclePrefab_SuperMini"];
+				string vehiclePrefab_Muscle = (string)entry["VehiclePrefab_Muscle"];
+				string vehiclePrefab_SuperCar = (string)entry["VehiclePrefab_SuperCar"];
+				string vehiclePrefab_FF = (string)entry["VehiclePrefab_FF"];
 				
-				long livbase_SuperMini = (long)kvp["Liverybase_SuperMini"];
-				long livbase_Muscle = (long)kvp["Liverybase_Muscle"];
-				long livbase_SuperCar = (long)kvp["Liverybase_SuperCar"];
-				long livbase_FF = (long)kvp["Liverybase_FF"];
+				long livbase_SuperMini = (long)entry["Liverybase_SuperMini"];
+				long livbase_Muscle = (long)entry["Liverybase_Muscle"];
+				long livbase_SuperCar = (long)entry["Liverybase_SuperCar"];
+				long livbase_FF = (long)entry["Liverybase_FF"];
 			
-				string team_SuperMini = (string)kvp["Team_SuperMini"];
-				string team_Muscle = (string)kvp["Team_Muscle"];
-				string team_SuperCar = (string)kvp["Team_SuperCar"];
-				string team_FF = (string)kvp["Team_FF"];
+				string team_SuperMini = (string)entry["Team_SuperMini"];
+				string team_Muscle = (string)entry["Team_Muscle"];
+				string team_SuperCar = (string)entry["Team_SuperCar"];
+				string team_FF = (string)entry["Team_FF"];
 			
-				long ai = (long)kvp["AI"];
-				string ai_ScriptFile = (string)kvp["AI_ScriptFile"];
-				long pos = (long)kvp["Start_Pos"];
+				long ai = (long)entry["AI"];
+				string ai_ScriptFile = (string)entry["AI_ScriptFile"];
+				long pos = (long)entry["Start_Pos"];
 				int position = (int)pos;
-				long isPlayer = (long)kvp["ISPlayer"];
-				long camera = (long)kvp["UseCamera"];
-				long autoBrake = (long)kvp["UseAutoBrake"];
-				double autoBrakeValue = (double)kvp["AutoBrakeValue"];
+				long isPlayer = (long)entry["ISPlayer"];
+				long camera = (long)entry["UseCamera"];
+				long autoBrake = (long)entry["UseAutoBrake"];
+				double autoBrakeValue = (double)entry["AutoBrakeValue"];
 				int chosenLivery = 0; 
 				string chosenTeam = "None";
 				// The player's car takes the class and livery picked in the menus. AI cars take
@@ -502,7 +502,7 @@ public class RaceControlLogic : MonoBehaviour
 				index++;
 			}
 			
-			long lap = (long)search["No_Laps"];
+			long lap = (long)configData["No_Laps"];
 			numberOfLaps = (int)lap;
 		}
 
