@@ -401,11 +401,10 @@ public class RaceControlLogic : MonoBehaviour
 				// The livery index must be in range for the liveries of the chosen vehicle. For AI
 				// cars it comes from the config's Liverybase field.
 				string liveryChosenFromTeam = GlobalManager<OverallGameController>.Instance.vehicles[indexOfVehicle].liveries[chosenLivery];
-				string fullLiverySelected = liveryChosenFromTeam;
 
 				// One instantiated material is shared by every renderer of this car, so each car
 				// gets its own copy and does not change the asset.
-				Material liveryMat = Instantiate(Resources.Load("Liveries/"+fullLiverySelected, typeof(Material))) as Material;
+				Material liveryMat = Instantiate(Resources.Load("Liveries/"+liveryChosenFromTeam, typeof(Material))) as Material;
 				
 				MeshRenderer[] allChildRenderersFromRoot = vehiclePrefab.GetComponentsInChildren<MeshRenderer>();
 				foreach (MeshRenderer rend in allChildRenderersFromRoot)
@@ -536,9 +535,8 @@ public class RaceControlLogic : MonoBehaviour
 		int chosenLivery = GlobalManager<OverallGameController>.Instance.liverySelected; 
 		
 		string liveryChosenFromTeam = GlobalManager<OverallGameController>.Instance.vehicles[indexOfVehicle].liveries[chosenLivery];
-		string fullLiverySelected = liveryChosenFromTeam;
 		
-		Material liveryMat = Instantiate(Resources.Load("Liveries/"+fullLiverySelected, typeof(Material))) as Material;
+		Material liveryMat = Instantiate(Resources.Load("Liveries/"+liveryChosenFromTeam, typeof(Material))) as Material;
 	
 		MeshRenderer[] allChildRenderersFromRoot = vehiclePrefab.GetComponentsInChildren<MeshRenderer>();
 		foreach (MeshRenderer rend in allChildRenderersFromRoot)
@@ -1029,10 +1027,9 @@ public class RaceControlLogic : MonoBehaviour
 			LogicInfo info2 = ei.GetComponent<LogicInfo>();
 
 			int smoothedPoint = info2.GetNearestIndexPoint();
-			float singleLapTrackpos = replayTrackPos;
 			float playerTrackPos = info2.GetRacePosSpline();
 
-			if (singleLapTrackpos < playerTrackPos)
+			if (replayTrackPos < playerTrackPos)
 			{
 				currentTimeDiff = UnitySingleton<GhostManager>.Instance.GetTimeDifference(playerTrackPos, smoothedPoint, true);
 			}
