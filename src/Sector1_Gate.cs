@@ -15,8 +15,7 @@ public class Sector1_Gate : MonoBehaviour
         if (go)
         {
             wwSplineData = go.GetComponent<ValtaToSplineData>();
-            Vector3 point = transform.position;
-            int index = wwSplineData.GetNearestIndex(point);
+            int index = wwSplineData.GetNearestIndex(transform.position);
             // The nearest spline index divided by the point count gives a fraction along the
             // track, e.g. index 250 of 1000 gives 0.25. If no tagged spline exists it stays 0.
             paramatisedValueOnSpline = (float)index / (float)wwSplineData.GetLength();

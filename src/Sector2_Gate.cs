@@ -15,8 +15,7 @@ public class Sector2_Gate : MonoBehaviour
         if (go)
         {
             wwSplineData = go.GetComponent<ValtaToSplineData>();
-            Vector3 point = transform.position;
-            int index = wwSplineData.GetNearestIndex(point);
+            int index = wwSplineData.GetNearestIndex(transform.position);
             // Fraction along the spline, e.g. index 600 of 1000 gives 0.6; it stays 0 when no
             // spline is tagged.
             paramatisedValueOnSpline = (float)index / (float)wwSplineData.GetLength();
