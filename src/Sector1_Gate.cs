@@ -18,7 +18,7 @@ public class Sector1_Gate : MonoBehaviour
             int index = wwSplineData.GetNearestIndex(transform.position);
             // The nearest spline index divided by the point count gives a fraction along the
             // track, e.g. index 250 of 1000 gives 0.25. If no tagged spline exists it stays 0.
-            paramatisedValueOnSpline = (float)index / (float)wwSplineData.GetLength();
+            paramatisedValueOnSpline = (float)index / wwSplineData.GetLength();
         }
         Debug.Log("The Sector 1 is at : " + paramatisedValueOnSpline);
     }

@@ -18,7 +18,7 @@ public class Sector2_Gate : MonoBehaviour
             int index = wwSplineData.GetNearestIndex(transform.position);
             // Fraction along the spline, e.g. index 600 of 1000 gives 0.6; it stays 0 when no
             // spline is tagged.
-            paramatisedValueOnSpline = (float)index / (float)wwSplineData.GetLength();
+            paramatisedValueOnSpline = (float)index / wwSplineData.GetLength();
         }
 
         Debug.Log("The Sector 2 is at : " + paramatisedValueOnSpline);

@@ -20,7 +20,7 @@ public class StartEnd_Gate : MonoBehaviour
             // point lies past the gate and a car on the line is not taken as already over it.
             Vector3 point = transform.position + transform.forward * 7.5f;
             int index = wwSplineData.GetNearestIndex(point);
-            paramatisedValueOnSpline = (float)index / (float)wwSplineData.GetLength();
+            paramatisedValueOnSpline = (float)index / wwSplineData.GetLength();
             Debug.Log("Start nearest index is " + index + " param is " + paramatisedValueOnSpline + " length = " + wwSplineData.GetLength());
         }
 
