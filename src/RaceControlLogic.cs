@@ -163,23 +163,23 @@ public class RaceControlLogic : MonoBehaviour
 		listCompetitors.Clear ();
 		listCompetitors = null;
 
-		GameObject ob1 = GameObject.Find("DynamicSoundGroupCreator");
+		GameObject soundGroupCreator = GameObject.Find("DynamicSoundGroupCreator");
 
-		if (ob1) {
+		if (soundGroupCreator) {
 			Debug.Log("Release memory...dynamics sound");
-			Destroy(ob1);
+			Destroy(soundGroupCreator);
 		}  
 
-		ob1 = null;
+		soundGroupCreator = null;
 
-		GameObject ob2 = GameObject.FindGameObjectWithTag("RacingSplineValtaTo");
+		GameObject racingSpline = GameObject.FindGameObjectWithTag("RacingSplineValtaTo");
 
-		if (ob2) {
+		if (racingSpline) {
 			Debug.Log("Release memory...valtato spline data");
-			Destroy(ob2);
+			Destroy(racingSpline);
 		}
 		
-		ob2 = null;
+		racingSpline = null;
 
 		// Every object tagged "Untagged" in the scene is destroyed here, not only the ones this
 		// race created.
@@ -201,25 +201,25 @@ public class RaceControlLogic : MonoBehaviour
 		}
 		Array.Clear (sliceables, 0, sliceables.Length);
 		sliceables = null;
-		GameObject[] entities = GameObject.FindGameObjectsWithTag("HUD");
-		for (int i = 0; i < entities.Length; i++) {
-			Debug.Log("Delete "+entities[i].name);
-			Destroy(entities[i]);
-			entities[i]=null;
+		GameObject[] hudObjects = GameObject.FindGameObjectsWithTag("HUD");
+		for (int i = 0; i < hudObjects.Length; i++) {
+			Debug.Log("Delete "+hudObjects[i].name);
+			Destroy(hudObjects[i]);
+			hudObjects[i]=null;
 		}
 		
-		Array.Clear (entities, 0, entities.Length);
-		entities = null;
+		Array.Clear (hudObjects, 0, hudObjects.Length);
+		hudObjects = null;
 		
-		GameObject[] lvlassets = GameObject.FindGameObjectsWithTag("GameLogic");
-		for (int i = 0; i < lvlassets.Length; i++) {
-			Debug.Log("Delete "+lvlassets[i].name);
-			Destroy(lvlassets[i]);
-			lvlassets[i]=null;
+		GameObject[] gameLogicObjects = GameObject.FindGameObjectsWithTag("GameLogic");
+		for (int i = 0; i < gameLogicObjects.Length; i++) {
+			Debug.Log("Delete "+gameLogicObjects[i].name);
+			Destroy(gameLogicObjects[i]);
+			gameLogicObjects[i]=null;
 		}
 		
-		Array.Clear (lvlassets, 0, lvlassets.Length);
-		lvlassets = null;
+		Array.Clear (gameLogicObjects, 0, gameLogicObjects.Length);
+		gameLogicObjects = null;
 		
 		GameObject[] startend = GameObject.FindGameObjectsWithTag("StartEnd");
 		for (int i = 0; i < startend.Length; i++) {
