@@ -1023,22 +1023,22 @@ public class RaceControlLogic : MonoBehaviour
 		{
 			float replayTrackPos = UnitySingleton<GhostManager>.Instance.GetCurrentReplayTrackpos();
 			
-			GameObject ei = listCompetitors.ElementAt(0);
-			LogicInfo info2 = ei.GetComponent<LogicInfo>();
+			GameObject playerLogic = listCompetitors.ElementAt(0);
+			LogicInfo playerInfo = playerLogic.GetComponent<LogicInfo>();
 
-			int smoothedPoint = info2.GetNearestIndexPoint();
-			float playerTrackPos = info2.GetRacePosSpline();
+			int nearestIndex = playerInfo.GetNearestIndexPoint();
+			float playerTrackPos = playerInfo.GetRacePosSpline();
 
 			if (replayTrackPos < playerTrackPos)
 			{
-				currentTimeDiff = UnitySingleton<GhostManager>.Instance.GetTimeDifference(playerTrackPos, smoothedPoint, true);
+				currentTimeDiff = UnitySingleton<GhostManager>.Instance.GetTimeDifference(playerTrackPos, nearestIndex, true);
 			}
 			else
 			{
-				currentTimeDiff = UnitySingleton<GhostManager>.Instance.GetTimeDifference(playerTrackPos, smoothedPoint, false);
+				currentTimeDiff = UnitySingleton<GhostManager>.Instance.GetTimeDifference(playerTrackPos, nearestIndex, false);
 			}
 
-			info2.SetTimeTrialTimeDiff(currentTimeDiff);
+			playerInfo.SetTimeTrialTimeDiff(currentTimeDiff);
 		}
 	}
 
@@ -1055,24 +1055,24 @@ public class RaceControlLogic : MonoBehaviour
 			{
 				float replayTrackPos = UnitySingleton<GhostManager>.Instance.GetCurrentReplayTrackpos();
 
-				GameObject ei = listCompetitors.ElementAt(0);
-				LogicInfo info2 = ei.GetComponent<LogicInfo>();
+				GameObject playerLogic = listCompetitors.ElementAt(0);
+				LogicInfo playerInfo = playerLogic.GetComponent<LogicInfo>();
 
-				if (replayTrackPos < info2.GetRacePosSpline())
+				if (replayTrackPos < playerInfo.GetRacePosSpline())
 					{
-						info2.SetRacePosition(1);
+						playerInfo.SetRacePosition(1);
 					}
 					else
 					{
-						info2.SetRacePosition(2);
+						playerInfo.SetRacePosition(2);
 					}
 				
 			}
 			else
 		{
-			GameObject ei = listCompetitors.ElementAt(0);
-			LogicInfo info2 = ei.GetComponent<LogicInfo>();
-			info2.SetRacePosition(1);
+			GameObject playerLogic = listCompetitors.ElementAt(0);
+			LogicInfo playerInfo = playerLogic.GetComponent<LogicInfo>();
+			playerInfo.SetRacePosition(1);
 		}
 
 			lastSort = Time.time + sortTimeInc;
