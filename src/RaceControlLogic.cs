@@ -157,8 +157,8 @@ public class RaceControlLogic : MonoBehaviour
 		raceResults.Clear ();
 		raceResults = null;
 
-		foreach (GameObject z in listCompetitors) {
-			Destroy(z);
+		foreach (GameObject competitor in listCompetitors) {
+			Destroy(competitor);
 		}
 		listCompetitors.Clear ();
 		listCompetitors = null;
@@ -722,10 +722,10 @@ public class RaceControlLogic : MonoBehaviour
 		if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Championship)
 		{
 			int position = 1;
-			foreach(GameObject s in listCompetitors)
+			foreach(GameObject competitor in listCompetitors)
 			{
-				raceResults.Add(s);
-				Messenger<int, GameObject>.Broadcast(Config.DISPLAY_RESULTS_INDIVIDUAL_MESSAGE, position, s, MessengerMode.DONT_REQUIRE_LISTENER);
+				raceResults.Add(competitor);
+				Messenger<int, GameObject>.Broadcast(Config.DISPLAY_RESULTS_INDIVIDUAL_MESSAGE, position, competitor, MessengerMode.DONT_REQUIRE_LISTENER);
 				position++;	
 			}
 
@@ -746,14 +746,14 @@ public class RaceControlLogic : MonoBehaviour
 					orderby element.GetComponent<LogicInfo>().GetRacePosSpline() descending
 					select element;
 
-		foreach(GameObject s in items)
+		foreach(GameObject competitor in items)
 		{
-			bool found = FindInRaceResults(s);
+			bool found = FindInRaceResults(competitor);
 			if (!found)
 			{
-				LogicInfo info = s.GetComponent<LogicInfo>();
+				LogicInfo info = competitor.GetComponent<LogicInfo>();
 				info.SetRaceEndFakeTime();
-				raceResults.Add(s);
+				raceResults.Add(competitor);
 			}
 		}
 	}
@@ -889,9 +889,9 @@ public class RaceControlLogic : MonoBehaviour
 
 	private void BroadcastListOfVehicles()
 	{
-		foreach(GameObject s in listCompetitors)
+		foreach(GameObject competitor in listCompetitors)
 		{
-			Messenger<GameObject>.Broadcast(Config.LIST_VEHICLES_MESSAGE, s, MessengerMode.DONT_REQUIRE_LISTENER);
+			Messenger<GameObject>.Broadcast(Config.LIST_VEHICLES_MESSAGE, competitor, MessengerMode.DONT_REQUIRE_LISTENER);
 		}
 	}
 
@@ -998,9 +998,9 @@ public class RaceControlLogic : MonoBehaviour
 						select element;
 
 			int pos = 1;
-			foreach (GameObject c in items)
+			foreach (GameObject competitor in items)
 			{
-				LogicInfo logic = c.GetComponent<LogicInfo>();
+				LogicInfo logic = competitor.GetComponent<LogicInfo>();
 				logic.SetRacePosition(pos);
 				pos++;
 			}
