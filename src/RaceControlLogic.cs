@@ -617,14 +617,14 @@ public class RaceControlLogic : MonoBehaviour
 	/// Returns the index into startPositions, not the start number itself, or -1 when no marker has
 	/// that number.
 	/// </summary>
-	private int findTheStartPosition(int index)
+	private int findTheStartPosition(int startPosition)
 	{
 		int foundKey = -1;
 		int i = 0;
 		foreach(GameObject obj in startPositions)
 		{	
 			StartPositionValue value = obj.GetComponent<StartPositionValue>();
-			if (value.startPosition == index)
+			if (value.startPosition == startPosition)
 			{
 				foundKey = i;
 				break;
