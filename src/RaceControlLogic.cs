@@ -433,31 +433,31 @@ public class RaceControlLogic : MonoBehaviour
 
 				inputOutput.m_autobrakeValue = (float) autoBrakeValue;
 
-				Vehicle vecScript = vehiclePrefab.GetComponent<Vehicle>();
+				Vehicle vehicleScript = vehiclePrefab.GetComponent<Vehicle>();
 
 				// The order matters here. The ISPlayer block below runs last and overrides
-				// vecScript.m_AI, so a player entry always drives by input and any other entry
+				// vehicleScript.m_AI, so a player entry always drives by input and any other entry
 				// always drives by AI, whatever "AI" says.
 				if (ai == 1)
 				{	
 					inputOutput.m_AI = true;
-					vecScript.m_AI = true;
+					vehicleScript.m_AI = true;
 				}
 				else
 				{
 					inputOutput.m_AI = false;
-					vecScript.m_AI = false;
+					vehicleScript.m_AI = false;
 				}
 
 				if (isPlayer == 1)
 				{	
 					inputOutput.m_isPlayer = true;
-					vecScript.m_AI = false;
+					vehicleScript.m_AI = false;
 				}
 				else
 				{
 					inputOutput.m_isPlayer = false;
-					vecScript.m_AI = true;
+					vehicleScript.m_AI = true;
 				}
 
 				if (autoBrake == 1)
@@ -561,10 +561,10 @@ public class RaceControlLogic : MonoBehaviour
 
 		inputOutput.m_autobrakeValue = 1.1f;
 		
-		Vehicle vecScript = vehiclePrefab.GetComponent<Vehicle>();
+		Vehicle vehicleScript = vehiclePrefab.GetComponent<Vehicle>();
 
 		inputOutput.m_AI = false;
-		vecScript.m_AI = false;
+		vehicleScript.m_AI = false;
 
 		inputOutput.m_isPlayer = true;
 
@@ -592,7 +592,7 @@ public class RaceControlLogic : MonoBehaviour
 
 		// The ghost manager records this car and its lap info, and SaveFastestLapGhost later
 		// depends on it.
-		UnitySingleton<GhostManager>.Instance.vehicleToRecord = vecScript;
+		UnitySingleton<GhostManager>.Instance.vehicleToRecord = vehicleScript;
 		UnitySingleton<GhostManager>.Instance.logicToRecord = logicPrefab.GetComponent<LogicInfo>();
 	
 		numberOfLaps = 1;
