@@ -234,8 +234,8 @@ public class RaceControlLogic : MonoBehaviour
 		Resources.UnloadUnusedAssets ();
 
 		// Both readings are taken without forcing a collection and are only logged.
-		long prevMemory = System.GC.GetTotalMemory(false);
-		long newMemory = System.GC.GetTotalMemory(false);
+		long prevMemory = GC.GetTotalMemory(false);
+		long newMemory = GC.GetTotalMemory(false);
 		Debug.Log("Before :"+prevMemory+" After:"+newMemory);
 
 		uint heapSize = Profiler.usedHeapSize;
@@ -1110,8 +1110,8 @@ public class RaceControlLogic : MonoBehaviour
 	{
 		Resources.UnloadUnusedAssets ();
 		
-		long prevMemory = System.GC.GetTotalMemory(false);
-		long newMemory = System.GC.GetTotalMemory(false);
+		long prevMemory = GC.GetTotalMemory(false);
+		long newMemory = GC.GetTotalMemory(false);
 		Debug.Log("Before :"+prevMemory+" After:"+newMemory);
 		
 		uint heapSize = Profiler.usedHeapSize;
