@@ -59,8 +59,8 @@ public class RaceStartCountdown : MonoBehaviour
   /// Checks once per frame, so the wait can run up to a frame past the requested seconds.
   /// </summary>
   IEnumerator WaitForSecondsIgnoreTimeScale(float seconds) {
-    float time = Time.realtimeSinceStartup + seconds;
-    while (Time.realtimeSinceStartup < time) {
+    float endTime = Time.realtimeSinceStartup + seconds;
+    while (Time.realtimeSinceStartup < endTime) {
       yield return null;
     }
   }
