@@ -695,24 +695,24 @@ public class OverallGameController : GlobalManager<OverallGameController>
         //Super Mini progress save
         ES2.Save<int>(championshipRoundClass[0],Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperMini&savelocation=file");
         
-        List<int> ic=new List<int>(champPlayers.Length);
+        List<int> pointsSuperMini=new List<int>(champPlayers.Length);
         for (int i = 0; i < champPlayers.Length; i++)
         {
-            ic.Add(champPlayers[i].pointsClass[0]);
+            pointsSuperMini.Add(champPlayers[i].pointsClass[0]);
         }
-        ES2.Save<int>(ic, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperMini&savelocation=file");
+        ES2.Save<int>(pointsSuperMini, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperMini&savelocation=file");
 
         ES2.Save<int>(liverySelectedClass[0], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedSuperMini&savelocation=file");
         ES2.Save<int>(vehicleSelectedIndexClass[0], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedSuperMini&savelocation=file");
         //Muscle Car progress save
         ES2.Save<int>(championshipRoundClass[1], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundMuscle&savelocation=file");
 
-        List<int> icMuscle = new List<int>(champPlayers.Length);
+        List<int> pointsMuscle = new List<int>(champPlayers.Length);
         for (int i = 0; i < champPlayers.Length; i++)
         {
-            icMuscle.Add(champPlayers[i].pointsClass[1]);
+            pointsMuscle.Add(champPlayers[i].pointsClass[1]);
         }
-        ES2.Save<int>(icMuscle, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsMuscle&savelocation=file");
+        ES2.Save<int>(pointsMuscle, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsMuscle&savelocation=file");
 
 
 
@@ -721,12 +721,12 @@ public class OverallGameController : GlobalManager<OverallGameController>
         //Super Car progress save
         ES2.Save<int>(championshipRoundClass[2], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundSuperCar&savelocation=file");
 
-        List<int> icSuperCar = new List<int>(champPlayers.Length);
+        List<int> pointsSuperCar = new List<int>(champPlayers.Length);
         for (int i = 0; i < champPlayers.Length; i++)
         {
-            icSuperCar.Add(champPlayers[i].pointsClass[2]);
+            pointsSuperCar.Add(champPlayers[i].pointsClass[2]);
         }
-        ES2.Save<int>(icSuperCar, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperCar&savelocation=file");
+        ES2.Save<int>(pointsSuperCar, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperCar&savelocation=file");
 
 
         ES2.Save<int>(liverySelectedClass[2], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedSuperCar&savelocation=file");
@@ -734,12 +734,12 @@ public class OverallGameController : GlobalManager<OverallGameController>
         //Formula Force progress save
         ES2.Save<int>(championshipRoundClass[3], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=roundFF&savelocation=file");
 
-        List<int> icFF = new List<int>(champPlayers.Length);
+        List<int> pointsFF = new List<int>(champPlayers.Length);
         for (int i = 0; i < champPlayers.Length; i++)
         {
-            icFF.Add(champPlayers[i].pointsClass[3]);
+            pointsFF.Add(champPlayers[i].pointsClass[3]);
         }
-        ES2.Save<int>(icFF, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsFF&savelocation=file");
+        ES2.Save<int>(pointsFF, Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsFF&savelocation=file");
 
         ES2.Save<int>(liverySelectedClass[3], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=liveryselectedFF&savelocation=file");
         ES2.Save<int>(vehicleSelectedIndexClass[3], Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=vehicleselectedFF&savelocation=file");
@@ -881,32 +881,32 @@ public class OverallGameController : GlobalManager<OverallGameController>
                     }
 
                     //load the championship points for each vehicle class
-                    List<int> pointsH = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperMini");
-                    List<int> pointsM = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsMuscle");
-                    List<int> pointsJ = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperCar");
+                    List<int> pointsSuperMini = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperMini");
+                    List<int> pointsMuscle = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsMuscle");
+                    List<int> pointsSuperCar = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsSuperCar");
                     List<int> pointsFF = ES2.LoadList<int>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=pointsFF");
 
                     // Display names are optional tags. They are applied only when present and when
                     // their count equals the player count; otherwise the existing names are kept.
-                    List<string> dnh=null;
+                    List<string> displayNamesSuperMini=null;
                     if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini"))
                     {
-                        dnh = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini");
+                        displayNamesSuperMini = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperMini");
                     }
-                    List<string> dnm=null;
+                    List<string> displayNamesMuscle=null;
                     if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle"))
                     {
-                        dnm = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle");
+                        displayNamesMuscle = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameMuscle");
                     }
-                    List<string> dnsc=null;
+                    List<string> displayNamesSuperCar=null;
                     if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar"))
                     {
-                        dnsc = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar");
+                        displayNamesSuperCar = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameSuperCar");
                     }
-                    List<string> dnff=null;
+                    List<string> displayNamesFF=null;
                     if(ES2.Exists(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF"))
                     {
-                        dnff = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF");
+                        displayNamesFF = ES2.LoadList<string>(Application.persistentDataPath+"/"+SaveGame + "/formulaforcesavegame.txt?tag=displayNameFF");
                     }
                     //load player names
 
@@ -914,26 +914,26 @@ public class OverallGameController : GlobalManager<OverallGameController>
 
                     for (int i = 0; i < champPlayers.Length; i++)
                     {
-                        champPlayers[i].pointsClass[0] = pointsH[i];
-                        champPlayers[i].pointsClass[1] = pointsM[i];
-                        champPlayers[i].pointsClass[2] = pointsJ[i];
+                        champPlayers[i].pointsClass[0] = pointsSuperMini[i];
+                        champPlayers[i].pointsClass[1] = pointsMuscle[i];
+                        champPlayers[i].pointsClass[2] = pointsSuperCar[i];
                         champPlayers[i].pointsClass[3] = pointsFF[i];
 
-                        if (dnh != null && dnh.Count == champPlayers.Length)
+                        if (displayNamesSuperMini != null && displayNamesSuperMini.Count == champPlayers.Length)
                         {
-                            champPlayers[i].displayNamesClass[0] = dnh[i];
+                            champPlayers[i].displayNamesClass[0] = displayNamesSuperMini[i];
                         }
-                        if (dnm != null && dnm.Count == champPlayers.Length)
+                        if (displayNamesMuscle != null && displayNamesMuscle.Count == champPlayers.Length)
                         {
-                            champPlayers[i].displayNamesClass[1] = dnm[i];
+                            champPlayers[i].displayNamesClass[1] = displayNamesMuscle[i];
                         }
-                        if (dnsc != null && dnsc.Count == champPlayers.Length)
+                        if (displayNamesSuperCar != null && displayNamesSuperCar.Count == champPlayers.Length)
                         {
-                            champPlayers[i].displayNamesClass[2] = dnsc[i];
+                            champPlayers[i].displayNamesClass[2] = displayNamesSuperCar[i];
                         }
-                        if (dnff != null && dnff.Count == champPlayers.Length)
+                        if (displayNamesFF != null && displayNamesFF.Count == champPlayers.Length)
                         {
-                            champPlayers[i].displayNamesClass[3] = dnff[i];
+                            champPlayers[i].displayNamesClass[3] = displayNamesFF[i];
                         }
                     }
 
