@@ -326,13 +326,13 @@ public class OverallGameController : GlobalManager<OverallGameController>
             // Both memory readings are taken back to back with no collection in between, so they
             // serve only as log output.
             Resources.UnloadUnusedAssets();
-            long t1 = System.GC.GetTotalMemory(false);
-            long t2 = System.GC.GetTotalMemory(false);
-            Debug.Log("Before :" + t1.ToString() + " After:" + t2.ToString());
+            long bytesBefore = System.GC.GetTotalMemory(false);
+            long bytesAfter = System.GC.GetTotalMemory(false);
+            Debug.Log("Before :" + bytesBefore.ToString() + " After:" + bytesAfter.ToString());
 
 
-            uint value = UnityEngine.Profiler.usedHeapSize;
-            Debug.Log("HEAP SIZE = " + value.ToString());
+            uint heapSize = Profiler.usedHeapSize;
+            Debug.Log("HEAP SIZE = " + heapSize.ToString());
 
             if (gargeObj == null)
             {
@@ -367,13 +367,13 @@ public class OverallGameController : GlobalManager<OverallGameController>
                 displayPopupWindowForUnlockVehicle = false;
             }
             Resources.UnloadUnusedAssets();
-            t1 = System.GC.GetTotalMemory(false);
-            t2 = System.GC.GetTotalMemory(false);
-            Debug.Log("Before :" + t1.ToString() + " After:" + t2.ToString());
+            bytesBefore = System.GC.GetTotalMemory(false);
+            bytesAfter = System.GC.GetTotalMemory(false);
+            Debug.Log("Before :" + bytesBefore.ToString() + " After:" + bytesAfter.ToString());
 
 
-            value = UnityEngine.Profiler.usedHeapSize;
-            Debug.Log("HEAP SIZE = " + value.ToString());
+            heapSize = Profiler.usedHeapSize;
+            Debug.Log("HEAP SIZE = " + heapSize.ToString());
     }
     /// <summary>
     /// Drops the scene object references so UnloadUnusedAssets can free what they held.
@@ -1101,12 +1101,12 @@ public class OverallGameController : GlobalManager<OverallGameController>
         ResetGameStuff();
 
         Resources.UnloadUnusedAssets();
-        long t1 = System.GC.GetTotalMemory(false);
-        long t2 = System.GC.GetTotalMemory(false);
-        Debug.Log("Before :" + t1.ToString() + " After:" + t2.ToString());
+        long bytesBefore = System.GC.GetTotalMemory(false);
+        long bytesAfter = System.GC.GetTotalMemory(false);
+        Debug.Log("Before :" + bytesBefore.ToString() + " After:" + bytesAfter.ToString());
 
 
-        uint value = UnityEngine.Profiler.usedHeapSize;
-        Debug.Log("HEAP SIZE = " + value.ToString());
+        uint heapSize = Profiler.usedHeapSize;
+        Debug.Log("HEAP SIZE = " + heapSize.ToString());
     }
 }
