@@ -33,12 +33,12 @@ public class BlankScene : MonoBehaviour
 	{
 		Debug.Log ("Starting load next scene..." + levelName);
 		
-		long bytes1 = System.GC.GetTotalMemory (false);
-		long bytes2 = System.GC.GetTotalMemory (false);
-		Debug.Log ("Before :" + bytes1.ToString () + " After:" + bytes2.ToString ());
+		long bytesBefore = GC.GetTotalMemory (false);
+		long bytesAfter = GC.GetTotalMemory (false);
+		Debug.Log ("Before :" + bytesBefore.ToString () + " After:" + bytesAfter.ToString ());
 
-		uint hs = Profiler.usedHeapSize;
-		Debug.Log ("HEAP SIZE = " + hs.ToString ());
+		uint heapSize = Profiler.usedHeapSize;
+		Debug.Log ("HEAP SIZE = " + heapSize.ToString ());
 		
 		// Short pause before the unload. Yielding the unload operation resumes only after it
 		// finishes.
@@ -46,15 +46,15 @@ public class BlankScene : MonoBehaviour
 		
 		yield return Resources.UnloadUnusedAssets();
 		
-		bytes1 = System.GC.GetTotalMemory(false);
-		bytes2 = System.GC.GetTotalMemory(false);
-		Debug.Log("Before :" + bytes1.ToString() + " After:" + bytes2.ToString());
+		bytesBefore = GC.GetTotalMemory(false);
+		bytesAfter = GC.GetTotalMemory(false);
+		Debug.Log("Before :" + bytesBefore.ToString() + " After:" + bytesAfter.ToString());
 
 		// Another pause before the heap size is read again and the next scene is requested.
 		yield return new WaitForSeconds(0.25f);
 
-		hs = Profiler.usedHeapSize;
-		Debug.Log ("HEAP SIZE = " + hs.ToString ());
+		heapSize = Profiler.usedHeapSize;
+		Debug.Log ("HEAP SIZE = " + heapSize.ToString ());
 		
 		// Names not listed here fall back to the generic fade transition. Keys must match scene
 		// names exactly, including case.
