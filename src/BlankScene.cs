@@ -9,8 +9,6 @@ using System;
 /// </summary>
 public class BlankScene : MonoBehaviour 
 {
-	private static Dictionary<string, int> cx;
-
 	public string levelName = "GUI";
 
 	void Start() 

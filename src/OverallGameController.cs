@@ -88,8 +88,6 @@ public class OverallGameController : GlobalManager<OverallGameController>
      /// </summary>
      public bool[] trackLocked;
 
-     private static Dictionary<string, int> dq;
-
      private string unlockVehicleString = string.Empty;
   
     // Use this for initialization
