@@ -798,7 +798,6 @@ public class OverallGameController : GlobalManager<OverallGameController>
     /// </summary>
     public void SaveGameStateGeneral()
     {
-        bool debugRead=true;
         //save general stuff.
         //*****Save file version
 
