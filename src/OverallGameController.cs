@@ -409,8 +409,8 @@ public class OverallGameController : GlobalManager<OverallGameController>
     {
         if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Championship)
         {
-            GameObject gs = GameObject.Find("GameControllerChampionship");
-            FFChampionship fff = gs.GetComponent<FFChampionship>();
+            GameObject championshipObject = GameObject.Find("GameControllerChampionship");
+            FFChampionship championship = championshipObject.GetComponent<FFChampionship>();
             string championshipClass = GlobalManager<OverallGameController>.Instance.GetVehicleClass();
             int typeIndex = 0;
             // A class name that matches no case falls back to index 0, which is Super Mini.
@@ -442,24 +442,24 @@ public class OverallGameController : GlobalManager<OverallGameController>
             // points.
             if (championshipRound == 1)
             {
-                fff.SetChampScreen();
+                championship.SetChampScreen();
             }
             else
             {
-                fff.RestartFromLoaded();
+                championship.RestartFromLoaded();
             }
         }
         else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.SingleRace)
         {
             Debug.Log("Start single race...");
-            FFGameController fff = srObj.GetComponent<FFGameController>();
-            fff.StartGameRace();
+            FFGameController gameController = srObj.GetComponent<FFGameController>();
+            gameController.StartGameRace();
         }
         else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.TimeTrial)
         {
             Debug.Log("Start time trialrace...");
-            FFGameController fff = ttObj.GetComponent<FFGameController>();
-            fff.StartGameRace();
+            FFGameController gameController = ttObj.GetComponent<FFGameController>();
+            gameController.StartGameRace();
         }
 
     }
@@ -473,13 +473,13 @@ public class OverallGameController : GlobalManager<OverallGameController>
         }
         else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.SingleRace)
         {
-            FFGameController fff = srObj.GetComponent<FFGameController>();
-            fff.DisableGarage();
+            FFGameController gameController = srObj.GetComponent<FFGameController>();
+            gameController.DisableGarage();
         }
         else if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.TimeTrial)
         {
-            FFGameController fff = ttObj.GetComponent<FFGameController>();
-            fff.DisableGarage();
+            FFGameController gameController = ttObj.GetComponent<FFGameController>();
+            gameController.DisableGarage();
         }
         
     }
