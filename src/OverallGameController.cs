@@ -516,9 +516,9 @@ public class OverallGameController : GlobalManager<OverallGameController>
 	
 	}
 
-    public void SetGameMode( Config.GameModes gm)
+    public void SetGameMode( Config.GameModes gameMode)
     {
-        m_gameMode = gm;
+        m_gameMode = gameMode;
     }
 
     public Config.GameModes GetGameMode()
@@ -676,9 +676,9 @@ public class OverallGameController : GlobalManager<OverallGameController>
             champPlayers[i].displayNamesClass[index] = champPlayers[i].displayName;
         }
     }
-    public void AddCoins(int c)
+    public void AddCoins(int amount)
     {
-        coins += c;
+        coins += amount;
     }
 
     /// <summary>
