@@ -29,13 +29,13 @@ public class DownloadObbExample : MonoBehaviour
 		switch (stage) 
 		{
 		case StageGIU.ExternalStorageNotAvailable:
-			GUI.Label(new Rect((float) 50, (float) 25 , (float) Screen.width, (float) 60), "External storage is not available!");
+			GUI.Label(new Rect(50, 25 , Screen.width, 60), "External storage is not available!");
 			break;
         case StageGIU.MainPathFound:
 			break;
         case StageGIU.FetchingObb:
-			GUI.Label(new Rect((float) 50, (float) 25 , (float) Screen.width, (float) 60), "NOTE : The game needs to download over 300MB of game content. It's recommanded to use WIFI connection.");
-            GUI.Label(new Rect((float)Screen.width / 2 - 40, (float) Screen.height - 50 , (float) Screen.width, (float) 60), "Downloading...");
+			GUI.Label(new Rect(50, 25 , Screen.width, 60), "NOTE : The game needs to download over 300MB of game content. It's recommanded to use WIFI connection.");
+            GUI.Label(new Rect((float)Screen.width / 2 - 40, (float) Screen.height - 50 , Screen.width, 60), "Downloading...");
             break;
 		}
 	}
