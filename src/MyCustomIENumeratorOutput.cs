@@ -6,10 +6,6 @@ public class MyCustomIENumeratorOutput{
 	private bool isDone = false;
 	private bool failed = false;
 	
-	public MyCustomIENumeratorOutput(){
-		
-	}
-	
 	public void SetOutput(object obj){
 		output = obj;
 		isDone = true;
