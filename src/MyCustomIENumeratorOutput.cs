@@ -6,8 +6,8 @@ public class MyCustomIENumeratorOutput{
 	private bool isDone = false;
 	private bool failed = false;
 	
-	public void SetOutput(object obj){
-		output = obj;
+	public void SetOutput(object value){
+		output = value;
 		isDone = true;
 	}
 	
