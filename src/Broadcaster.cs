@@ -12,7 +12,7 @@ public static class Broadcaster
 	/// Shares BroadcasterInner's table, so Broadcaster and every Broadcaster&lt;T&gt; register in
 	/// one dictionary.
 	/// </summary>
-	private static Dictionary<string, Delegate> tableName = BroadcasterInner.tableName;
+	private static Dictionary<string, Delegate> eventTable = BroadcasterInner.eventTable;
 	
 	
 	/**
@@ -23,7 +23,7 @@ public static class Broadcaster
 		BroadcasterInner.OnListenerEnable(eventName, handlingMethod);
 		// The indexer read needs eventName to be in the table when this line runs. Combine
 		// appends, so a handler added twice runs twice per event.
-		tableName[eventName] = (Call)Delegate.Combine(tableName[eventName], handlingMethod);
+		eventTable[eventName] = (Call)Delegate.Combine(eventTable[eventName], handlingMethod);
 	}
 	
 	
@@ -34,7 +34,7 @@ public static class Broadcaster
 	{
 		BroadcasterInner.OnListenerDisable(eventName, handlingMethod);
 		// Delegate.Remove drops the last matching copy and gives null once none remain.
-		tableName[eventName] = (Call)Delegate.Remove(tableName[eventName], handlingMethod);
+		eventTable[eventName] = (Call)Delegate.Remove(eventTable[eventName], handlingMethod);
 		BroadcasterInner.OnListenerDisabled(eventName);
 	}
 	
@@ -57,7 +57,7 @@ public static class Broadcaster
 		
 		Delegate delegateName;
 		// An event with no table entry is dropped without error.
-		if (tableName.TryGetValue(eventName, out delegateName))
+		if (eventTable.TryGetValue(eventName, out delegateName))
 		{
 			// A null entry, or one registered with a different signature, makes the cast null and
 			// takes the throw path.
@@ -88,7 +88,7 @@ public static class Broadcaster<T>
 	/// Same dictionary as the non-generic version. An event registered as Call&lt;int&gt; and sent
 	/// through Broadcaster&lt;string&gt; throws.
 	/// </summary>
-	private static Dictionary<string, Delegate> tableName = BroadcasterInner.tableName;
+	private static Dictionary<string, Delegate> eventTable = BroadcasterInner.eventTable;
 	
 	
 	/**
@@ -99,7 +99,7 @@ public static class Broadcaster<T>
 		BroadcasterInner.OnListenerEnable(eventName, handlingMethod);
 		// Combine throws if the existing entry has another delegate type, so each event name
 		// carries one signature.
-		tableName[eventName] = (Call<T>)Delegate.Combine(tableName[eventName], handlingMethod);
+		eventTable[eventName] = (Call<T>)Delegate.Combine(eventTable[eventName], handlingMethod);
 	}
 	
 	
@@ -109,7 +109,7 @@ public static class Broadcaster<T>
 	public static void DisableListener(string eventName, Call<T> handlingMethod)
 	{
 		BroadcasterInner.OnListenerDisable(eventName, handlingMethod);
-		tableName[eventName] = (Call<T>)Delegate.Remove(tableName[eventName], handlingMethod);
+		eventTable[eventName] = (Call<T>)Delegate.Remove(eventTable[eventName], handlingMethod);
 		BroadcasterInner.OnListenerDisabled(eventName);
 	}
 	
@@ -131,7 +131,7 @@ public static class Broadcaster<T>
 		BroadcasterInner.OnBroadcastMessage(eventName, messageType);
 		
 		Delegate delegateName;
-		if (tableName.TryGetValue(eventName, out delegateName))
+		if (eventTable.TryGetValue(eventName, out delegateName))
 		{
 			Call<T> callBack = delegateName as Call<T>;
 			if (callBack != null)

@@ -8,18 +8,18 @@ using System.Collections.Generic;
 public static class BroadcasterInner
 {
 	public static TypeOfMessage receiverMode = TypeOfMessage.requireReceiver;
-	public static Dictionary<string, Delegate> tableName = new Dictionary<string, Delegate>();
+	public static Dictionary<string, Delegate> eventTable = new Dictionary<string, Delegate>();
 
 	/**
 	 * Makes sure the event has an entry, and that a listener being added fits the ones there.
 	 */
 	public static void OnListenerEnable(string eventName, Delegate listenerBeingAdded)
 	{
-		if (!tableName.ContainsKey(eventName))
+		if (!eventTable.ContainsKey(eventName))
 		{
-			tableName.Add(eventName, null);
+			eventTable.Add(eventName, null);
 		}
-		Delegate d = tableName[eventName];
+		Delegate d = eventTable[eventName];
 		if (d != null && d.GetType() != listenerBeingAdded.GetType())
 		{
 			throw new InvalidOperationException(string.Format("Event {0} already has listeners of type {1}; a listener of type {2} cannot join them.", eventName, d.GetType().Name, listenerBeingAdded.GetType().Name));
@@ -29,7 +29,7 @@ public static class BroadcasterInner
 	public static void OnListenerDisable(string eventName, Delegate listenerBeingRemoved)
 	{
 		Delegate d;
-		if (!tableName.TryGetValue(eventName, out d))
+		if (!eventTable.TryGetValue(eventName, out d))
 		{
 			throw new InvalidOperationException(string.Format("Event {0} is not in the table, so no listener can be removed from it.", eventName));
 		}
@@ -48,15 +48,15 @@ public static class BroadcasterInner
 	 */
 	public static void OnListenerDisabled(string eventName)
 	{
-		if (tableName[eventName] == null)
+		if (eventTable[eventName] == null)
 		{
-			tableName.Remove(eventName);
+			eventTable.Remove(eventName);
 		}
 	}
 
 	public static void OnBroadcastMessage(string eventName, TypeOfMessage messageType)
 	{
-		if (messageType == TypeOfMessage.requireReceiver && !tableName.ContainsKey(eventName))
+		if (messageType == TypeOfMessage.requireReceiver && !eventTable.ContainsKey(eventName))
 		{
 			throw new InvalidOperationException(string.Format("Event {0} was sent and nobody listens for it.", eventName));
 		}
