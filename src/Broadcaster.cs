@@ -55,13 +55,13 @@ public static class Broadcaster
 	{
 		BroadcasterInner.OnBroadcastMessage(eventName, messageType);
 		
-		Delegate delegateName;
+		Delegate listeners;
 		// An event with no table entry is dropped without error.
-		if (eventTable.TryGetValue(eventName, out delegateName))
+		if (eventTable.TryGetValue(eventName, out listeners))
 		{
 			// A null entry, or one registered with a different signature, makes the cast null and
 			// takes the throw path.
-			Call callBack = delegateName as Call;
+			Call callBack = listeners as Call;
 			if (callBack != null)
 			{
 				callBack();
@@ -117,26 +117,26 @@ public static class Broadcaster<T>
 	/**
 	 * Broadcasts the named event to all connected objects, that are able to listen for it.
 	 */	
-	public static void SendEvent(string eventName, T va)
+	public static void SendEvent(string eventName, T value)
 	{
-		SendEvent(eventName, va, BroadcasterInner.receiverMode);
+		SendEvent(eventName, value, BroadcasterInner.receiverMode);
 	}
 	
 	
 	/**
 	 * Broadcasts the named event to all connected objects, using the given message type
 	 */	
-	public static void SendEvent(string eventName, T va, TypeOfMessage messageType)
+	public static void SendEvent(string eventName, T value, TypeOfMessage messageType)
 	{
 		BroadcasterInner.OnBroadcastMessage(eventName, messageType);
 		
-		Delegate delegateName;
-		if (eventTable.TryGetValue(eventName, out delegateName))
+		Delegate listeners;
+		if (eventTable.TryGetValue(eventName, out listeners))
 		{
-			Call<T> callBack = delegateName as Call<T>;
+			Call<T> callBack = listeners as Call<T>;
 			if (callBack != null)
 			{
-				callBack(va);
+				callBack(value);
 			}
 			else
 			{

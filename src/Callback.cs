@@ -2,7 +2,7 @@
 /// Parameterless and single-argument delegate types for general callbacks.
 /// </summary>
 public delegate void Call();
-public delegate void Call<T>(T va);
+public delegate void Call<T>(T value);
 
 // Template delegate for callback functions that is reusable.
 public delegate void Callback();
