@@ -150,8 +150,8 @@ public class FFChampionship : MonoBehaviour {
 		}
 
 		Resources.UnloadUnusedAssets();
-		long memoryBefore = System.GC.GetTotalMemory(false);
-		long memoryAfter = System.GC.GetTotalMemory(false);
+		long memoryBefore = GC.GetTotalMemory(false);
+		long memoryAfter = GC.GetTotalMemory(false);
 		Debug.Log("Before :" + memoryBefore.ToString() + " After:" + memoryAfter.ToString());
 		uint heapSize = Profiler.usedHeapSize;
 		Debug.Log("HEAP SIZE = " + heapSize.ToString());
@@ -224,8 +224,8 @@ public class FFChampionship : MonoBehaviour {
 		}
 
 		Resources.UnloadUnusedAssets();
-		long memoryBefore = System.GC.GetTotalMemory(false);
-		long memoryAfter = System.GC.GetTotalMemory(false);
+		long memoryBefore = GC.GetTotalMemory(false);
+		long memoryAfter = GC.GetTotalMemory(false);
 		Debug.Log("Before :" + memoryBefore.ToString() + " After:" + memoryAfter.ToString());
 		uint heapSize = Profiler.usedHeapSize;
 		Debug.Log("HEAP SIZE = " + heapSize.ToString());
@@ -437,8 +437,8 @@ public class FFChampionship : MonoBehaviour {
 		OrderAndDisplayChampionshipPoints();
 
 		Resources.UnloadUnusedAssets();
-		long memoryBefore = System.GC.GetTotalMemory(false);
-		long memoryAfter = System.GC.GetTotalMemory(false);
+		long memoryBefore = GC.GetTotalMemory(false);
+		long memoryAfter = GC.GetTotalMemory(false);
 		Debug.Log("Before :" + memoryBefore.ToString() + " After:" + memoryAfter.ToString());
 
 	}
@@ -551,8 +551,8 @@ public class FFChampionship : MonoBehaviour {
 
             Messenger.Broadcast("RELEASE_MEMORY_GUI", MessengerMode.DONT_REQUIRE_LISTENER);
 			startPressed = true;
-			long memoryBefore = System.GC.GetTotalMemory(false);
-			long memoryAfter = System.GC.GetTotalMemory(false);
+			long memoryBefore = GC.GetTotalMemory(false);
+			long memoryAfter = GC.GetTotalMemory(false);
 			Debug.Log("Before :" + memoryBefore.ToString() + " After:" + memoryAfter.ToString());
 			uint heapSize = Profiler.usedHeapSize;
 			Debug.Log("HEAP SIZE = " + heapSize.ToString());
