@@ -91,8 +91,8 @@ public class FFChampionship : MonoBehaviour {
 			championshipRound = GlobalManager<OverallGameController>.Instance.championshipRound;
 			// The stored round has already been incremented when the race was launched. After
 			// racing round 3 it holds 4, so the label shows "Round 3", the round just finished.
-			int loadStartIndex = championshipRound-1;
-			championshipRoundLabel.text = "Round " + loadStartIndex.ToString();
+			int finishedRound = championshipRound-1;
+			championshipRoundLabel.text = "Round " + finishedRound.ToString();
 			int indexClass = SelectedVehicleClassIndex();
 
 			GlobalManager<OverallGameController>.Instance.SetChampionshipClassPoints(indexClass);
@@ -122,7 +122,7 @@ public class FFChampionship : MonoBehaviour {
 				nextButton1.SetActive(true);
 				nextButton2.SetActive(false);
 				backButton1.SetActive(true);
-				championshipRoundLabel.text = "Round " + loadStartIndex.ToString();
+				championshipRoundLabel.text = "Round " + finishedRound.ToString();
 			}
 
 			anchorChampionship.SetActive(true);
@@ -635,7 +635,7 @@ public class FFChampionship : MonoBehaviour {
 		
 		// OrderByDescending is a stable sort, so players tied on points keep their champPlayers
 		// order, and the lower index shows first.
-		var PlayerPoints = GlobalManager<OverallGameController>.Instance.champPlayers.OrderByDescending(element=>element.points);
+		var playersByPoints = GlobalManager<OverallGameController>.Instance.champPlayers.OrderByDescending(element=>element.points);
 		
 		int maxRounds = MaxRounds();
 		// check if the championship is over to determined if the player won or not
@@ -644,38 +644,38 @@ public class FFChampionship : MonoBehaviour {
 			CheckIfChampionshipWasWon();
 		}
 		
-		int posLabel=1;
+		int position=1;
 		// The standings rows are found by name under the second round panel: PointsChampionship,
 		// then ResultsChamp_N, then PosLabel, NameLabel and PointsLabel. With four players that is
 		// ResultsChamp_1 to ResultsChamp_4, and a missing row is skipped silently.
-		foreach(Players player in PlayerPoints)
+		foreach(Players player in playersByPoints)
 		{
-			string resultsPoints = "ResultsChamp_"+posLabel.ToString();
+			string resultsRowName = "ResultsChamp_"+position.ToString();
 			foreach(Transform childTransform in championshipRoundPanel.transform)
 			{    
 				if (childTransform.transform.name == "PointsChampionship")
 				{
-					foreach(Transform child2 in childTransform)
+					foreach(Transform resultsRow in childTransform)
 					{    
-						if (child2.transform.name == resultsPoints)
+						if (resultsRow.transform.name == resultsRowName)
 						{	
-							foreach(Transform child3 in child2)
+							foreach(Transform rowLabel in resultsRow)
 							{   
-								if (child3.transform.gameObject.name.Equals("PosLabel"))
+								if (rowLabel.transform.gameObject.name.Equals("PosLabel"))
 								{
 									// The human player's row is the only one tinted green; a row
 									// that now shows an AI driver goes back to white.
-									child3.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
+									rowLabel.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
 								}
-								if (child3.transform.gameObject.name.Equals("NameLabel"))
+								if (rowLabel.transform.gameObject.name.Equals("NameLabel"))
 								{
-									child3.GetComponent<UILabel>().text = player.displayName;
-									child3.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
+									rowLabel.GetComponent<UILabel>().text = player.displayName;
+									rowLabel.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
 								}
-								if (child3.transform.gameObject.name.Equals("PointsLabel"))
+								if (rowLabel.transform.gameObject.name.Equals("PointsLabel"))
 								{
-									child3.GetComponent<UILabel>().text = player.points.ToString();
-									child3.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
+									rowLabel.GetComponent<UILabel>().text = player.points.ToString();
+									rowLabel.GetComponent<UILabel>().color = player.ai ? Color.white : Color.green;
 								}
 							}
 						}
@@ -683,7 +683,7 @@ public class FFChampionship : MonoBehaviour {
 				}
 			}
 			
-			posLabel++;
+			position++;
 		}
 	}
 	
@@ -775,12 +775,12 @@ public class FFChampionship : MonoBehaviour {
 	{
 		Debug.Log("Race position = "+position.ToString() + " = " + name.ToString());
 		// position is one-based. A finish of 1st reads points[0].
-		int positionNum = position-1;
-		int playerPos = FindPlayer(name);
+		int pointsIndex = position-1;
+		int playerIndex = FindPlayer(name);
 		// Names not found in champPlayers are ignored, so they get no points.
-		if (playerPos != -1)
+		if (playerIndex != -1)
 		{
-			GlobalManager<OverallGameController>.Instance.champPlayers[playerPos].points += GlobalManager<OverallGameController>.Instance.points[positionNum]; // m ore points to the player in the lead each round
+			GlobalManager<OverallGameController>.Instance.champPlayers[playerIndex].points += GlobalManager<OverallGameController>.Instance.points[pointsIndex]; // m ore points to the player in the lead each round
 		}
 	}
 	
@@ -789,10 +789,10 @@ public class FFChampionship : MonoBehaviour {
 		if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.Championship)
 		{
 			Debug.Log("The championship is over");
-			var PlayerPoints = GlobalManager<OverallGameController>.Instance.champPlayers.OrderByDescending(element=>element.points);
+			var playersByPoints = GlobalManager<OverallGameController>.Instance.champPlayers.OrderByDescending(element=>element.points);
 			// First() throws when champPlayers is empty. Points are only compared, so on a tie the
 			// earlier entry in champPlayers wins.
-			Players player = PlayerPoints.First();
+			Players player = playersByPoints.First();
 			if (player.ai == false)
 			{
 				Debug.Log("The player has won the championship");
