@@ -639,12 +639,12 @@ public class SingleRaceHUD : MonoBehaviour
             Messenger.Broadcast("RELEASE_MEMORY", MessengerMode.DONT_REQUIRE_LISTENER);
             Resources.UnloadUnusedAssets();
       
-            long Mem_Before = System.GC.GetTotalMemory(false);
-            long Mem_After = System.GC.GetTotalMemory(false);
+            long Mem_Before = GC.GetTotalMemory(false);
+            long Mem_After = GC.GetTotalMemory(false);
 
             Debug.Log("Before :" + Mem_Before + " After:" + Mem_After);
 
-            uint temp = UnityEngine.Profiler.usedHeapSize;
+            uint temp = Profiler.usedHeapSize;
 
             Debug.Log("HEAP SIZE = " + temp);
             
@@ -668,12 +668,12 @@ public class SingleRaceHUD : MonoBehaviour
             Resources.UnloadUnusedAssets();
             
             // Print out memory for test
-            long Mem_Before = System.GC.GetTotalMemory(false);
-            long Mem_After = System.GC.GetTotalMemory(false);
+            long Mem_Before = GC.GetTotalMemory(false);
+            long Mem_After = GC.GetTotalMemory(false);
 
             Debug.Log("Before :" + Mem_Before + " After:" + Mem_After);
 
-            uint temp = UnityEngine.Profiler.usedHeapSize;
+            uint temp = Profiler.usedHeapSize;
 
             Debug.Log("HEAP SIZE = " + temp);
 
@@ -719,12 +719,12 @@ public class SingleRaceHUD : MonoBehaviour
             Resources.UnloadUnusedAssets();
             Debug.Log("Unused Quit button pressed....8");
             // Print out memory for test
-            long Mem_Before = System.GC.GetTotalMemory(false);
-            long Mem_After = System.GC.GetTotalMemory(false);
+            long Mem_Before = GC.GetTotalMemory(false);
+            long Mem_After = GC.GetTotalMemory(false);
 
             Debug.Log("Before :" + Mem_Before + " After:" + Mem_After);
 
-            uint temp = UnityEngine.Profiler.usedHeapSize;
+            uint temp = Profiler.usedHeapSize;
 
             Debug.Log("HEAP SIZE = " + temp);
             SMGameEnvironment.Instance.SceneManager.LoadScreen("BeforeGUI", "Transitions/SMFadeTransition");
