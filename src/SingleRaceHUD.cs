@@ -214,7 +214,7 @@ public class SingleRaceHUD : MonoBehaviour
                     // clamp it at one on display
                     currLapNo = Mathf.Max(currLapNo, 1);
                     currentLapNo.text = currLapNo.ToString() + m_currentLapNoSuffix;
-                    if ((Config.GameModes)GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.TimeTrial)
+                    if (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.TimeTrial)
                     {
                         // turn on 
                         NGUITools.SetActive(timetrialDiffTime.gameObject, true);
@@ -257,7 +257,7 @@ public class SingleRaceHUD : MonoBehaviour
                 }
 
                 // The time trial gap refreshes at most every 0.1 s of game time, not every frame.
-                if ((Time.time >= timeTrialUpdateTime) && ((Config.GameModes)GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.TimeTrial))
+                if ((Time.time >= timeTrialUpdateTime) && (GlobalManager<OverallGameController>.Instance.GetGameMode() == Config.GameModes.TimeTrial))
                 {
                     // DIFF
                     float timeTrialDiff = logicToDisplay.GetTimeTrialDiff();
