@@ -116,9 +116,9 @@ public class SingleRaceHUD : MonoBehaviour
         GameObject controller = GameObject.FindWithTag("RaceController");
         raceLogicController = controller.GetComponent<RaceControlLogic>();
         // Get the logic gameobject we are interested in
-        GameObject tempLogicToDisplay = raceLogicController.GetLogicForHud();
+        GameObject logicObject = raceLogicController.GetLogicForHud();
         // Get the logic class
-        logicToDisplay = tempLogicToDisplay.GetComponent<LogicInfo>();
+        logicToDisplay = logicObject.GetComponent<LogicInfo>();
     }
 
 
@@ -242,8 +242,8 @@ public class SingleRaceHUD : MonoBehaviour
                 {
                     // Factor 2.23 turns metres per second into miles per hour, e.g. 30 m/s shows
                     // 66.
-                    int speedInKm = (int)(currSpeed * 2.23f); // use mp, use 3.6 for km/hr
-                    speed.text = speedInKm.ToString();
+                    int speedInMph = (int)(currSpeed * 2.23f); // use mp, use 3.6 for km/hr
+                    speed.text = speedInMph.ToString();
                     m_cachedSpeed = currSpeed;
                 }
 
@@ -319,8 +319,8 @@ public class SingleRaceHUD : MonoBehaviour
                 float currSpeed = logicToDisplay.GetSpeed();
                 if (currSpeed != m_cachedSpeed)
                 {
-                    int speedInKm = (int)(currSpeed * 2.23f); // use mp, use 3.6 for km/hr
-                    speed.text = speedInKm.ToString();
+                    int speedInMph = (int)(currSpeed * 2.23f); // use mp, use 3.6 for km/hr
+                    speed.text = speedInMph.ToString();
                     m_cachedSpeed = currSpeed;
                 }
                 lapTime.text = string.Empty;
@@ -361,8 +361,8 @@ public class SingleRaceHUD : MonoBehaviour
                 float currSpeed = logicToDisplay.GetSpeed();
                 if (currSpeed != m_cachedSpeed)
                 {
-                    int speedInKm = (int)(currSpeed * 2.23f); // use mp, use 3.6 for km/hr
-                    speed.text = speedInKm.ToString();
+                    int speedInMph = (int)(currSpeed * 2.23f); // use mp, use 3.6 for km/hr
+                    speed.text = speedInMph.ToString();
                     m_cachedSpeed = currSpeed;
                 }
                 lapTime.text = string.Empty;
@@ -419,9 +419,9 @@ public class SingleRaceHUD : MonoBehaviour
     /// Shows minutes, seconds and hundredths, e.g. 83.456 s gives "01:23:45". TimeSpan.Minutes
     /// drops whole hours, so 3700 s shows as "01:40:00".
     /// </summary>
-    void DisplayLapTimer(float t, UILabel label)
+    void DisplayLapTimer(float seconds, UILabel label)
     {
-        TimeSpan ts = TimeSpan.FromSeconds(t);
+        TimeSpan ts = TimeSpan.FromSeconds(seconds);
         label.text = string.Format("{0:00}:{1:00}:{2:00}", ts.Minutes, ts.Seconds, ts.Milliseconds / 10);
     }
 
@@ -429,40 +429,40 @@ public class SingleRaceHUD : MonoBehaviour
     // INDIVIDUAL MESSAGE
     //
     // Handler to display individual race results
-    void DisplayIndividualResultsMessageHandler(int racePosition, GameObject obj)
+    void DisplayIndividualResultsMessageHandler(int racePosition, GameObject racer)
     {
         // Get the game object to display on the panel
         GameObject goToDisplay = (GameObject)resultsToDisplaySingle.GetValue(racePosition - 1);
         // Get the logic script we need
-        LogicInputOutput io = obj.GetComponent<LogicInputOutput>();
-        LogicInfo info = obj.GetComponent<LogicInfo>();
+        LogicInputOutput io = racer.GetComponent<LogicInputOutput>();
+        LogicInfo info = racer.GetComponent<LogicInfo>();
 
         // Every listed result also sends its championship points, and it is fine if nobody
         // listens.
-        Messenger<int, string, string>.Broadcast(Config.SET_CHAMPIONSHIP_POINTS, racePosition, obj.gameObject.name, info.teamName, MessengerMode.DONT_REQUIRE_LISTENER);
+        Messenger<int, string, string>.Broadcast(Config.SET_CHAMPIONSHIP_POINTS, racePosition, racer.gameObject.name, info.teamName, MessengerMode.DONT_REQUIRE_LISTENER);
 
-        foreach (Transform t in goToDisplay.transform)
+        foreach (Transform child in goToDisplay.transform)
         {
 
             // Set the colour to green if player
             if (io.m_isPlayer)
             {
-                t.GetComponent<UILabel>().color = Color.green;
+                child.GetComponent<UILabel>().color = Color.green;
             }
 
-            if (t.transform.gameObject.name.Equals("NameLabel"))
+            if (child.transform.gameObject.name.Equals("NameLabel"))
             {
-                t.GetComponent<UILabel>().text = info.teamName;
+                child.GetComponent<UILabel>().text = info.teamName;
             }
 
-            if (t.transform.gameObject.name.Equals("PosLabel"))
+            if (child.transform.gameObject.name.Equals("PosLabel"))
             {
             }
 
-            if (t.transform.gameObject.name.Equals("TimeLabel"))
+            if (child.transform.gameObject.name.Equals("TimeLabel"))
             {
                 float totalTime = info.GetTotalTime();
-                DisplayLapTimer(totalTime, t.GetComponent<UILabel>());
+                DisplayLapTimer(totalTime, child.GetComponent<UILabel>());
             }
         }
     }
@@ -565,7 +565,7 @@ public class SingleRaceHUD : MonoBehaviour
     /// won shows the new time with the previous record, or dashes when savedTime is negative,
     /// meaning no record. A loss shows the "try again" label in place of the "fastest lap" label.
     /// </summary>
-    void DisplayTimeTrialWinnerHandler(bool won, float t, float savedTime)
+    void DisplayTimeTrialWinnerHandler(bool won, float totalTime, float savedTime)
     {
         // Called once when the gfame ends to update teh start yeah etc
         if (won)
@@ -576,7 +576,7 @@ public class SingleRaceHUD : MonoBehaviour
             timeTrialRecordLabel.alpha = 1f;
             timeTrialRecordValueLabel.alpha = 1f;
             timeTrialYourTimeLabel.alpha = 1f;
-            DisplayLapTimer(t, timeTrialFastestLapValueLabel);
+            DisplayLapTimer(totalTime, timeTrialFastestLapValueLabel);
             if (savedTime < 0f)
             {
                 timeTrialRecordValueLabel.text = "--:--.---";
@@ -594,7 +594,7 @@ public class SingleRaceHUD : MonoBehaviour
             timeTrialRecordLabel.alpha = 1f;
             timeTrialRecordValueLabel.alpha = 1f;
             timeTrialYourTimeLabel.alpha = 1f;
-            DisplayLapTimer(t, timeTrialFastestLapValueLabel);
+            DisplayLapTimer(totalTime, timeTrialFastestLapValueLabel);
             DisplayLapTimer(savedTime, timeTrialRecordValueLabel);
         }
     }
@@ -644,9 +644,9 @@ public class SingleRaceHUD : MonoBehaviour
 
             Debug.Log("Before :" + Mem_Before + " After:" + Mem_After);
 
-            uint temp = Profiler.usedHeapSize;
+            uint heapSize = Profiler.usedHeapSize;
 
-            Debug.Log("HEAP SIZE = " + temp);
+            Debug.Log("HEAP SIZE = " + heapSize);
             
             // Textures are released and unused assets unloaded before leaving, so the menu scene
             // loads with less memory held.
@@ -673,9 +673,9 @@ public class SingleRaceHUD : MonoBehaviour
 
             Debug.Log("Before :" + Mem_Before + " After:" + Mem_After);
 
-            uint temp = Profiler.usedHeapSize;
+            uint heapSize = Profiler.usedHeapSize;
 
-            Debug.Log("HEAP SIZE = " + temp);
+            Debug.Log("HEAP SIZE = " + heapSize);
 
             // Loads the "blank" screen instead of the menu; the selected level is read before
             // memory release.
@@ -724,9 +724,9 @@ public class SingleRaceHUD : MonoBehaviour
 
             Debug.Log("Before :" + Mem_Before + " After:" + Mem_After);
 
-            uint temp = Profiler.usedHeapSize;
+            uint heapSize = Profiler.usedHeapSize;
 
-            Debug.Log("HEAP SIZE = " + temp);
+            Debug.Log("HEAP SIZE = " + heapSize);
             SMGameEnvironment.Instance.SceneManager.LoadScreen("BeforeGUI", "Transitions/SMFadeTransition");
 
             Debug.Log("Unused Quit button pressed....9");
