@@ -477,7 +477,7 @@ public class SingleRaceHUD : MonoBehaviour
     private bool startFEmptyCoinBank = false;
     private int coinsEarnedThisRaceToDisplay;
     private int totalCoinsToDisplay;
-    private int workStepInt;
+    private int coinStep;
 
     
 
@@ -498,11 +498,11 @@ public class SingleRaceHUD : MonoBehaviour
             // labels.
             GlobalManager<OverallGameController>.Instance.coins = GlobalManager<OverallGameController>.Instance.coins + coinsEarnedThisRaceToDisplay;
 
-            float val1 = 0.03333333f;
+            float frameTime = 0.03333333f;
             // Step per tick is coins / 5 / 30, at least 1. With ticks every 0.04 s, 3000 coins
             // drain 20 at a time in about 6 s; 100 coins drain 1 at a time in about 4 s.
-            float val2 = (float)coinsEarnedThisRaceToDisplay / 5f * val1;
-            workStepInt = Mathf.Max(Mathf.FloorToInt(val2), 1);
+            float coinsPerTick = (float)coinsEarnedThisRaceToDisplay / 5f * frameTime;
+            coinStep = Mathf.Max(Mathf.FloorToInt(coinsPerTick), 1);
             startFEmptyCoinBank = true;
 
             // The count holds still for 1.5 s before draining, matching the delay passed to the
@@ -523,7 +523,7 @@ public class SingleRaceHUD : MonoBehaviour
     void EmptyCoins()
     {
         // Get the current step count
-        int stepCount = workStepInt;
+        int stepCount = coinStep;
         if (Time.time >= emptyCoinsTime)
         {
             // The last tick moves the remainder, so earned reaches exactly 0 and the total ends at
