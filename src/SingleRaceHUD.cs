@@ -501,7 +501,7 @@ public class SingleRaceHUD : MonoBehaviour
             float frameTime = 0.03333333f;
             // Step per tick is coins / 5 / 30, at least 1. With ticks every 0.04 s, 3000 coins
             // drain 20 at a time in about 6 s; 100 coins drain 1 at a time in about 4 s.
-            float coinsPerTick = (float)coinsEarnedThisRaceToDisplay / 5f * frameTime;
+            float coinsPerTick = coinsEarnedThisRaceToDisplay / 5f * frameTime;
             coinStep = Mathf.Max(Mathf.FloorToInt(coinsPerTick), 1);
             startFEmptyCoinBank = true;
 
