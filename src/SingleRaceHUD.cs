@@ -522,17 +522,15 @@ public class SingleRaceHUD : MonoBehaviour
 
     void EmptyCoins()
     {
-        // Get the current step count
-        int stepCount = coinStep;
         if (Time.time >= emptyCoinsTime)
         {
             // The last tick moves the remainder, so earned reaches exactly 0 and the total ends at
             // the saved total.
-            if (coinsEarnedThisRaceToDisplay > stepCount)
+            if (coinsEarnedThisRaceToDisplay > coinStep)
             {
 
-                coinsEarnedThisRaceToDisplay -= stepCount;
-                totalCoinsToDisplay += stepCount;
+                coinsEarnedThisRaceToDisplay -= coinStep;
+                totalCoinsToDisplay += coinStep;
 
             }
             else
