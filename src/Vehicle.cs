@@ -501,7 +501,7 @@ public class Vehicle : MonoBehaviour
 			
 			// Only colliders on layer 10 count as tunnel roofs. A hit within 100 units straight up
 			// means the car is inside a tunnel.
-			LayerMask TunnelLayerMask = (LayerMask)(1 << 10);
+			LayerMask TunnelLayerMask = 1 << 10;
 			if(Physics.Raycast(transform.position, Vector3.up, 100, TunnelLayerMask))
 			{
 				// Sound fades and bloom changes happen only on the transition into or out of a
@@ -607,8 +607,7 @@ public class Vehicle : MonoBehaviour
 				m_WheelTransforms[i].position = m_vehicle.m_Wheel[i].m_hubPos;
 				
 				// Set world rotation of the wheel
-				Quaternion temp = VehicleSDK.QuaternionFromMatrix(m_vehicle.m_VehicleState.m_worldWheelTransform[i]);
-				m_WheelTransforms[i].rotation = temp;
+				m_WheelTransforms[i].rotation = VehicleSDK.QuaternionFromMatrix(m_vehicle.m_VehicleState.m_worldWheelTransform[i]);
 			}
 		}
 	}
