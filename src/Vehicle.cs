@@ -50,7 +50,7 @@ public class Vehicle : MonoBehaviour
 	FastBloom fb;
 	GameObject cam;
 	BloomSettings fastBloomSettings;
-	float testForTunnel = 0.1f;
+	float nextTunnelTestTime = 0.1f;
 	float potentialStuckTime;
 	
     // mesh renderers of this vehicle that cast or receive shadows.
@@ -306,10 +306,10 @@ public class Vehicle : MonoBehaviour
 		fastBloomSettings = null;
     }
 	
-	public void SetReset(Quaternion o, Vector3 pos)
+	public void SetReset(Quaternion rotation, Vector3 pos)
 	{
 		m_vehicle.m_resetPosition = pos;
-		m_vehicle.m_resetRotation = o;
+		m_vehicle.m_resetRotation = rotation;
 	}
 	
 	void AutoResetUpsideDown()
@@ -495,7 +495,7 @@ public class Vehicle : MonoBehaviour
 	public void CheckForTunnel()
 	{
 		// The tunnel raycast runs at most every 0.1s of game time rather than every frame.
-		if(Time.time > testForTunnel)
+		if(Time.time > nextTunnelTestTime)
 		{
 			bool inTunnel = false;
 			
@@ -564,7 +564,7 @@ public class Vehicle : MonoBehaviour
 					sunlight1.SetActive(true);
 				}
 			}
-			testForTunnel = Time.time + 0.1f;
+			nextTunnelTestTime = Time.time + 0.1f;
 		}
 	}
 	
