@@ -35,7 +35,7 @@ public class VehicleNewSoundController : MonoBehaviour
 	private Vehicle vehicle;
 	
 	// * current variation results
-	private PlaySoundResult DAudioResult, EAudioResult, FAudioResult, KAudioResult, LAudioResult;
+	private PlaySoundResult revs1Result, revs2Result, revs3Result, revs4Result, revs5Result;
 	
 	private PlaySoundResult startRev1;
 	private PlaySoundResult startRev2;
@@ -111,11 +111,11 @@ public class VehicleNewSoundController : MonoBehaviour
     void OnDestroy()
     {
         Debug.Log("Destroy vehicle sounds...");
-        DAudioResult = null;
-        EAudioResult = null;
-        FAudioResult = null;
-        KAudioResult = null;
-        LAudioResult = null;
+        revs1Result = null;
+        revs2Result = null;
+        revs3Result = null;
+        revs4Result = null;
+        revs5Result = null;
 
         startRev1 = null;
         startRev2 = null;
@@ -175,31 +175,31 @@ public class VehicleNewSoundController : MonoBehaviour
 							// The steady rev loops start at volume 0 and follow the car.
 							// UpdateEngine raises their volume later. Doppler is turned off so the
 							// car's speed does not bend the pitch.
-							DAudioResult = MasterAudio.PlaySound3DFollowTransform(Revs1Sound, transform, 0, 1, 0);
-							EAudioResult = MasterAudio.PlaySound3DFollowTransform(Revs2Sound, transform, 0, 1, 0);
-							FAudioResult = MasterAudio.PlaySound3DFollowTransform(Revs3Sound, transform, 0, 1, 0);
-							KAudioResult = MasterAudio.PlaySound3DFollowTransform(Revs4Sound, transform, 0, 1, 0);
-							LAudioResult = MasterAudio.PlaySound3DFollowTransform(Revs5Sound, transform, 0, 1, 0);
-							DAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-							EAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-							FAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-							LAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-							KAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-							DAudioResult.ActingVariation.audio.panLevel = 1.0f;
-							EAudioResult.ActingVariation.audio.panLevel = 1.0f;
-							FAudioResult.ActingVariation.audio.panLevel = 1.0f;
-							LAudioResult.ActingVariation.audio.panLevel = 1.0f;
-							KAudioResult.ActingVariation.audio.panLevel = 1.0f;
-							DAudioResult.ActingVariation.audio.spread = 180.0f;
-							EAudioResult.ActingVariation.audio.spread = 180.0f;
-							FAudioResult.ActingVariation.audio.spread = 180.0f;
-							LAudioResult.ActingVariation.audio.spread = 180.0f;
-							KAudioResult.ActingVariation.audio.spread = 180.0f;
-							DAudioResult.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
-							EAudioResult.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
-							FAudioResult.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
-							LAudioResult.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
-							KAudioResult.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
+							revs1Result = MasterAudio.PlaySound3DFollowTransform(Revs1Sound, transform, 0, 1, 0);
+							revs2Result = MasterAudio.PlaySound3DFollowTransform(Revs2Sound, transform, 0, 1, 0);
+							revs3Result = MasterAudio.PlaySound3DFollowTransform(Revs3Sound, transform, 0, 1, 0);
+							revs4Result = MasterAudio.PlaySound3DFollowTransform(Revs4Sound, transform, 0, 1, 0);
+							revs5Result = MasterAudio.PlaySound3DFollowTransform(Revs5Sound, transform, 0, 1, 0);
+							revs1Result.ActingVariation.audio.dopplerLevel = 0.0f;
+							revs2Result.ActingVariation.audio.dopplerLevel = 0.0f;
+							revs3Result.ActingVariation.audio.dopplerLevel = 0.0f;
+							revs5Result.ActingVariation.audio.dopplerLevel = 0.0f;
+							revs4Result.ActingVariation.audio.dopplerLevel = 0.0f;
+							revs1Result.ActingVariation.audio.panLevel = 1.0f;
+							revs2Result.ActingVariation.audio.panLevel = 1.0f;
+							revs3Result.ActingVariation.audio.panLevel = 1.0f;
+							revs5Result.ActingVariation.audio.panLevel = 1.0f;
+							revs4Result.ActingVariation.audio.panLevel = 1.0f;
+							revs1Result.ActingVariation.audio.spread = 180.0f;
+							revs2Result.ActingVariation.audio.spread = 180.0f;
+							revs3Result.ActingVariation.audio.spread = 180.0f;
+							revs5Result.ActingVariation.audio.spread = 180.0f;
+							revs4Result.ActingVariation.audio.spread = 180.0f;
+							revs1Result.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
+							revs2Result.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
+							revs3Result.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
+							revs5Result.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
+							revs4Result.ActingVariation.audio.velocityUpdateMode = AudioVelocityUpdateMode.Fixed;
 							// The skid loop starts silent. Skid only changes its volume.
 							skidResult = MasterAudio.PlaySound3DFollowTransform("Car_skid1", transform, 0, 1, 0);
 							// Running starts 4.8 s after the multi-rev begins, which gives the
@@ -257,17 +257,17 @@ public class VehicleNewSoundController : MonoBehaviour
 		avgThrottle.AddSample(vehicle.m_vehicle.m_engine.m_throttle);
 		throttleSound = avgThrottle.Average;
 
-		// K is driven apart from SetPitch and SetVolume. Its pitch runs from 0.4 to 1.4 and its
-		// volume follows pitchFactor alone.
+		// The Revs4 loop is driven apart from SetPitch and SetVolume. Its pitch runs from 0.4 to
+		// 1.4 and its volume follows pitchFactor alone.
 		if(vehBus != null)
 		{
-			KAudioResult.ActingVariation.audio.volume = pitchFactor * vehBus.volume * MasterAudio.MasterVolumeLevel;
+			revs4Result.ActingVariation.audio.volume = pitchFactor * vehBus.volume * MasterAudio.MasterVolumeLevel;
 		}
 		else
 		{
-			KAudioResult.ActingVariation.audio.volume = pitchFactor;
+			revs4Result.ActingVariation.audio.volume = pitchFactor;
 		}
-		KAudioResult.ActingVariation.audio.pitch = pitchFactor + 0.4f;
+		revs4Result.ActingVariation.audio.pitch = pitchFactor + 0.4f;
 		
 		// * Gear shift detected.
 		if((gear != this.gear) && (!shiftingGear))
@@ -322,39 +322,39 @@ public class VehicleNewSoundController : MonoBehaviour
 		{
 			if(!vehicle.m_AI)
 			{
-				DAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				EAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				FAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				LAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				KAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				DAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				EAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				FAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				LAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				KAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				DAudioResult.ActingVariation.audio.spread = 360.0f;
-				EAudioResult.ActingVariation.audio.spread = 360.0f;
-				FAudioResult.ActingVariation.audio.spread = 360.0f;
-				LAudioResult.ActingVariation.audio.spread = 360.0f;
-				KAudioResult.ActingVariation.audio.spread = 360.0f;
+				revs1Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs2Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs3Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs5Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs4Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs1Result.ActingVariation.audio.panLevel = 1.0f;
+				revs2Result.ActingVariation.audio.panLevel = 1.0f;
+				revs3Result.ActingVariation.audio.panLevel = 1.0f;
+				revs5Result.ActingVariation.audio.panLevel = 1.0f;
+				revs4Result.ActingVariation.audio.panLevel = 1.0f;
+				revs1Result.ActingVariation.audio.spread = 360.0f;
+				revs2Result.ActingVariation.audio.spread = 360.0f;
+				revs3Result.ActingVariation.audio.spread = 360.0f;
+				revs5Result.ActingVariation.audio.spread = 360.0f;
+				revs4Result.ActingVariation.audio.spread = 360.0f;
 			}
 			else
 			{
-				DAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				EAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				FAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				LAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				KAudioResult.ActingVariation.audio.dopplerLevel = 0.0f;
-				DAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				EAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				FAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				LAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				KAudioResult.ActingVariation.audio.panLevel = 1.0f;
-				DAudioResult.ActingVariation.audio.spread = 180.0f;
-				EAudioResult.ActingVariation.audio.spread = 180.0f;
-				FAudioResult.ActingVariation.audio.spread = 180.0f;
-				LAudioResult.ActingVariation.audio.spread = 180.0f;
-				KAudioResult.ActingVariation.audio.spread = 180.0f;
+				revs1Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs2Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs3Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs5Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs4Result.ActingVariation.audio.dopplerLevel = 0.0f;
+				revs1Result.ActingVariation.audio.panLevel = 1.0f;
+				revs2Result.ActingVariation.audio.panLevel = 1.0f;
+				revs3Result.ActingVariation.audio.panLevel = 1.0f;
+				revs5Result.ActingVariation.audio.panLevel = 1.0f;
+				revs4Result.ActingVariation.audio.panLevel = 1.0f;
+				revs1Result.ActingVariation.audio.spread = 180.0f;
+				revs2Result.ActingVariation.audio.spread = 180.0f;
+				revs3Result.ActingVariation.audio.spread = 180.0f;
+				revs5Result.ActingVariation.audio.spread = 180.0f;
+				revs4Result.ActingVariation.audio.spread = 180.0f;
 			}
 		}
 	}
@@ -374,10 +374,10 @@ public class VehicleNewSoundController : MonoBehaviour
 	
 	private void SetPitch(float pitch)
 	{
-		DAudioResult.ActingVariation.audio.pitch = pitch;
-		EAudioResult.ActingVariation.audio.pitch = pitch;
-		FAudioResult.ActingVariation.audio.pitch = pitch;
-		LAudioResult.ActingVariation.audio.pitch = pitch;
+		revs1Result.ActingVariation.audio.pitch = pitch;
+		revs2Result.ActingVariation.audio.pitch = pitch;
+		revs3Result.ActingVariation.audio.pitch = pitch;
+		revs5Result.ActingVariation.audio.pitch = pitch;
 	}
 	
 	private void SetVolume(float pitch)
@@ -386,10 +386,10 @@ public class VehicleNewSoundController : MonoBehaviour
 
 		// Throttle has a floor of 0.75, so even at idle the volume is at least 0.75 * pitch * bus
 		// * master. For example, pitch 1.0 with throttle 0.2 gives 0.75.
-		DAudioResult.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
-		EAudioResult.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
-		FAudioResult.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
-		LAudioResult.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs1Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs2Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs3Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs5Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
 	}
 	
 	/// <summary>
@@ -462,64 +462,64 @@ public class VehicleNewSoundController : MonoBehaviour
 		{
 			if(!vehicle.m_AI)
 			{
-				AudioReverbFilter DReverb = DAudioResult.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
-				AudioReverbFilter EReverb = EAudioResult.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
-				AudioReverbFilter FReverb = FAudioResult.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
-				AudioReverbFilter LReverb = LAudioResult.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
-				AudioReverbFilter KReverb = KAudioResult.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
-				if(DReverb)
+				AudioReverbFilter revs1Reverb = revs1Result.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
+				AudioReverbFilter revs2Reverb = revs2Result.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
+				AudioReverbFilter revs3Reverb = revs3Result.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
+				AudioReverbFilter revs5Reverb = revs5Result.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
+				AudioReverbFilter revs4Reverb = revs4Result.ActingVariation.audio.GetComponentInChildren<AudioReverbFilter>();
+				if(revs1Reverb)
 				{		
 					if(inTunnel)
 					{
-						DReverb.reverbPreset = AudioReverbPreset.Parking;
+						revs1Reverb.reverbPreset = AudioReverbPreset.Parking;
 					}
 					else
 					{
-						DReverb.reverbPreset = AudioReverbPreset.Off;				
+						revs1Reverb.reverbPreset = AudioReverbPreset.Off;				
 					}
 				}
-				if(EReverb)
+				if(revs2Reverb)
 				{
 					if(inTunnel)
 					{
-						EReverb.reverbPreset = AudioReverbPreset.Parking;
+						revs2Reverb.reverbPreset = AudioReverbPreset.Parking;
 					}
 					else
 					{
-						EReverb.reverbPreset = AudioReverbPreset.Off;				
+						revs2Reverb.reverbPreset = AudioReverbPreset.Off;				
 					}
 				}
-				if(FReverb)
+				if(revs3Reverb)
 				{
 					if(inTunnel)
 					{
-						FReverb.reverbPreset = AudioReverbPreset.Parking;
+						revs3Reverb.reverbPreset = AudioReverbPreset.Parking;
 					}
 					else
 					{
-						FReverb.reverbPreset = AudioReverbPreset.Off;				
+						revs3Reverb.reverbPreset = AudioReverbPreset.Off;				
 					}
 				}
-				if(LReverb)
+				if(revs5Reverb)
 				{
 					if(inTunnel)
 					{
-						LReverb.reverbPreset = AudioReverbPreset.Parking;
+						revs5Reverb.reverbPreset = AudioReverbPreset.Parking;
 					}
 					else
 					{
-						LReverb.reverbPreset = AudioReverbPreset.Off;				
+						revs5Reverb.reverbPreset = AudioReverbPreset.Off;				
 					}
 				}
-				if(KReverb)
+				if(revs4Reverb)
 				{
 					if(inTunnel)
 					{
-						KReverb.reverbPreset = AudioReverbPreset.Parking;
+						revs4Reverb.reverbPreset = AudioReverbPreset.Parking;
 					}
 					else
 					{
-						KReverb.reverbPreset = AudioReverbPreset.Off;				
+						revs4Reverb.reverbPreset = AudioReverbPreset.Off;				
 					}
 				}	
 			}
