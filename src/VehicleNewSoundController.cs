@@ -233,15 +233,15 @@ public class VehicleNewSoundController : MonoBehaviour
 		int gear = vehicle.m_vehicle.m_gearbox.getCurrGear();
 		
 		// * Find my pitch based upon the derived rpm from my physics attributes..
-		float prpms = vehicle.m_vehicle.m_engine.m_angVel;
+		float engineAngVel = vehicle.m_vehicle.m_engine.m_angVel;
 		
 		// Engine speed as a share of the upshift speed. For example, angVel 300 against shiftUp
 		// 500 gives 0.6. In top gear there is no upshift, so it is raised by 20%: 300 * 1.2 / 500
 		// = 0.72.
-		float pitchFactor = prpms / vehicle.m_vehicle.m_gearbox.m_shiftUpAngVel;
+		float pitchFactor = engineAngVel / vehicle.m_vehicle.m_gearbox.m_shiftUpAngVel;
 		if(vehicle.m_vehicle.m_gearbox.getCurrGear() == vehicle.m_vehicle.m_gearbox.m_numGears)
 		{
-			pitchFactor = (prpms + prpms * 0.2f) / vehicle.m_vehicle.m_gearbox.m_shiftUpAngVel;
+			pitchFactor = (engineAngVel + engineAngVel * 0.2f) / vehicle.m_vehicle.m_gearbox.m_shiftUpAngVel;
 		}
 		
 		// Clamping before the 10-sample average keeps an overrev spike from pulling the average
