@@ -274,11 +274,11 @@ public class VehicleNewSoundController : MonoBehaviour
 		{
 			if(gear > this.gear)
 			{
-				StartCoroutine(GearShift(this.prevPitchFactor, pitchFactor, this.gear, true));
+				StartCoroutine(GearShift(prevPitchFactor, pitchFactor, this.gear, true));
 			}
 			else
 			{
-				StartCoroutine(GearShift(this.prevPitchFactor, pitchFactor, this.gear, false));
+				StartCoroutine(GearShift(prevPitchFactor, pitchFactor, this.gear, false));
 			}
 			
 			this.gear = gear;
@@ -314,11 +314,11 @@ public class VehicleNewSoundController : MonoBehaviour
             SetVolume(pitch);
 		}
 		
-		this.prevPitchFactor = pitchFactor;
+		prevPitchFactor = pitchFactor;
 		
 		// The player's car gets a 360-degree spread and AI cars get 180. This is set again every
 		// running frame.
-		if((bool)vehicle)
+		if(vehicle)
 		{
 			if(!vehicle.m_AI)
 			{
@@ -382,14 +382,12 @@ public class VehicleNewSoundController : MonoBehaviour
 	
 	private void SetVolume(float pitch)
 	{
-		float factor = pitch;
-
 		// Throttle has a floor of 0.75, so even at idle the volume is at least 0.75 * pitch * bus
 		// * master. For example, pitch 1.0 with throttle 0.2 gives 0.75.
-		revs1Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
-		revs2Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
-		revs3Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
-		revs5Result.ActingVariation.audio.volume = factor * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs1Result.ActingVariation.audio.volume = pitch * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs2Result.ActingVariation.audio.volume = pitch * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs3Result.ActingVariation.audio.volume = pitch * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
+		revs5Result.ActingVariation.audio.volume = pitch * Mathf.Clamp01(Mathf.Max(throttleSound, 0.75f)) * vehBus.volume * MasterAudio.MasterVolumeLevel;
 	}
 	
 	/// <summary>
@@ -458,7 +456,7 @@ public class VehicleNewSoundController : MonoBehaviour
 	{	
 		inTheTunnel = inTunnel;
 		
-		if((bool)vehicle)
+		if(vehicle)
 		{
 			if(!vehicle.m_AI)
 			{
