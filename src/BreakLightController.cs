@@ -38,11 +38,10 @@ public class BreakLightController : MonoBehaviour
 				logicInputOutput = GetComponent<LogicInputOutput>();
 				if(logicInputOutput.VehicleObject != null)
 				{
-					GameObject obj = logicInputOutput.VehicleObject;
-					BreaklightObject getObj = obj.GetComponent<BreaklightObject>();
-					if(getObj != null)
+					BreaklightObject breaklight = logicInputOutput.VehicleObject.GetComponent<BreaklightObject>();
+					if(breaklight != null)
 					{
-						breakLightObject = getObj.breaklightObject;
+						breakLightObject = breaklight.breaklightObject;
 						vInput = transform.FindChild("PlayerObject").GetComponent<Vehicle_Input>();
 						aiInput = transform.FindChild("AIDriverObject").GetComponent<AI_Input>();
 						
