@@ -40,7 +40,7 @@ public class Vehicle : MonoBehaviour
 	public bool m_useAccelBoost;
 	public bool m_useBrakeBoost;
 
-	Vehicle_Init_SDK		m_vehicleSDK = new Vehicle_Init_SDK();
+	Vehicle_Init_SDK		m_vehicleInitSDK = new Vehicle_Init_SDK();
 	public Vector3 m_InertiaTensor = new Vector3(2000f, 7000, 2000);
 	bool lastInTunnel = false;
 	
@@ -139,140 +139,140 @@ public class Vehicle : MonoBehaviour
 		m_vehicle.transform = transform;
 		
 		// Init Vehicle Object:
-		m_vehicleSDK.m_centreOfMassOffset = m_VehicleInit.m_centreOfMassOffset;
-		m_vehicleSDK.m_collisionFilter = m_VehicleInit.m_collisionFilter;
+		m_vehicleInitSDK.m_centreOfMassOffset = m_VehicleInit.m_centreOfMassOffset;
+		m_vehicleInitSDK.m_collisionFilter = m_VehicleInit.m_collisionFilter;
 		
 		// These need to match when first initialised
-		m_vehicleSDK.m_numWheels = m_VehicleInit.m_wheelInit.Length;
-		m_vehicleSDK.m_numDiffs = m_VehicleInit.m_differentialInit.m_diffs.Length;
+		m_vehicleInitSDK.m_numWheels = m_VehicleInit.m_wheelInit.Length;
+		m_vehicleInitSDK.m_numDiffs = m_VehicleInit.m_differentialInit.m_diffs.Length;
 		
-		m_vehicleSDK.m_cornerBoost = m_VehicleInit.m_cornerBoost;
-		m_vehicleSDK.m_accelBoost = m_VehicleInit.m_accelBoost;
-		m_vehicleSDK.m_brakeBoost = m_VehicleInit.m_brakeBoost;
+		m_vehicleInitSDK.m_cornerBoost = m_VehicleInit.m_cornerBoost;
+		m_vehicleInitSDK.m_accelBoost = m_VehicleInit.m_accelBoost;
+		m_vehicleInitSDK.m_brakeBoost = m_VehicleInit.m_brakeBoost;
 		
 		// Init Differential:
-		m_vehicleSDK.m_differentialInit.m_diffs = new Differential_Init_SDK[m_vehicleSDK.m_numDiffs];
-		for(i=0;i<m_vehicleSDK.m_numDiffs;++i)
+		m_vehicleInitSDK.m_differentialInit.m_diffs = new Differential_Init_SDK[m_vehicleInitSDK.m_numDiffs];
+		for(i=0;i<m_vehicleInitSDK.m_numDiffs;++i)
 		{
-			m_vehicleSDK.m_differentialInit.m_diffs[i] = new Differential_Init_SDK();
-			m_vehicleSDK.m_differentialInit.m_diffs[i].m_lsdLevel = m_VehicleInit.m_differentialInit.m_diffs[i].m_lsdLevel;
-			m_vehicleSDK.m_differentialInit.m_diffs[i].m_numRotatables = m_VehicleInit.m_differentialInit.m_diffs[i].m_numRotatables;
-			int numrot = m_vehicleSDK.m_differentialInit.m_diffs[i].m_numRotatables;
-			m_vehicleSDK.m_differentialInit.m_diffs[i].m_rotatableInit = new RotatableDiff_Init_SDK[numrot];
+			m_vehicleInitSDK.m_differentialInit.m_diffs[i] = new Differential_Init_SDK();
+			m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_lsdLevel = m_VehicleInit.m_differentialInit.m_diffs[i].m_lsdLevel;
+			m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_numRotatables = m_VehicleInit.m_differentialInit.m_diffs[i].m_numRotatables;
+			int numrot = m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_numRotatables;
+			m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_rotatableInit = new RotatableDiff_Init_SDK[numrot];
 				
 			for(int j=0;j<numrot;++j)
 			{
-				m_vehicleSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j] = new RotatableDiff_Init_SDK();
-				m_vehicleSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_index = m_VehicleInit.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_index;
-				m_vehicleSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_torqueRadius = m_VehicleInit.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_torqueRadius;
-				m_vehicleSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_rType = m_VehicleInit.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_rType;
+				m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j] = new RotatableDiff_Init_SDK();
+				m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_index = m_VehicleInit.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_index;
+				m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_torqueRadius = m_VehicleInit.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_torqueRadius;
+				m_vehicleInitSDK.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_rType = m_VehicleInit.m_differentialInit.m_diffs[i].m_rotatableInit[j].m_rType;
 			}
 		}
 		
 		// Init Engine:
-		m_vehicleSDK.m_engineInit.m_engBraking = m_VehicleInit.m_engineInit.m_engBraking;
-		m_vehicleSDK.m_engineInit.m_maxTorque = m_VehicleInit.m_engineInit.m_maxTorque;
-		m_vehicleSDK.m_engineInit.m_momentInertia = m_VehicleInit.m_engineInit.m_momentInertia;
-		m_vehicleSDK.m_engineInit.m_tickover = m_VehicleInit.m_engineInit.m_tickover;
+		m_vehicleInitSDK.m_engineInit.m_engBraking = m_VehicleInit.m_engineInit.m_engBraking;
+		m_vehicleInitSDK.m_engineInit.m_maxTorque = m_VehicleInit.m_engineInit.m_maxTorque;
+		m_vehicleInitSDK.m_engineInit.m_momentInertia = m_VehicleInit.m_engineInit.m_momentInertia;
+		m_vehicleInitSDK.m_engineInit.m_tickover = m_VehicleInit.m_engineInit.m_tickover;
 		
-		m_vehicleSDK.m_engineInit.m_torqueCurvePoint = new AngVelTorque_SDK[m_VehicleInit.m_engineInit.m_torqueCurvePoint.Length];
+		m_vehicleInitSDK.m_engineInit.m_torqueCurvePoint = new AngVelTorque_SDK[m_VehicleInit.m_engineInit.m_torqueCurvePoint.Length];
 		for(i=0;i<m_VehicleInit.m_engineInit.m_torqueCurvePoint.Length;++i)
 		{
-			m_vehicleSDK.m_engineInit.m_torqueCurvePoint[i] = new AngVelTorque_SDK();
-			m_vehicleSDK.m_engineInit.m_torqueCurvePoint[i].m_angVel = m_VehicleInit.m_engineInit.m_torqueCurvePoint[i].m_angVel;
-			m_vehicleSDK.m_engineInit.m_torqueCurvePoint[i].m_torque = m_VehicleInit.m_engineInit.m_torqueCurvePoint[i].m_torque;
+			m_vehicleInitSDK.m_engineInit.m_torqueCurvePoint[i] = new AngVelTorque_SDK();
+			m_vehicleInitSDK.m_engineInit.m_torqueCurvePoint[i].m_angVel = m_VehicleInit.m_engineInit.m_torqueCurvePoint[i].m_angVel;
+			m_vehicleInitSDK.m_engineInit.m_torqueCurvePoint[i].m_torque = m_VehicleInit.m_engineInit.m_torqueCurvePoint[i].m_torque;
 		}
 		
 		// Init Flight Control:
-		m_vehicleSDK.m_flightControl.m_alignTorque = m_VehicleInit.m_flightControl.m_alignTorque;
-		m_vehicleSDK.m_flightControl.m_ExtraG = m_VehicleInit.m_flightControl.m_ExtraG;
-		m_vehicleSDK.m_flightControl.m_pitchDamping = m_VehicleInit.m_flightControl.m_pitchDamping;
-		m_vehicleSDK.m_flightControl.m_pitchTorque = m_VehicleInit.m_flightControl.m_pitchTorque;
-		m_vehicleSDK.m_flightControl.m_rollDamping = m_VehicleInit.m_flightControl.m_rollDamping;
-		m_vehicleSDK.m_flightControl.m_rollTorque = m_VehicleInit.m_flightControl.m_rollTorque;
-		m_vehicleSDK.m_flightControl.m_yawDamping = m_VehicleInit.m_flightControl.m_yawDamping;
-		m_vehicleSDK.m_flightControl.m_yawTorque = m_VehicleInit.m_flightControl.m_yawTorque;
+		m_vehicleInitSDK.m_flightControl.m_alignTorque = m_VehicleInit.m_flightControl.m_alignTorque;
+		m_vehicleInitSDK.m_flightControl.m_ExtraG = m_VehicleInit.m_flightControl.m_ExtraG;
+		m_vehicleInitSDK.m_flightControl.m_pitchDamping = m_VehicleInit.m_flightControl.m_pitchDamping;
+		m_vehicleInitSDK.m_flightControl.m_pitchTorque = m_VehicleInit.m_flightControl.m_pitchTorque;
+		m_vehicleInitSDK.m_flightControl.m_rollDamping = m_VehicleInit.m_flightControl.m_rollDamping;
+		m_vehicleInitSDK.m_flightControl.m_rollTorque = m_VehicleInit.m_flightControl.m_rollTorque;
+		m_vehicleInitSDK.m_flightControl.m_yawDamping = m_VehicleInit.m_flightControl.m_yawDamping;
+		m_vehicleInitSDK.m_flightControl.m_yawTorque = m_VehicleInit.m_flightControl.m_yawTorque;
 		
 		// Init Gearbox:
-		m_vehicleSDK.m_gearboxInit.m_finalDrive = m_VehicleInit.m_gearboxInit.m_finalDrive;
-		m_vehicleSDK.m_gearboxInit.m_numGears = m_VehicleInit.m_gearboxInit.m_numGears;
+		m_vehicleInitSDK.m_gearboxInit.m_finalDrive = m_VehicleInit.m_gearboxInit.m_finalDrive;
+		m_vehicleInitSDK.m_gearboxInit.m_numGears = m_VehicleInit.m_gearboxInit.m_numGears;
 		// The gear ratio array is copied into an existing array in the SDK object, so it must be
 		// at least as long as the source array.
 		for(i=0;i<m_VehicleInit.m_gearboxInit.m_gearRatio.Length;++i)
 		{
-			m_vehicleSDK.m_gearboxInit.m_gearRatio[i] = m_VehicleInit.m_gearboxInit.m_gearRatio[i];
+			m_vehicleInitSDK.m_gearboxInit.m_gearRatio[i] = m_VehicleInit.m_gearboxInit.m_gearRatio[i];
 		}
-		m_vehicleSDK.m_gearboxInit.m_rotatableIndex = m_VehicleInit.m_gearboxInit.m_rotatableIndex;
-		m_vehicleSDK.m_gearboxInit.m_rType = m_VehicleInit.m_gearboxInit.m_rType;
-		m_vehicleSDK.m_gearboxInit.m_shiftDownAngVel = m_VehicleInit.m_gearboxInit.m_shiftDownAngVel;
-		m_vehicleSDK.m_gearboxInit.m_shiftUpAngVel = m_VehicleInit.m_gearboxInit.m_shiftUpAngVel;
+		m_vehicleInitSDK.m_gearboxInit.m_rotatableIndex = m_VehicleInit.m_gearboxInit.m_rotatableIndex;
+		m_vehicleInitSDK.m_gearboxInit.m_rType = m_VehicleInit.m_gearboxInit.m_rType;
+		m_vehicleInitSDK.m_gearboxInit.m_shiftDownAngVel = m_VehicleInit.m_gearboxInit.m_shiftDownAngVel;
+		m_vehicleInitSDK.m_gearboxInit.m_shiftUpAngVel = m_VehicleInit.m_gearboxInit.m_shiftUpAngVel;
 		
 		// Init Steering:
-		m_vehicleSDK.m_steeringInit.m_alignForwardsPC = m_VehicleInit.m_steeringInit.m_alignForwardsPC;
-		m_vehicleSDK.m_steeringInit.m_angVelSteerEffectScalar = m_VehicleInit.m_steeringInit.m_angVelSteerEffectScalar;
-		m_vehicleSDK.m_steeringInit.m_angVelSteeringScalar = m_VehicleInit.m_steeringInit.m_angVelSteeringScalar;
-		m_vehicleSDK.m_steeringInit.m_maxSteerAngle = m_VehicleInit.m_steeringInit.m_maxSteerAngle;
-		m_vehicleSDK.m_steeringInit.m_steerRate = m_VehicleInit.m_steeringInit.m_steerRate;
-		m_vehicleSDK.m_steeringInit.m_steerReductionHalfSpeed = m_VehicleInit.m_steeringInit.m_steerReductionHalfSpeed;	
-		m_vehicleSDK.m_steeringInit.m_yawAssist = m_VehicleInit.m_steeringInit.m_yawAssist;
-		m_vehicleSDK.m_steeringInit.m_yawScale = m_VehicleInit.m_steeringInit.m_yawScale;
+		m_vehicleInitSDK.m_steeringInit.m_alignForwardsPC = m_VehicleInit.m_steeringInit.m_alignForwardsPC;
+		m_vehicleInitSDK.m_steeringInit.m_angVelSteerEffectScalar = m_VehicleInit.m_steeringInit.m_angVelSteerEffectScalar;
+		m_vehicleInitSDK.m_steeringInit.m_angVelSteeringScalar = m_VehicleInit.m_steeringInit.m_angVelSteeringScalar;
+		m_vehicleInitSDK.m_steeringInit.m_maxSteerAngle = m_VehicleInit.m_steeringInit.m_maxSteerAngle;
+		m_vehicleInitSDK.m_steeringInit.m_steerRate = m_VehicleInit.m_steeringInit.m_steerRate;
+		m_vehicleInitSDK.m_steeringInit.m_steerReductionHalfSpeed = m_VehicleInit.m_steeringInit.m_steerReductionHalfSpeed;	
+		m_vehicleInitSDK.m_steeringInit.m_yawAssist = m_VehicleInit.m_steeringInit.m_yawAssist;
+		m_vehicleInitSDK.m_steeringInit.m_yawScale = m_VehicleInit.m_steeringInit.m_yawScale;
 		
 		// Init Traction Control:
-		m_vehicleSDK.m_tractionInit.m_TCLevel = m_VehicleInit.m_tractionInit.m_TCLevel;
-		m_vehicleSDK.m_tractionInit.m_TCMaxSlip = m_VehicleInit.m_tractionInit.m_TCMaxSlip;
-		m_vehicleSDK.m_tractionInit.m_TCMinSlip = m_VehicleInit.m_tractionInit.m_TCMinSlip;
+		m_vehicleInitSDK.m_tractionInit.m_TCLevel = m_VehicleInit.m_tractionInit.m_TCLevel;
+		m_vehicleInitSDK.m_tractionInit.m_TCMaxSlip = m_VehicleInit.m_tractionInit.m_TCMaxSlip;
+		m_vehicleInitSDK.m_tractionInit.m_TCMinSlip = m_VehicleInit.m_tractionInit.m_TCMinSlip;
 		
 		// Init Suspension:
-		m_vehicleSDK.m_suspensionInit = new Suspension_Init_SDK[m_VehicleInit.m_suspensionInit.Length];
+		m_vehicleInitSDK.m_suspensionInit = new Suspension_Init_SDK[m_VehicleInit.m_suspensionInit.Length];
 		for(i=0;i<m_VehicleInit.m_suspensionInit.Length;++i)
 		{
-			m_vehicleSDK.m_suspensionInit[i] = new Suspension_Init_SDK();
-			m_vehicleSDK.m_suspensionInit[i].m_axis = m_VehicleInit.m_suspensionInit[i].m_axis;
-			m_vehicleSDK.m_suspensionInit[i].m_compressionDamping = m_VehicleInit.m_suspensionInit[i].m_compressionDamping;
-			m_vehicleSDK.m_suspensionInit[i].m_currLength = m_VehicleInit.m_suspensionInit[i].m_currLength;
-			m_vehicleSDK.m_suspensionInit[i].m_maxForce = m_VehicleInit.m_suspensionInit[i].m_maxForce;
-			m_vehicleSDK.m_suspensionInit[i].m_maxLength = m_VehicleInit.m_suspensionInit[i].m_maxLength;
-			m_vehicleSDK.m_suspensionInit[i].m_minLength = m_VehicleInit.m_suspensionInit[i].m_minLength;
-			m_vehicleSDK.m_suspensionInit[i].m_preload = m_VehicleInit.m_suspensionInit[i].m_preload;
-			m_vehicleSDK.m_suspensionInit[i].m_reboundDamping = m_VehicleInit.m_suspensionInit[i].m_reboundDamping;
-			m_vehicleSDK.m_suspensionInit[i].m_springConst = m_VehicleInit.m_suspensionInit[i].m_springConst;
-			m_vehicleSDK.m_suspensionInit[i].m_springRate = m_VehicleInit.m_suspensionInit[i].m_springRate;
-			m_vehicleSDK.m_suspensionInit[i].m_sprungMass = m_VehicleInit.m_suspensionInit[i].m_sprungMass;
+			m_vehicleInitSDK.m_suspensionInit[i] = new Suspension_Init_SDK();
+			m_vehicleInitSDK.m_suspensionInit[i].m_axis = m_VehicleInit.m_suspensionInit[i].m_axis;
+			m_vehicleInitSDK.m_suspensionInit[i].m_compressionDamping = m_VehicleInit.m_suspensionInit[i].m_compressionDamping;
+			m_vehicleInitSDK.m_suspensionInit[i].m_currLength = m_VehicleInit.m_suspensionInit[i].m_currLength;
+			m_vehicleInitSDK.m_suspensionInit[i].m_maxForce = m_VehicleInit.m_suspensionInit[i].m_maxForce;
+			m_vehicleInitSDK.m_suspensionInit[i].m_maxLength = m_VehicleInit.m_suspensionInit[i].m_maxLength;
+			m_vehicleInitSDK.m_suspensionInit[i].m_minLength = m_VehicleInit.m_suspensionInit[i].m_minLength;
+			m_vehicleInitSDK.m_suspensionInit[i].m_preload = m_VehicleInit.m_suspensionInit[i].m_preload;
+			m_vehicleInitSDK.m_suspensionInit[i].m_reboundDamping = m_VehicleInit.m_suspensionInit[i].m_reboundDamping;
+			m_vehicleInitSDK.m_suspensionInit[i].m_springConst = m_VehicleInit.m_suspensionInit[i].m_springConst;
+			m_vehicleInitSDK.m_suspensionInit[i].m_springRate = m_VehicleInit.m_suspensionInit[i].m_springRate;
+			m_vehicleInitSDK.m_suspensionInit[i].m_sprungMass = m_VehicleInit.m_suspensionInit[i].m_sprungMass;
 		}
 		
 		// Init Wheels:
-		m_vehicleSDK.m_wheelInit = new Wheel_Init_SDK[m_VehicleInit.m_wheelInit.Length];
+		m_vehicleInitSDK.m_wheelInit = new Wheel_Init_SDK[m_VehicleInit.m_wheelInit.Length];
 		for(i=0;i<m_VehicleInit.m_wheelInit.Length;++i)
 		{
-			m_vehicleSDK.m_wheelInit[i] = new Wheel_Init_SDK();
-			m_vehicleSDK.m_wheelInit[i].m_damping = m_VehicleInit.m_wheelInit[i].m_damping;
-			m_vehicleSDK.m_wheelInit[i].m_frictionCoef = m_VehicleInit.m_wheelInit[i].m_frictionCoef;
-			m_vehicleSDK.m_wheelInit[i].m_mass = m_VehicleInit.m_wheelInit[i].m_mass;
-			m_vehicleSDK.m_wheelInit[i].m_maxGripSpringForce = m_VehicleInit.m_wheelInit[i].m_maxGripSpringForce;
-			m_vehicleSDK.m_wheelInit[i].m_maxSpringForce = m_VehicleInit.m_wheelInit[i].m_maxSpringForce;
-			m_vehicleSDK.m_wheelInit[i].m_momentInertia = m_VehicleInit.m_wheelInit[i].m_momentInertia;
-			m_vehicleSDK.m_wheelInit[i].m_radius = m_VehicleInit.m_wheelInit[i].m_radius;
-			m_vehicleSDK.m_wheelInit[i].m_springConst = m_VehicleInit.m_wheelInit[i].m_springConst;	
+			m_vehicleInitSDK.m_wheelInit[i] = new Wheel_Init_SDK();
+			m_vehicleInitSDK.m_wheelInit[i].m_damping = m_VehicleInit.m_wheelInit[i].m_damping;
+			m_vehicleInitSDK.m_wheelInit[i].m_frictionCoef = m_VehicleInit.m_wheelInit[i].m_frictionCoef;
+			m_vehicleInitSDK.m_wheelInit[i].m_mass = m_VehicleInit.m_wheelInit[i].m_mass;
+			m_vehicleInitSDK.m_wheelInit[i].m_maxGripSpringForce = m_VehicleInit.m_wheelInit[i].m_maxGripSpringForce;
+			m_vehicleInitSDK.m_wheelInit[i].m_maxSpringForce = m_VehicleInit.m_wheelInit[i].m_maxSpringForce;
+			m_vehicleInitSDK.m_wheelInit[i].m_momentInertia = m_VehicleInit.m_wheelInit[i].m_momentInertia;
+			m_vehicleInitSDK.m_wheelInit[i].m_radius = m_VehicleInit.m_wheelInit[i].m_radius;
+			m_vehicleInitSDK.m_wheelInit[i].m_springConst = m_VehicleInit.m_wheelInit[i].m_springConst;	
 		}
 		
 		// Init Rest of Arrays
 		for(i=0;i<m_VehicleInit.m_wheelInit.Length;++i)
 		{
-			m_vehicleSDK.m_wheelOffset[i] = m_VehicleInit.m_wheelOffset[i];
-			m_vehicleSDK.m_wheelSteerRatio[i] = m_VehicleInit.m_wheelSteerRatio[i];
-			m_vehicleSDK.m_wheelAckerman[i] = m_VehicleInit.m_wheelAckerman[i];
-			m_vehicleSDK.m_suspensionRake[i] = m_VehicleInit.m_suspensionRake[i];
-			m_vehicleSDK.m_suspensionPos[i] = m_VehicleInit.m_suspensionPos[i];
-			m_vehicleSDK.m_maxBrakeTorque[i] = m_VehicleInit.m_maxBrakeTorque[i];
+			m_vehicleInitSDK.m_wheelOffset[i] = m_VehicleInit.m_wheelOffset[i];
+			m_vehicleInitSDK.m_wheelSteerRatio[i] = m_VehicleInit.m_wheelSteerRatio[i];
+			m_vehicleInitSDK.m_wheelAckerman[i] = m_VehicleInit.m_wheelAckerman[i];
+			m_vehicleInitSDK.m_suspensionRake[i] = m_VehicleInit.m_suspensionRake[i];
+			m_vehicleInitSDK.m_suspensionPos[i] = m_VehicleInit.m_suspensionPos[i];
+			m_vehicleInitSDK.m_maxBrakeTorque[i] = m_VehicleInit.m_maxBrakeTorque[i];
 		}
 		
 		// Single values
-		m_vehicleSDK.m_yawTorqueScalar = m_VehicleInit.m_yawTorqueScalar;
-		m_vehicleSDK.m_internalPhysicsLoop = m_VehicleInit.m_internalPhysicsLoop;
-		m_vehicleSDK.m_SDKPhysicsLoop = m_VehicleInit.m_SDKPhysicsLoop;
+		m_vehicleInitSDK.m_yawTorqueScalar = m_VehicleInit.m_yawTorqueScalar;
+		m_vehicleInitSDK.m_internalPhysicsLoop = m_VehicleInit.m_internalPhysicsLoop;
+		m_vehicleInitSDK.m_SDKPhysicsLoop = m_VehicleInit.m_SDKPhysicsLoop;
 		
 		// Do Init on SDK
-		m_vehicle.Init(m_vehicleSDK);		
+		m_vehicle.Init(m_vehicleInitSDK);		
 	}
 
     void OnDestroy()
@@ -293,7 +293,7 @@ public class Vehicle : MonoBehaviour
     	m_lastEmitTime = null;
     	m_skidmarkTime = null;
 		m_vehicle = null;
-		m_vehicleSDK = null;
+		m_vehicleInitSDK = null;
 		m_sound = null;
 		m_soundNew = null;
 		m_skidSmoke = null;
