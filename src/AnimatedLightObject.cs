@@ -54,9 +54,9 @@ public class AnimatedLightObject  {
                 replacementMaterials[x] = animatedObjects[0].renderer.materials[x];
             }
             replacementMaterials[numberOfExistingMaterials] = materialClone;
-            foreach (GameObject i in animatedObjects)
+            foreach (GameObject animatedObject in animatedObjects)
             {
-                i.renderer.materials = replacementMaterials;
+                animatedObject.renderer.materials = replacementMaterials;
             }
        }
     }

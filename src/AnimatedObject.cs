@@ -56,10 +56,10 @@ public class AnimatedObject {
                 replacementMaterials[x] = animatedObjects[0].renderer.materials[x];
             }
             replacementMaterials[numberOfExistingMaterials] = materialClone;
-            foreach (GameObject i in animatedObjects)
+            foreach (GameObject animatedObject in animatedObjects)
             {
 
-                i.renderer.materials = replacementMaterials;
+                animatedObject.renderer.materials = replacementMaterials;
             }
         
             // With startForward false, the offset still starts at startTextureOffset. The first

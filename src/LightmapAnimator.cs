@@ -11,18 +11,18 @@ public class LightmapAnimator : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
     {
-        foreach(AnimatedLightObject i in lightObjects)
+        foreach(AnimatedLightObject lightObject in lightObjects)
         {
-            i.Start();
+            lightObject.Start();
         }
 	}
 	
 	// Update is called once per frame
 	void Update ()
     {
-        foreach (AnimatedLightObject i in lightObjects)
+        foreach (AnimatedLightObject lightObject in lightObjects)
         {
-            i.Update();
+            lightObject.Update();
         }
 	}
 }

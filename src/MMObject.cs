@@ -22,9 +22,9 @@ public class MMObject {
         {
             // Each entry must be started before its copy is collected, or the array would hold
             // nulls.
-            foreach (MaterialAndOffset i in materials)
+            foreach (MaterialAndOffset materialAndOffset in materials)
             {
-                i.Start();
+                materialAndOffset.Start();
             }
 
             // The renderers get exactly these materials, in the order of materials, replacing
@@ -34,10 +34,10 @@ public class MMObject {
             {
                 allMaterials[i] = materials[i].GetMaterial();
             }
-            foreach (GameObject i in animatedObjects)
+            foreach (GameObject animatedObject in animatedObjects)
             {
 
-                i.renderer.materials = allMaterials;
+                animatedObject.renderer.materials = allMaterials;
             }
         }
     }
@@ -45,9 +45,9 @@ public class MMObject {
     {
         if (shouldAnimate)
         {
-            foreach (MaterialAndOffset i in materials)
+            foreach (MaterialAndOffset materialAndOffset in materials)
             {
-                i.Update();
+                materialAndOffset.Update();
             }
         }
     }

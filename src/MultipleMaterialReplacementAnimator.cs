@@ -12,18 +12,18 @@ public class MultipleMaterialReplacementAnimator : MonoBehaviour {
 	void Start ()
     {
 	    
-        foreach(MMObject i in mmObjects)
+        foreach(MMObject mmObject in mmObjects)
         {
-            i.Start();
+            mmObject.Start();
         }
 	}
 	
 	// Update is called once per frame
 	void Update ()
     {
-        foreach (MMObject i in mmObjects)
+        foreach (MMObject mmObject in mmObjects)
         {
-            i.Update();
+            mmObject.Update();
         }
 	}
 }

@@ -9,16 +9,16 @@ public class TextureAnimator : MonoBehaviour
     AnimatedObject[] animatedObjects;
     void Start()
     {
-        foreach (AnimatedObject i in animatedObjects)
+        foreach (AnimatedObject animatedObject in animatedObjects)
         {
-            i.Start();
+            animatedObject.Start();
         }
     }
     void Update()
     {
-        foreach (AnimatedObject i in animatedObjects)
+        foreach (AnimatedObject animatedObject in animatedObjects)
         {
-            i.Update();
+            animatedObject.Update();
         }
     }
 }
