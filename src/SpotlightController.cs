@@ -17,23 +17,23 @@ public class SpotlightController : MonoBehaviour {
         {
             Destroy(t.gameObject);
         }
-        foreach (Searchlight i in searchlights)
+        foreach (Searchlight searchlight in searchlights)
         {
             // One prefab instance per entry, placed at this object's origin, which its Searchlight
             // then rotates.
-            GameObject m = Instantiate(searchlightPrefab, transform.position, Quaternion.identity) as GameObject;
-            m.transform.parent = transform;
-            m.transform.localPosition = Vector3.zero;
-            i.Start(m);
+            GameObject searchlightObject = Instantiate(searchlightPrefab, transform.position, Quaternion.identity) as GameObject;
+            searchlightObject.transform.parent = transform;
+            searchlightObject.transform.localPosition = Vector3.zero;
+            searchlight.Start(searchlightObject);
         }
 	}
 	
 	// Update is called once per frame
 	void Update ()
     {
-        foreach (Searchlight i in searchlights)
+        foreach (Searchlight searchlight in searchlights)
         {
-            i.Update();
+            searchlight.Update();
         }
 	}
 }
