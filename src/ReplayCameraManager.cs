@@ -24,8 +24,8 @@ public class ReplayCameraManager : MonoBehaviour {
     {
         enabled = false;
         mainCamera = GameObject.Find("Main Camera");
-        int vFamount = transform.FindChild("VehicleCameras").transform.childCount;
-        vehicleCameras = new GameObject[vFamount];
+        int vehicleCameraCount = transform.FindChild("VehicleCameras").transform.childCount;
+        vehicleCameras = new GameObject[vehicleCameraCount];
 
         for (int i = 0; i < vehicleCameras.Length; i++ )
         {
@@ -33,8 +33,8 @@ public class ReplayCameraManager : MonoBehaviour {
             vehicleCameras[i].SetActive(false);
         }
        
-        int sCamAmount = transform.FindChild("StaticCameras").transform.childCount;
-        staticCameras = new GameObject[sCamAmount];
+        int staticCameraCount = transform.FindChild("StaticCameras").transform.childCount;
+        staticCameras = new GameObject[staticCameraCount];
         for (int i = 0; i < staticCameras.Length; i++)
         {
             staticCameras[i] = transform.FindChild("StaticCameras").transform.GetChild(i).gameObject;
@@ -52,14 +52,14 @@ public class ReplayCameraManager : MonoBehaviour {
         // the mounted cameras move with it.
         if(!vehicleToTrack)
         {
-            string name = "Player_" + trackVehicleNo.ToString() + "_Vehicle";
-            vehicleToTrack = GameObject.Find(name);
+            string vehicleName = "Player_" + trackVehicleNo.ToString() + "_Vehicle";
+            vehicleToTrack = GameObject.Find(vehicleName);
             if (vehicleToTrack)
             {
-                GameObject g = transform.FindChild("VehicleCameras").gameObject;
-                g.transform.parent = vehicleToTrack.transform;
-                g.transform.localPosition = Vector3.zero;
-                g.transform.localRotation = Quaternion.identity;
+                GameObject vehicleCameraHolder = transform.FindChild("VehicleCameras").gameObject;
+                vehicleCameraHolder.transform.parent = vehicleToTrack.transform;
+                vehicleCameraHolder.transform.localPosition = Vector3.zero;
+                vehicleCameraHolder.transform.localRotation = Quaternion.identity;
             }
         }
 
@@ -94,7 +94,7 @@ public class ReplayCameraManager : MonoBehaviour {
                     // float.MaxValue means the first camera is always taken before any later one.
                     int closest = 0;
                     //an arbitrary large number that will be replaced sooner rather than later
-                    float smallestfloat = float.MaxValue;
+                    float closestDistance = float.MaxValue;
                     //we want to activate whichever is closest, so we find what it is
                     for (int i = 0; i < staticCameras.Length; i++)
                     {
@@ -102,9 +102,9 @@ public class ReplayCameraManager : MonoBehaviour {
                         //where the pivot of the tank is in reference to the gameobject
                         float currDistance = Vector3.Distance(vehicleToTrack.transform.position, 
                             staticCameras[i].transform.position);
-                        if(currDistance < smallestfloat)
+                        if(currDistance < closestDistance)
                         {
-                            smallestfloat = currDistance;
+                            closestDistance = currDistance;
                             closest = i;
                         }
                     }
