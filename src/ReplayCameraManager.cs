@@ -8,7 +8,7 @@ using UnityEngine;
 public class ReplayCameraManager : MonoBehaviour {
     GameObject[] vehicleCameras;
     GameObject[] staticCameras;
-    bool enabled = false;
+    bool replayCamerasOn = false;
     bool useStaticCameras = false;
     int currentVCamera = 0;
     int currentSCamera = 0;
@@ -22,7 +22,7 @@ public class ReplayCameraManager : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
     {
-        enabled = false;
+        replayCamerasOn = false;
         mainCamera = GameObject.Find("Main Camera");
         int vehicleCameraCount = transform.FindChild("VehicleCameras").transform.childCount;
         vehicleCameras = new GameObject[vehicleCameraCount];
@@ -71,21 +71,21 @@ public class ReplayCameraManager : MonoBehaviour {
                 // Turning on always shows the vehicle camera at currentVCamera; turning off hides
                 // the camera in use. The main camera is active exactly while the replay cameras are
                 // off.
-                enabled = !enabled;
+                replayCamerasOn = !replayCamerasOn;
                 //if for some reason there is no main camera in the scene, stops trying to disable it
                 //would still throw up an error since it tries to disable the parent which doesn't exist
                 if (mainCamera)
                 {
-                    mainCamera.SetActive(!enabled);
+                    mainCamera.SetActive(!replayCamerasOn);
                 }
                 if (useStaticCameras)
                 {
                     staticCameras[currentSCamera].SetActive(false);
                 }
-                vehicleCameras[currentVCamera].SetActive(enabled);
+                vehicleCameras[currentVCamera].SetActive(replayCamerasOn);
                 useStaticCameras = false;
             }
-            if(enabled)
+            if(replayCamerasOn)
             {
                 if (Input.GetKeyDown(closestStatic) && vehicleToTrack)
                 {
