@@ -23,8 +23,8 @@ public class CameraTracker : MonoBehaviour
 			{
 				// Target 2 looks up "Player_2_Vehicle". The search repeats each frame until the
 				// object is found.
-				string findTarget = "Player_" + trackVehichleNo.ToString () + "_Vehicle";
-				cameraTarget = GameObject.Find (findTarget);
+				string targetName = "Player_" + trackVehichleNo.ToString () + "_Vehicle";
+				cameraTarget = GameObject.Find (targetName);
 			}
 			if (cameraTarget)
 				transform.LookAt(cameraTarget.transform.position);
