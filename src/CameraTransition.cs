@@ -20,14 +20,14 @@ public class CameraTransition : MonoBehaviour
 			// itself.
 			if(GlobalManager<OverallGameController>.Instance.GetGameMode() != default(Config.GameModes))
 			{
-				GameObject go = GameObject.Find("StartPosition_6");
+				GameObject startPosition = GameObject.Find("StartPosition_6");
 
-				if(go != null)
+				if(startPosition != null)
 				{
 					// If the start object is missing, findingObject stays true and Update does
 					// nothing unless isDebug is set.
-					transform.parent.position = go.transform.position;//move camera to the start location
-					transform.parent.rotation = go.transform.rotation;
+					transform.parent.position = startPosition.transform.position;//move camera to the start location
+					transform.parent.rotation = startPosition.transform.rotation;
 					findingObject = false;
 				}
 			}
@@ -45,9 +45,9 @@ public class CameraTransition : MonoBehaviour
 		{
 			passedTime += Time.deltaTime * speed;
             // Clamped to 0..1 so the spline is never sampled past its end.
-            float tmp = passedTime.WrapValue(0, 1, WrapMode.Clamp);
-            transform.position = splines[currentSpline].GetPositionOnSpline(tmp);
-            transform.rotation = splines[currentSpline].GetOrientationOnSpline(tmp);
+            float splineTime = passedTime.WrapValue(0, 1, WrapMode.Clamp);
+            transform.position = splines[currentSpline].GetPositionOnSpline(splineTime);
+            transform.rotation = splines[currentSpline].GetOrientationOnSpline(splineTime);
 
             // At speed 1 each spline lasts about one second; after the last one the object
             // destroys itself.
