@@ -47,8 +47,8 @@ class TextureSwapAnimator : MonoBehaviour {
         if(ignoreTimeScale) {
           // Real time keeps the animation running while the game is paused at a time scale of
           // zero.
-          float time = Time.realtimeSinceStartup + swapTime;
-          while (Time.realtimeSinceStartup < time) {
+          float nextFrameTime = Time.realtimeSinceStartup + swapTime;
+          while (Time.realtimeSinceStartup < nextFrameTime) {
             yield return null;
           }
         } else {
