@@ -85,26 +85,26 @@ public class CameraFlash : MonoBehaviour {
 		{
 			for(int j = 0; j < flashCount; j++)
 			{
-				Color tmpCol = cameraFlashes[i][j].renderer.material.color;
-				if(isFlash[i][j] && tmpCol.a < 1)
+				Color flashColor = cameraFlashes[i][j].renderer.material.color;
+				if(isFlash[i][j] && flashColor.a < 1)
 				{
 					// Alpha rises flashSpeed per second. At 4 it reaches full in 0.25 s, then
 					// fades out at the same rate.
-					tmpCol += new Color(0,0,0,flashSpeed * Time.deltaTime);
-					cameraFlashes[i][j].renderer.material.color = tmpCol;
-					if(tmpCol.a >= 1)
+					flashColor += new Color(0,0,0,flashSpeed * Time.deltaTime);
+					cameraFlashes[i][j].renderer.material.color = flashColor;
+					if(flashColor.a >= 1)
 					{
-						cameraFlashes[i][j].renderer.material.color = new Color(tmpCol.r, tmpCol.g, tmpCol.b, 1);
+						cameraFlashes[i][j].renderer.material.color = new Color(flashColor.r, flashColor.g, flashColor.b, 1);
 						isFlash[i][j] = false;	
 					}
 				}
-				else if(!isFlash[i][j] && tmpCol.a > 0)
+				else if(!isFlash[i][j] && flashColor.a > 0)
 				{
-					tmpCol -= new Color(0,0,0,flashSpeed * Time.deltaTime);
-					cameraFlashes[i][j].renderer.material.color = tmpCol;
-					if(tmpCol.a <= 0)
+					flashColor -= new Color(0,0,0,flashSpeed * Time.deltaTime);
+					cameraFlashes[i][j].renderer.material.color = flashColor;
+					if(flashColor.a <= 0)
 					{
-						cameraFlashes[i][j].renderer.material.color = new Color(tmpCol.r, tmpCol.g, tmpCol.b, 0);
+						cameraFlashes[i][j].renderer.material.color = new Color(flashColor.r, flashColor.g, flashColor.b, 0);
 					}
 				}
 			}
