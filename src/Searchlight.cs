@@ -46,7 +46,7 @@ public class Searchlight
 
         if (startForward == true)
         {
-            searchlight.transform.localEulerAngles += new Vector3(0, 0, forwardSpeed * forwardCurve.Evaluate(ReturnAdj(searchlight.transform.localEulerAngles.z, forwardLimit))) * Time.deltaTime;
+            searchlight.transform.localEulerAngles += new Vector3(0, 0, forwardSpeed * forwardCurve.Evaluate(FractionToGo(searchlight.transform.localEulerAngles.z, forwardLimit))) * Time.deltaTime;
             // The turn test holds only in the gap between forwardLimit and 360 - backwardsLimit,
             // so forwardLimit must stay below 360 - backwardsLimit. On a turn, the angle is put
             // 0.2 back inside the limit.
@@ -58,7 +58,7 @@ public class Searchlight
         }
         else
         {
-            searchlight.transform.localEulerAngles -= new Vector3(0, 0, backwardsSpeed * backwardsCurve.Evaluate(ReturnAdj(searchlight.transform.localEulerAngles.z, backwardsLimit))) * Time.deltaTime;
+            searchlight.transform.localEulerAngles -= new Vector3(0, 0, backwardsSpeed * backwardsCurve.Evaluate(FractionToGo(searchlight.transform.localEulerAngles.z, backwardsLimit))) * Time.deltaTime;
             if (searchlight.transform.localEulerAngles.z <= (360 - backwardsLimit + 0.1f) && searchlight.transform.localEulerAngles.z >= (forwardLimit - 0.1f))
             {
                 searchlight.transform.localEulerAngles = new Vector3(0, 0, (360 - backwardsLimit + 0.2f));
@@ -71,13 +71,13 @@ public class Searchlight
     /// past forwardLimit are on the backward side and are measured below 360. With forwardLimit 40,
     /// current 330 and target 45: 30/45, giving 0.333.
     /// </summary>
-    public float ReturnAdj (float current, float target)
+    public float FractionToGo (float current, float target)
     {
         if(current > forwardLimit && current <= 360)
         {
             current = 360 - current;
         }
-        float returnValue = current / target;
-        return 1 - returnValue;
+        float fractionDone = current / target;
+        return 1 - fractionDone;
     }
 }
