@@ -50,10 +50,10 @@ public class TextureOffsetRepeat : MonoBehaviour {
 	void Update ()
     {
         // These log and draw lines every frame and do not touch the offset.
-        print(this.name);
-        Debug.DrawLine(this.transform.position, this.transform.up * 1000, Color.red);
-        Debug.DrawLine(this.transform.position, this.transform.right * 1000, Color.blue);
-        Debug.DrawLine(this.transform.position, this.transform.forward * 1000, Color.green);
+        print(name);
+        Debug.DrawLine(transform.position, transform.up * 1000, Color.red);
+        Debug.DrawLine(transform.position, transform.right * 1000, Color.blue);
+        Debug.DrawLine(transform.position, transform.forward * 1000, Color.green);
 
         // At most one step per frame, and none sooner than timeStep seconds after the last. The
         // rate is per step, not per second, so with timeStep 0.05 and step 0.1 the offset rises by
