@@ -33,7 +33,7 @@ public class CameraTransition : MonoBehaviour
 			}
 			else
 			{
-				Destroy (this.gameObject);
+				Destroy (gameObject);
 			}
 	}
     void Update ()
