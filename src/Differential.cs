@@ -40,10 +40,6 @@ public class Differential : Rotatable
 	private int m_numRotatables;		// number of rotatables linked to this differential
 	private float m_avgAngVel;			// the ANgVel resulting from the average of torque radius multiplied by angVel from rotatables
 
-	public Differential()
-	{
-	}
-	
 	/// <summary>
 	/// m_rotatable on each link is not set here; it must be assigned before any getter runs.
 	/// </summary>

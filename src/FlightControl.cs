@@ -18,10 +18,6 @@ public class FlightControl
 	public float m_alignTorque;
 	public float m_ExtraG;	
 
-	public FlightControl()
-	{
-	}
-
 	public void Init(FlightControl_Init_SDK init)
 	{
 		m_yawDamping = init.m_yawDamping;

@@ -32,10 +32,6 @@ public class Steering
 	
 	
 	
-	public Steering()
-	{
-	}
-	
 	public void Init(Steering_Init_SDK init)
 	{
 		m_alignForwardsPC = init.m_alignForwardsPC;

@@ -85,10 +85,6 @@ public class Suspension
 	//hubOrient;
 	public Matrix4x4 m_hubOrient;
 		
-	public Suspension()
-	{
-	}
-	
 	public void Init(Suspension_Init_SDK init)
 	{
 		setDamping(init.m_reboundDamping,init.m_compressionDamping);

@@ -50,10 +50,6 @@ public class VehicleState
 	/// </summary>
 	Wheel pWheel;
 	
-    public VehicleState()
-    {        
-    }
-
     public void setDynamics(VehicleSDK m_vehicle)
     {
         // retrieve wheel positions
