@@ -70,11 +70,11 @@ public class ChassisState
 
 		
         // FInd local axes.
-		m_forwardVec = (Vector3)m_transform.GetColumn(2);
+		m_forwardVec = m_transform.GetColumn(2);
 		// Right is the negated local x column, so pitch velocity and right-velocity dots carry the
 		// opposite sign to Unity's +x.
-		m_rightVec = (Vector3)(-m_transform.GetColumn(0));
-		m_upVec = (Vector3)m_transform.GetColumn(1);
+		m_rightVec = -m_transform.GetColumn(0);
+		m_upVec = m_transform.GetColumn(1);
 		// Find velocities about local axes.
 		m_yawVel = Vector3.Dot(m_upVec,m_angVel);     // Yaw is about local up axis.
 		m_pitchVel = Vector3.Dot(m_rightVec,m_angVel);// Pitch is about local right axis.

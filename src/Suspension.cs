@@ -235,7 +235,7 @@ public class Suspension
 		offset = new Vector3(0f,0f,0f);
 		Vector3 mountDown;
 
-		mountDown = (Vector3)(m_mountOrient.GetColumn(1)*-1f);
+		mountDown = m_mountOrient.GetColumn(1)*-1f;
 
         // eqn (5)
         // `mountDown` is the downwards direction of the mount
@@ -284,7 +284,7 @@ public class Suspension
         float damping;
         Vector3 suspensionDir;
         // the suspension direction is the downwards axis of the mount
-        suspensionDir = (Vector3)(m_mountOrient.GetColumn(1)*-1f);
+        suspensionDir = m_mountOrient.GetColumn(1)*-1f;
         
         // determines the current spring constant from the suspension length
         calculateSpringConst();
@@ -361,12 +361,12 @@ public class Suspension
         
         // the hub force component along the suspension is replaced by the
         // force passed through the suspension, the tangential part is kept.
-        m_mountForce = (Vector3)(m_hubForce - suspensionDir*Vector3.Dot(m_hubForce,suspensionDir));
-        m_mountForce += (Vector3)(m_passedAxialForceScalar*suspensionDir);
+        m_mountForce = m_hubForce - suspensionDir*Vector3.Dot(m_hubForce,suspensionDir);
+        m_mountForce += m_passedAxialForceScalar*suspensionDir;
 		
 		// The distance from the centre of mass vector pointing to the point the force is applied
-		Vector3 armVector = m_mountPos + (Vector3)(m_hubForcePos*-1f);
-		m_mountTorque = (Vector3)Vector3.Cross(m_hubForce,armVector);
+		Vector3 armVector = m_mountPos + m_hubForcePos*-1f;
+		m_mountTorque = Vector3.Cross(m_hubForce,armVector);
 	}
 
 	////////////////////////////////////////////////////////////

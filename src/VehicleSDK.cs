@@ -437,7 +437,7 @@ public class VehicleSDK
 		{
 			// Wheel offset runs along the hub's first column; its velocity adds the hub spin cross
 			// that offset.
-			wheelOffset = (Vector3)(hubOrient[i].GetColumn(0) * m_wheelOffset[i]);
+			wheelOffset = hubOrient[i].GetColumn(0) * m_wheelOffset[i];
 			hubExtraVel = Vector3.Cross(hubAngVel[i], wheelOffset);
 			
 			m_Wheel[i].setHubPos(hubPos[i] + wheelOffset);
@@ -571,7 +571,7 @@ public class VehicleSDK
 			int i;
 			Vector3 filteredTorques = new Vector3();
 			float dotUpDot;
-			float timeStep = stepInfo / (float)loop;
+			float timeStep = stepInfo / loop;
 			m_ChassisState.m_lastForce = Vector3.zero;
 			bool cached = false;
 			
