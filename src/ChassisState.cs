@@ -103,7 +103,6 @@ public class ChassisState
 		// Inertia tensor is principal and in local axes: x pitch, y yaw, z roll, as FlightControl
 		// reads it.
 		m_mass = rigidbody.mass;
-		Vector3 temp = rigidbody.inertiaTensor;
-		m_inertia = temp;
+		m_inertia = rigidbody.inertiaTensor;
 	}
 }

@@ -66,10 +66,9 @@ public class Steering
 	public void setBikeSteering(float steerInput, float timeStep)
 	{
 		// Have softened the input reading.
-		float steerInLocal = steerInput;
 		// One-pole filter: each call moves 10% towards the negated input, e.g. full input from
 		// rest gives -0.1 then -0.19.
-		m_currentSteer = (m_currentSteer*0.9f) - (steerInLocal*0.1f);
+		m_currentSteer = (m_currentSteer*0.9f) - (steerInput*0.1f);
 		m_lean = m_maxSteerAngle*(m_currentSteer);
 		
 		// Reduces the lean percentage at low velocity.
@@ -112,16 +111,15 @@ public class Steering
 		m_steerInput = steerInput*Mathf.Abs(steerInput);
 		float tooSlowEffect;
 		float carSpeed = Mathf.Abs(Vector3.Dot(m_ChassisState.m_forwardVec,m_ChassisState.m_vel));
-		float t_carSpeed = carSpeed;
 		
-		if(t_carSpeed > 5f)
+		if(carSpeed > 5f)
 		{
 			tooSlowEffect = 1f;
 		}
-		else if(t_carSpeed > 1f)
+		else if(carSpeed > 1f)
 		{
 			// Ramp up the steering effectiveness between 1m/s - 5m/s
-			tooSlowEffect = (t_carSpeed - 1f)*0.25f;
+			tooSlowEffect = (carSpeed - 1f)*0.25f;
 		}
 		else
 		{
@@ -142,10 +140,9 @@ public class Steering
 		alignmentAngle *= m_alignForwardsPC*tooSlowEffect;
 		
 		// Steer less at Hight speed
-		float headingAngle = carSpeed;
 		// Steering halves at m_steerReductionHalfSpeed, e.g. half speed 20 and 20 m/s give 0.5; a
 		// zero half speed gives zero effect.
-		float speedEffect = 1f/(1f + (headingAngle/m_steerReductionHalfSpeed));
+		float speedEffect = 1f/(1f + (carSpeed/m_steerReductionHalfSpeed));
 		
 		// angular damping
 		float angVelDamp = Vector3.Dot(m_ChassisState.m_upVec,m_ChassisState.m_angVel);

@@ -403,8 +403,7 @@ public class VehicleSDK
 				
 				m_VehicleState.m_steeringAngle[i] = angle;
 				
-				float steerAngle = angle;
-				qt = Quaternion.AngleAxis(steerAngle, m_Wheel[i].getUp());
+				qt = Quaternion.AngleAxis(angle, m_Wheel[i].getUp());
 				rotation.SetTRS(Vector3.zero,qt, Vector3.one);
 				//Note to self, this NEEDS to be a pre rotation
 				hubOrient[i] = rotation * hubOrient[i];
@@ -561,9 +560,6 @@ public class VehicleSDK
 			rigidbody.solverIterationCount = m_internalPhysicsLoop;
 		    int loop = m_SDKPhysicsLoop;
 			
-			Vector3 forceForDis = new Vector3();
-			Vector3 torqueForDis = new Vector3();
-			
 			//Initialize first loop values.
 			m_ChassisState.setDynamics(rigidbody);
 			m_VehicleState.setDynamics(this);
@@ -609,11 +605,9 @@ public class VehicleSDK
 				filteredTorques -= (1.0f - m_yawTorqueScalar) * dotUpDot * m_ChassisState.m_upVec;
 
 	
-				forceForDis = m_force;
-				torqueForDis = filteredTorques;
 				// Each sub-step adds a share so a full step applies the averaged force.
-				rigidbody.AddForce(forceForDis/loop);
-				rigidbody.AddTorque(torqueForDis/loop);
+				rigidbody.AddForce(m_force/loop);
+				rigidbody.AddTorque(filteredTorques/loop);
 				
 				m_forceDid = m_force;
 				m_torqueDid = filteredTorques;
@@ -723,8 +717,6 @@ public class VehicleSDK
 		m_flightControl.m_force = Vector3.zero;
 		m_flightControl.m_torque = Vector3.zero;
 		
-		Vector3 filteredForces = new Vector3();
-		
 		if (numWheelsOnGround == 0)
 		{
 			m_flightControl.UpdateFlightControl(timeStep, ref m_ChassisState, ref m_Input);
@@ -788,9 +780,7 @@ public class VehicleSDK
 
 			tempSide -= right * leanResult * forceMag;
 
-			filteredForces = tempSide;
-			
-			rigidbody.AddForce(filteredForces * timeStep, ForceMode.Impulse);
+			rigidbody.AddForce(tempSide * timeStep, ForceMode.Impulse);
 	
 			//First assemble the expected yaw component of the turn
 			float speed = m_ChassisState.m_speed;
