@@ -69,12 +69,12 @@ public class Differential : Rotatable
 		int i;
 		float angVelMag = 0f;
 		float result = 0f;
-		float totalAngVelMag = 0f;
+		float totalTorqueRadius = 0f;
 		
 		
 		for(i=0;i<m_numRotatables;i++)
 		{
-			totalAngVelMag += m_rotatableLink[i].m_torqueRadius;
+			totalTorqueRadius += m_rotatableLink[i].m_torqueRadius;
 		}
 		
 		for(i=0;i<m_numRotatables;i++)
@@ -82,7 +82,7 @@ public class Differential : Rotatable
 			angVelMag += m_rotatableLink[i].m_torqueRadius * m_rotatableLink[i].m_rotatable.getAngVel();
 		}
 		
-		result = angVelMag/totalAngVelMag;
+		result = angVelMag/totalTorqueRadius;
 		
 		return result;
 	}
@@ -111,17 +111,17 @@ public class Differential : Rotatable
 		float avgAngVel = getAngVel();
 		float lsdOutput;
 		
-		float totalAngVelMag = 0f;
+		float totalTorqueRadius = 0f;
 		
 		for(i=0;i<m_numRotatables;i++)
 		{
-			totalAngVelMag += m_rotatableLink[i].m_torqueRadius;
+			totalTorqueRadius += m_rotatableLink[i].m_torqueRadius;
 		}
 		
 		for(i=0;i<m_numRotatables;i++)
 		{
 			lsdOutput = m_lsdLevel * (avgAngVel - m_rotatableLink[i].m_rotatable.getAngVel());
-			m_rotatableLink[i].m_rotatable.setDriveTorque(((torque+lsdOutput)*m_rotatableLink[i].m_torqueRadius/totalAngVelMag));
+			m_rotatableLink[i].m_rotatable.setDriveTorque(((torque+lsdOutput)*m_rotatableLink[i].m_torqueRadius/totalTorqueRadius));
 		}
 	}
 	
@@ -132,16 +132,16 @@ public class Differential : Rotatable
 	public override void setDownTorque(float torque)
 	{
 		int i;
-		float totalAngVelMag = 0f;
+		float totalTorqueRadius = 0f;
 		
 		for(i=0;i<m_numRotatables;i++)
 		{
-			totalAngVelMag += m_rotatableLink[i].m_torqueRadius;
+			totalTorqueRadius += m_rotatableLink[i].m_torqueRadius;
 		}
 		
 		for(i=0;i<m_numRotatables;i++)
 		{
-			m_rotatableLink[i].m_rotatable.setDownTorque((torque*m_rotatableLink[i].m_torqueRadius/totalAngVelMag));
+			m_rotatableLink[i].m_rotatable.setDownTorque((torque*m_rotatableLink[i].m_torqueRadius/totalTorqueRadius));
 		}
 	}
 	
