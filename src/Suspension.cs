@@ -132,9 +132,9 @@ public class Suspension
 		m_range     = max - min;
 	}
 	
-	public void setPreload(float setPreload)
+	public void setPreload(float preload)
 	{
-		m_preload = setPreload;
+		m_preload = preload;
 	}
 	
 	public void setLength(float length)
@@ -229,8 +229,8 @@ public class Suspension
 	public void calculateWheelHubState()
 	{
 		/* Calculates: wheelPos, wheelVel and wheelAngVel from mount station and load states*/
-		Vector3 temp;
-		temp = new Vector3(0f,0f,0f);
+		Vector3 rotationVel;
+		rotationVel = new Vector3(0f,0f,0f);
 		Vector3 offset;
 		offset = new Vector3(0f,0f,0f);
 		Vector3 mountDown;
@@ -251,10 +251,10 @@ public class Suspension
 		
         // velocity at the extension of the suspension length is incremented by the cross product of
         // the mounts angular velocity with the current suspension length along the mounts downwards direction
-		temp = Vector3.Cross(m_mountAngVel,offset);
+		rotationVel = Vector3.Cross(m_mountAngVel,offset);
 		
 		// add the velocity cause by the angular velocity of hte mounts
-		m_hubVel += temp;
+		m_hubVel += rotationVel;
         // add the velocity of the mount to the velocity of the hub
 		m_hubVel += m_mountVel;
 
@@ -280,7 +280,7 @@ public class Suspension
         //                  d = [x_max - x_min]
         // suspensionForce = spring + damping
 
-        float temp;
+        float springForce;
         float damping;
         Vector3 suspensionDir;
         // the suspension direction is the downwards axis of the mount
@@ -291,11 +291,11 @@ public class Suspension
         
         // eqn (4)
         // m_maxLength is the value for 'l' in eqn (4)
-        temp = ((m_maxLength - m_currLength)*m_currSpringConst);
+        springForce = ((m_maxLength - m_currLength)*m_currSpringConst);
         
         // add on the preload
-        // `temp` is referred to as the linear spring in eqn (4)
-        temp += m_preload;
+        // `springForce` is referred to as the linear spring in eqn (4)
+        springForce += m_preload;
         
         // found the damping
         // suspension velocity is always in the downwards direction of the suspension 
@@ -309,7 +309,7 @@ public class Suspension
         }
         
         // the suspension force is the linear (+preload) & spring functions
-        m_suspensionForce = temp + damping;
+        m_suspensionForce = springForce + damping;
         
         // finds the total force downwards of the suspension
         m_totalAxialForce = m_suspensionForce;
