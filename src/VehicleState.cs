@@ -50,20 +50,20 @@ public class VehicleState
 	/// </summary>
 	Wheel pWheel;
 	
-    public void setDynamics(VehicleSDK m_vehicle)
+    public void setDynamics(VehicleSDK vehicle)
     {
         // retrieve wheel positions
 		int i;
-        for(i = 0; i < m_vehicle.m_numWheels; i++)
+        for(i = 0; i < vehicle.m_numWheels; i++)
         {
-            this.m_worldWheelPos[i] = m_vehicle.m_Wheel[i].getHubPos();
+            this.m_worldWheelPos[i] = vehicle.m_Wheel[i].getHubPos();
         }
 
         // Relies on the first loop having filled m_worldWheelPos for every wheel.
-        for(i = 0; i < m_vehicle.m_numWheels; i++)
+        for(i = 0; i < vehicle.m_numWheels; i++)
         {
 			rotX = Matrix4x4.identity;
-			pWheel = m_vehicle.m_Wheel[i];
+			pWheel = vehicle.m_Wheel[i];
 			float angle = Mathf.Rad2Deg * pWheel.getAngle();
 			Quaternion quat = Quaternion.AngleAxis(angle, pWheel.getAxis());
 			rotX.SetTRS(Vector3.zero, quat, Vector3.one);
@@ -88,28 +88,28 @@ public class VehicleState
             m_wheelLateralSlip[i] = pWheel.getLateralSlip();
             m_wheelAngularVelocity[i] = pWheel.getAngVel();
 
-            m_vehicle.m_Suspension[i].getHubOrient(ref m_worldHubOrient[i]);
+            vehicle.m_Suspension[i].getHubOrient(ref m_worldHubOrient[i]);
         }
 
         // ground checks
         m_onGround = false;
         m_wheelsOnGroundCtr = 0;
-        for (i = 0; i < m_vehicle.m_numWheels; i++)
+        for (i = 0; i < vehicle.m_numWheels; i++)
         {
             // A wheel counts as on the ground only for a strictly positive compression force, so
             // zero force means airborne.
-            bool b = (m_vehicle.m_Wheel[i].getTyreCompressForce() > 0.0f);
-            m_wheelOnGround[i] = b;
-            if(b) 
+            bool wheelGrounded = (vehicle.m_Wheel[i].getTyreCompressForce() > 0.0f);
+            m_wheelOnGround[i] = wheelGrounded;
+            if(wheelGrounded) 
                 m_wheelsOnGroundCtr++;
 
-            m_onGround = m_onGround || b;
+            m_onGround = m_onGround || wheelGrounded;
         }
 
         if (m_onGround)
         {
             m_avgNormal = Vector3.zero;
-            for(i = 0; i < m_vehicle.m_numWheels; i++)
+            for(i = 0; i < vehicle.m_numWheels; i++)
             {
                 if (m_wheelOnGround[i])
                     m_avgNormal += m_wheelCollisionInfo[i].m_normal;
@@ -126,12 +126,12 @@ public class VehicleState
             m_avgNormal = Vector3.up;
         }
 
-        Vector3 cs_rv = m_vehicle.m_ChassisState.m_rightVec;
+        Vector3 chassisRight = vehicle.m_ChassisState.m_rightVec;
         // Removes the part of the chassis right vector along the ground normal. With an up normal
         // (0,1,0) and right (1,0.2,0), this leaves (1,0,0). Uses the average normal, not a single
         // wheel's, made unit length for the projection.
         Vector3 unitNormal = m_avgNormal.normalized;
-        m_flatRight = cs_rv - (Vector3.Dot(cs_rv, unitNormal) * unitNormal);
+        m_flatRight = chassisRight - (Vector3.Dot(chassisRight, unitNormal) * unitNormal);
         m_flatRight.Normalize();
     }
 
