@@ -108,7 +108,7 @@ public class VehicleSDK
 	private Vector3 airResistance;
     private Vector3 CMOffsetWorld;
     private Vector3 yawTorqueVec;
-    private Vector3 bootstForce;
+    private Vector3 boostForce;
 
 	private Vector3 linVel;
 	
@@ -289,9 +289,9 @@ public class VehicleSDK
 			m_flightControl.CalculateTorqueAntiRoll(ref yawTorqueVec, ref m_ChassisState, ref m_Input);
 			m_flightControl.m_torque += yawTorqueVec;
 			
-			bootstForce = Vector3.zero;
-			CalculateBoostForce(ref bootstForce, ref m_ChassisState, ref m_Input);
-			m_flightControl.m_force += bootstForce;
+			boostForce = Vector3.zero;
+			CalculateBoostForce(ref boostForce, ref m_ChassisState, ref m_Input);
+			m_flightControl.m_force += boostForce;
 		}
 	}
 
@@ -503,12 +503,12 @@ public class VehicleSDK
 	{
 			float slip;
 			float mult;
-			float m;
+			float slipBlend;
 			
 			for( int i = 0; i < m_numWheels; ++i )
 			{
 				slip = m_Wheel[i].getPlanarSlip();
-				// With defaults 2 to 4 and level 0.8, slip 3 gives m 0.5 and mult 0.6, above 4
+				// With defaults 2 to 4 and level 0.8, slip 3 gives slipBlend 0.5 and mult 0.6, above 4
 				// gives 0.2; min equal to max would divide by zero only for slip exactly at that
 				// value.
 				if( slip > m_TCMaxSlip )
@@ -521,8 +521,8 @@ public class VehicleSDK
 				}
 				else
 				{
-					m = ( slip - m_TCMinSlip ) / ( m_TCMaxSlip - m_TCMinSlip );
-					mult = 1 - m_TCLevel * m;
+					slipBlend = ( slip - m_TCMinSlip ) / ( m_TCMaxSlip - m_TCMinSlip );
+					mult = 1 - m_TCLevel * slipBlend;
 				}
 				
 				
@@ -697,13 +697,13 @@ public class VehicleSDK
 
 		float pitchTorqueMag = Vector3.Dot(forward, m_torqueDid);
 		
-		Vector3 tempForce = new Vector3();
+		Vector3 counterTorque = new Vector3();
 		
-		tempForce.x = -yawTorqueMag * avgNormal.x - pitchTorqueMag * forward.x;
-		tempForce.y = -yawTorqueMag * avgNormal.y - pitchTorqueMag * forward.y;
-		tempForce.z = -yawTorqueMag * avgNormal.z - pitchTorqueMag * forward.z;
+		counterTorque.x = -yawTorqueMag * avgNormal.x - pitchTorqueMag * forward.x;
+		counterTorque.y = -yawTorqueMag * avgNormal.y - pitchTorqueMag * forward.y;
+		counterTorque.z = -yawTorqueMag * avgNormal.z - pitchTorqueMag * forward.z;
 					 
-		rigidbody.AddTorque(tempForce * timeStep, ForceMode.Impulse);
+		rigidbody.AddTorque(counterTorque * timeStep, ForceMode.Impulse);
 	}
 
 	public void applyBikeAction(float timeStep)
