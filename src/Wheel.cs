@@ -356,13 +356,13 @@ public class Wheel  : Rotatable
 		//--------------
 		//if not cached:
 		Vector3 forward = to - from;
-		float encuentr = forward.magnitude;
+		float rayLength = forward.magnitude;
 		forward.Normalize();
 
 		// Only layers 10 and 11 are tested. The collisionFilter argument has no effect here.
 		int mask = 1 << 10 | 1 << 11;
 
-		RaycastHit [] hits = Physics.RaycastAll(from, forward, encuentr, mask);
+		RaycastHit [] hits = Physics.RaycastAll(from, forward, rayLength, mask);
 
 		// Keeps the nearest hit that is not this vehicle's own rigidbody. With <=, the later of
 		// two equal distances wins, and 10000 caps the distances that can be picked.
@@ -479,57 +479,57 @@ public class Wheel  : Rotatable
 		// found on the rounded tyre profile when the wheel leans.
 		if (bike)
 		{
-			Vector3 c_up;
-			Vector3 temp_to;
-			c_up = new Vector3();
-			temp_to = new Vector3();
-			c_up = Vector3.Cross(m_axis, m_up);
+			Vector3 forward;
+			Vector3 rayEnd;
+			forward = new Vector3();
+			rayEnd = new Vector3();
+			forward = Vector3.Cross(m_axis, m_up);
 
 			float _angle = 0.628318f;
 
 			float calc_angle = _angle * 5f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 5.5f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 6f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 6.5f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 7f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 7.5f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 8f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 8.5f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 9f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 9.5f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 
 			calc_angle = _angle * 10f;
-			temp_to = m_hubPos + m_radius * (c_up * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
-			castRayTest(ref m_collision, m_hubPos, temp_to, cached);
+			rayEnd = m_hubPos + m_radius * (forward * Mathf.Cos(calc_angle) + m_up * Mathf.Sin(calc_angle));
+			castRayTest(ref m_collision, m_hubPos, rayEnd, cached);
 		}
 	}
 
@@ -568,16 +568,16 @@ public class Wheel  : Rotatable
 		
 		
 		float damp;
-		float crap;
+		float normalVel;
 		// Damping is applied only while the tyre is compressed. It uses the hub-side velocity
 		// along the normal and leaves out the wheel's spin.
 		if (m_collision.m_compression > 0f)
 		{
-			crap = Vector3.Dot(contactVelNoAxialVel, m_collision.m_normal);
+			normalVel = Vector3.Dot(contactVelNoAxialVel, m_collision.m_normal);
 			if (m_wheelPresent){
-				damp = -m_damping * crap;
+				damp = -m_damping * normalVel;
 			} else {
-				damp = -m_missingWheelDamping * crap;
+				damp = -m_missingWheelDamping * normalVel;
 			}
 			springForce += damp;
 		}
