@@ -1,11 +1,11 @@
 using UnityEngine;
 
 // Target marketplaces supported by UniRate.
+/// <summary>
+/// Store where the app rating prompt sends the player.
+/// </summary>
 public enum UniRateMarketType
 {
-  /// <summary>
-  /// Store where the app rating prompt sends the player.
-  /// </summary>
   GooglePlay,
   AmazonAppstore
 }
